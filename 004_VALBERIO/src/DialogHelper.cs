@@ -1,0 +1,21 @@
+using System.Windows.Forms;
+
+internal static class DialogHelper
+{
+    public static string ShowFolderBrowser(Control owner, string description)
+    {
+        var dlg = new FolderBrowserDialog();
+        dlg.Description = description;
+
+        if (dlg.ShowDialog(owner) == DialogResult.OK)
+        {
+            var path = dlg.SelectedPath;
+            if (!string.IsNullOrEmpty(path))
+            {
+                return path;
+            }
+        }
+
+        return null;
+    }
+}

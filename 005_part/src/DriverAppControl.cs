@@ -1,0 +1,72 @@
+using VALBERIO.Dashboard;
+using VALBERIO.DashUI;
+using Compare;
+
+public sealed class DriverAppControl : AppControlAbs
+{
+    public DriverAppControl(AppInfo info) : base(info) { }
+
+    public override bool OnStart()
+    {
+        l().Init();
+        AppInfo info = base.Logic.AppInfo;
+        // Capture needs some save target (a path, a file name or a locked file) and more than two
+        // fields; otherwise data is not captured.
+        l().CaptureData = (!string.IsNullOrEmpty(info.SavePath) || !string.IsNullOrEmpty(info.DataFileName) || info.LockDataFile) && info.Fields7.Count > 2;
+        // Scan feedback is wired and the scanner started only after Start succeeds; on failure
+        // OnStart returns false without starting it.
+        if (base.Logic.Start(l(), false, true))
+        {
+            l().GoodScanAction = Scanner.GoodScanAction;
+            l().BadScanAction = Scanner.BadScanAction;
+            Scanner.Start(l);
+            return true;
+        }
+        return false;
+    }
+
+    public override void OnKeyPressPreview(char input)
+    {
+        // A ready key moves focus on; when there is no next field, the last field was filled, so
+        // the entry is verified.
+        if (base.Logic.KeyPressed_ReturnTrueIfReady(input))
+        {
+            if (!base.Logic.FocusOnNextField())
+            {
+                l().Verify2();
+            }
+        }
+        else if (input != 27)
+        {
+            l().ResetAffirmation();
+        }
+    }
+
+
+    protected override IAppView GetNewViewInstance()
+    {
+        return new Compare.Compare();
+    }
+
+
+    protected override void OnViewCreated()
+    {
+    }
+
+    protected override void OnCleanup()
+    {
+        base.OnCleanup();
+    }
+
+    public override void OnModifyFieldInfo()
+    {
+    }
+
+    public override void OnKeyUpPreview(int lparam)
+    {
+    }
+
+    public override void OnMouseMove()
+    {
+    }
+}

@@ -1,0 +1,155 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace VALBERIO.DashUI
+{
+    /// <summary>
+    /// Fixed 240x305 layout: a 20 px title strip on top and three 80x46 buttons side by side at Y
+    /// 259, so the buttons end exactly on the 305 px bottom edge.
+    /// </summary>
+    public class VALBERIOApp : UserControl,IAppView
+    {
+        private IContainer components;
+        private LabelEx titleLabel;
+        private VALBERIOButton valberio1;
+        private VALBERIOButton valberio2;
+        private VALBERIOButton valberio3;
+
+        public VALBERIOApp()
+        {
+            this.InitializeComponent();
+            // Set after InitializeComponent so this font replaces whatever the designer code
+            // assigned.
+            titleLabel.Font = VALBERIO.Common.CEDraw.GetFont(12f, FontStyle.Bold);
+        }
+
+        public Label TitleLabel { get { return titleLabel; } }
+        public VALBERIOButton VALBERIOButton1 { get { return valberio1; } }
+        public VALBERIOButton VALBERIOButton2 { get { return valberio2; } }
+        public VALBERIOButton VALBERIOButton3 { get { return valberio3; } }
+
+        protected virtual void VALBERIOApp_MouseMove(object sender, MouseEventArgs e)
+        {
+            // Any mouse movement over the panel resets Delay.Btn to zero. The check skips the
+            // write when it is already zero.
+            if (VALBERIO.Common.Delay.Btn == 0) return;
+            VALBERIO.Common.Delay.Btn = 0;
+        }
+
+        /// <summary>
+        /// Texts are passed straight to the buttons' labels, left to right.
+        /// </summary>
+        public void SetVALBERIOBtnNames(string n1, string n2, string n3)
+        {
+            valberio1.Text = n1;
+            valberio2.Text = n2;
+            valberio3.Text = n3;
+        }
+
+        protected override void Dispose(bool disposing) { if (disposing && (this.components != null)) this.components.Dispose(); base.Dispose(disposing); }
+
+        private void InitializeComponent()
+        {
+            this.titleLabel = new VALBERIO.DashUI.LabelEx();
+            this.valberio1 = new VALBERIO.DashUI.VALBERIOButton();
+            this.valberio2 = new VALBERIO.DashUI.VALBERIOButton();
+            this.valberio3 = new VALBERIO.DashUI.VALBERIOButton();
+            this.SuspendLayout();
+            // 
+            // titleLabel
+            // 
+            this.titleLabel.BackColor = Color.Black;
+            this.titleLabel.ForeColor = Color.White;
+            this.titleLabel.Location = new Point(0, 0);
+            this.titleLabel.Name = "titleLabel";
+            this.titleLabel.Size = new Size(240, 20);
+            this.titleLabel.Tag = "Hdr";
+            this.titleLabel.Text = "label1";
+            this.titleLabel.TextAlign = ContentAlignment.TopCenter;
+            // 
+            // valberio3
+            // 
+            this.valberio3.AutoRefreshCount = true;
+            this.valberio3.BackColor = Color.Black;
+            this.valberio3.CountTitle = "REFRESH";
+            this.valberio3.ForeColor = Color.White;
+            this.valberio3.Location = new Point(160, 259);
+            this.valberio3.Name = "valberioButton3";
+            this.valberio3.Size = new Size(80, 46);
+            this.valberio3.TabIndex = 33;
+            this.valberio3.TabStop = false;
+            this.valberio3.Tag = "Btn";
+            // 
+            // valberio2
+            // 
+            this.valberio2.AutoRefreshCount = true;
+            this.valberio2.BackColor = Color.Black;
+            this.valberio2.CountTitle = "REFRESH";
+            this.valberio2.ForeColor = Color.White;
+            this.valberio2.Location = new Point(80, 259);
+            this.valberio2.Name = "valberioButton2";
+            this.valberio2.Size = new Size(80, 46);
+            this.valberio2.TabIndex = 32;
+            this.valberio2.TabStop = false;
+            this.valberio2.Tag = "Btn";
+            // 
+            // valberio1
+            // 
+            this.valberio1.AutoRefreshCount = true;
+            this.valberio1.BackColor = Color.Black;
+            this.valberio1.CountTitle = "REFRESH";
+            this.valberio1.ForeColor = Color.White;
+            this.valberio1.Location = new Point(0, 259);
+            this.valberio1.Name = "valberioButton1";
+            this.valberio1.Size = new Size(80, 46);
+            this.valberio1.TabIndex = 31;
+            this.valberio1.TabStop = false;
+            this.valberio1.Tag = "Btn";
+            // 
+            // VALBERIOApp
+            // 
+            this.AutoScaleMode = AutoScaleMode.None;
+            this.BackColor = Color.WhiteSmoke;
+            this.Controls.Add(this.valberio3);
+            this.Controls.Add(this.valberio2);
+            this.Controls.Add(this.valberio1);
+            this.Controls.Add(this.titleLabel);
+            this.Name = "VALBERIOApp";
+            this.Size = new Size(240, 305);
+            this.MouseMove += new MouseEventHandler(VALBERIOApp_MouseMove);
+            this.ResumeLayout(false);
+
+        }
+
+        /// <summary>
+        /// These explicit members forward to the Control members, so the panel can be handled
+        /// through IControl. CntlHelp casts such objects back to Control.
+        /// </summary>
+        bool VALBERIO.Common.IControl.Enabled { get { return this.Enabled; } set { this.Enabled = value; } }
+        int VALBERIO.Common.IControl.Height { get { return this.Height; } set { this.Height = value; } }
+        Point VALBERIO.Common.IControl.Location { get { return this.Location; } set { this.Location = value; } }
+        Size VALBERIO.Common.IControl.Size { get { return this.Size; } set { this.Size = value; } }
+        int VALBERIO.Common.IControl.TabIndex { get { return this.TabIndex; } set { this.TabIndex = value; } }
+        bool VALBERIO.Common.IControl.TabStop { get { return this.TabStop; } set { this.TabStop = value; } }
+        bool VALBERIO.Common.IControl.Visible { get { return this.Visible; } set { this.Visible = value; } }
+        int VALBERIO.Common.IControl.Width { get { return this.Width; } set { this.Width = value; } }
+        event EventHandler VALBERIO.Common.IControl.Click { add { this.Click += value; } remove { this.Click -= value; } }
+        event EventHandler VALBERIO.Common.IControl.DoubleClick { add { this.DoubleClick += value; } remove { this.DoubleClick -= value; } }
+        event EventHandler VALBERIO.Common.IControl.GotFocus { add { this.GotFocus += value; } remove { this.GotFocus -= value; } }
+        event KeyPressEventHandler VALBERIO.Common.IControl.KeyPress { add { this.KeyPress += value; } remove { this.KeyPress -= value; } }
+        event KeyEventHandler VALBERIO.Common.IControl.KeyUp { add { this.KeyUp += value; } remove { this.KeyUp -= value; } }
+        event EventHandler VALBERIO.Common.IControl.LostFocus { add { this.LostFocus += value; } remove { this.LostFocus -= value; } }
+        event MouseEventHandler VALBERIO.Common.IControl.MouseMove { add { this.MouseMove += value; } remove { this.MouseMove -= value; } }
+        event MouseEventHandler VALBERIO.Common.IControl.MouseUp { add { this.MouseUp += value; } remove { this.MouseUp -= value; } }
+        IAsyncResult VALBERIO.Common.IControl.BeginInvoke(Delegate b) { return this.BeginInvoke(b); }
+        void VALBERIO.Common.IControl.BringToFront() { this.BringToFront(); }
+        bool VALBERIO.Common.IControl.Focus() { return this.Focus(); }
+        void VALBERIO.Common.IControl.Hide() { this.Hide(); }
+        void VALBERIO.Common.IControl.SendToBack() { this.SendToBack(); }
+        void VALBERIO.Common.IControl.Show() { this.Show(); }
+        object VALBERIO.Common.IBase.Tag { get { return this.Tag; } set { this.Tag = value; } }
+
+    }
+}

@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using VALBERIO.Xml.Serialize;
+using System.IO;
+using System.Xml;
+using System.Linq;
+
+namespace VALBERIO.Dashboard
+{
+    /// <summary>
+    /// The file contains a list of Apps and SuiteInfo with some various other
+    /// info. Each app contains the list of fields and its lookup file info.
+    /// </summary>
+    [XmlRoot("DCSuite")]
+    public class DCSuiteXML
+    {
+        public const string FILENAME = "VALBERIO_App.xml";
+        public const string FILENAME_FACTORY = "VALBERIO_App_Factory.xml";
+        public const string DC_UPLINK = "DC_UPLINK";
+
+        private List<AppInfo> _apps;
+        private SuiteInfo _suiteInfo;
+        private string _sn;
+
+        #region Properties
+        [XmlArray("AppInfo")]
+        [XmlArrayItem("App")]
+        public List<AppInfo> Apps {
+            get 
+            {
+                if (_apps == null)
+                    _apps = new List<AppInfo>();
+                return _apps;
+            }
+            set { _apps = value;  }
+        }
+        public SuiteInfo SuiteInfo { 
+            get 
+            {
+                if (_suiteInfo == null)
+                    _suiteInfo = new SuiteInfo();
+                return _suiteInfo;
+            }
+            set { _suiteInfo = value; }
+        }
+
+        /// <summary>Obsolete! Do not use. It's here so existing serial number files can be deserialized, and its
+        /// value migrated to the SuiteInfo class.</summary>
+        [XmlElement("SN")]
+        public string SerialNum_Obsolete { get { return _sn; } set { _sn = XVH.Trim(value); } }
+
+        #endregion
+
+        #region Static methods (regular methods below)
+
+        public static DCSuiteXML LoadFromPath(string dir)
+        {
+            return LoadFromFile(Path.Combine(dir, FILENAME));
+        }
+        public static DCSuiteXML LoadFromFile(string filename)
+        {
+            // Duplicate apps are removed and orders renumbered on every load, so a loaded suite
+            // never holds two apps with the same AppName.
+            DCSuiteXML ret = SerializeHelp.Deserialize<DCSuiteXML>(filename);
+            ret.SortApps();
+            return ret;
+        }
+
+        public void SaveToFile(string filename)
+        {
+            SerializeHelp.Serialize<DCSuiteXML>(filename, this, true);
+        }
+        #endregion
+
+        #region Methods
+
+        public DCSuiteXML DeepClone()
+        {
+            DCSuiteXML ret = new DCSuiteXML();
+            List<AppInfo> newApps = ret.Apps;
+            foreach(AppInfo app in this.Apps)
+                newApps.Add(app.DeepCopy());
+            ret.SuiteInfo = this.SuiteInfo.DeepCopy();
+            ret.SerialNum_Obsolete = this.SerialNum_Obsolete;
+            return ret;
+        }
+
+        /// <summary>Removes duplicates, sets display order, sets display order on apps by app order.</summary>
+        private string SortApps()
+        {
+            string dups = null;
+            List<AppInfo> apps = this.Apps;
+            // Every app sharing a duplicated name is removed, not just the extra copies.
+            foreach(string appName in apps.GroupBy(x => x.AppName).Where(grouped => grouped.Count() > 1).Select(grouped => grouped.Key))    //treat as duplicate
+            {
+                if(apps.FindIndex(f => f.AppName == appName) > -1)//should always be true
+                    apps.RemoveAll(x => x.AppName == appName);
+            }
+            // Renumbers apps from 1 in AppOrder sequence: orders 5, 2, 255 become 2→1, 5→2, 255→3.
+            apps = apps.OrderBy(o => o.AppOrder).ToList();
+            for(int i = 0; i < apps.Count; i++)
+                apps[i].AppOrder = (byte)(i + 1);
+            this.Apps = apps;
+            // dups is never assigned, so this always returns null.
+            return dups;
+        }
+
+        public static bool IsReservedName(string appName) { return appName == DC_UPLINK; }
+
+        #endregion
+    }
+}

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using VALBERIO.Xml.Serialize;
+using System.IO;
+using System.Xml;
+using System.Xml.Serialization;
+using VALBERIO.Database2;
+
+namespace VALBERIO.Dashboard
+{
+    /// <summary>
+    /// Data file "Output" folder contains the data files for that particular dll.
+    /// This file represents the list of data files in that directory.
+    /// </summary>
+    [XmlRoot("dfi")]
+    public class DataFileXML
+    {
+        public const string FILENAME = "valberioDF.xml";
+        private string _lastLoadedFilename = null;
+        private List<DataFile> _files = null;
+
+        #region Properties
+        [XmlArray("dfs")]
+        [XmlArrayItem("df")]
+        public List<DataFile> Files
+        {
+            get
+            {
+                if (_files == null)
+                    _files = new List<DataFile>();
+                return _files;
+            }
+            set { _files = value; }
+        } 
+        #endregion
+
+        #region Load
+
+        public static DataFileXML LoadFromPath(string pathOnly)
+        {
+            try
+            {
+                // Any failure, including a missing file or a bad document, returns null instead of
+                // throwing.
+                return SerializeHelp.Deserialize<DataFileXML>(Path.Combine(pathOnly, FILENAME));
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        #endregion
+
+        #region Help
+
+        /// <summary>Search &lt;Files&gt; for matching file name. Strings compared case-insensitive</summary>
+        /// <param name="filename"></param>
+        /// <returns>null if not found or list empty</returns>
+        public DataFile getFile(string filename)
+        {
+            foreach (DataFile file in Files)
+                if (XVH.EqualsIgnoreCase(file.Filename, filename))
+                    return file;
+            return null;
+        }
+        #endregion
+    }
+
+    [XmlRoot("df")]
+    public class DataFile
+    {
+        [XmlElement("f")]
+        public string Filename { get; set; }
+        [XmlElement("r")]
+        public int Rows { get; set; }
+        [XmlElement("m")]
+        public DateTime ModifiedDate { get; set; }
+
+        public override bool Equals(object obj)
+        {
+            DataFile df = obj as DataFile;
+            if (df == null)
+                return false;
+            // Equals compares values but GetHashCode is per instance, so equal items hash apart in
+            // hashed collections.
+            return df.Filename == this.Filename && df.Rows == this.Rows && df.ModifiedDate == this.ModifiedDate;
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+    }
+}
