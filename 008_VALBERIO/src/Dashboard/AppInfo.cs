@@ -100,7 +100,7 @@ namespace VALBERIO.Dashboard
         {
             // Undefined reads as Standard, but the raw value is kept so Validate() can still tell
             // it apart.
-            get { return _appType == AppType.Undefined ? AppType.Standard : _appType; }
+            get { return _appType == AppType.Unknown ? AppType.Standard : _appType; }
             set { _appType = value; }
         }
         [XmlElement("AppType")]
@@ -638,7 +638,7 @@ namespace VALBERIO.Dashboard
             // AppOrder 0 becomes 255, which sorts the app last.
             if(_appOrder == 0)//0 is sometimes blank in Access. It's illegal.
                 _appOrder = byte.MaxValue;
-            if(_appType == AppType.Undefined) //this is for Converter compatibility
+            if(_appType == AppType.Unknown) //this is for Converter compatibility
                 _appType = AppType.UserMade;
             if(_appType != AppType.Standard)//check driver for user-made apps
             {
@@ -659,7 +659,7 @@ namespace VALBERIO.Dashboard
                     ThrowMessage("has no valid Fields.");
                 if(cols.Count > MAX_FIELD_COUNT)
                     ThrowMessage("has over the " + MAX_FIELD_COUNT + " Field limit.");
-                if(cols.Where(x => x.CntrlType != CntrlType.None).Count() == 0)
+                if(cols.Where(x => x.CntrlType != ControlType.None).Count() == 0)
                     ThrowMessage("has no visible fields.");
             }
             AssignFieldIDs();

@@ -70,7 +70,7 @@ namespace VALBERIO.Dashboard
         /// <summary>
         /// Path.Combine throws when FileName was never accepted and is still null.
         /// </summary>
-        public string FullPathAndFileName { get { return Path.Combine(Path, FileName); } }
+        public string FullPathAndFileName { get { return System.IO.Path.Combine(Path, FileName); } }
         public string Path { 
             get{ return _path; }
             set { _path = value; }

@@ -22,6 +22,7 @@ namespace VALBERIO.Dashboard
         private List<AppInfo> _apps;
         private SuiteInfo _suiteInfo;
         private string _sn;
+        private string _lastLoadedFilename;
 
         #region Properties
         [XmlArray("AppInfo")]
@@ -65,6 +66,48 @@ namespace VALBERIO.Dashboard
             DCSuiteXML ret = SerializeHelp.Deserialize<DCSuiteXML>(filename);
             ret.SortApps();
             return ret;
+        }
+
+        public static DCSuiteXML LoadFromPathSorted_(string pathOnly, out string msg)
+        {
+            DCSuiteXML suite = LoadFromPath_(pathOnly);
+            msg = suite.SortApps();
+            return suite;
+        }
+
+        public static DCSuiteXML LoadFromPath_(string pathOnly)
+        {
+            // A missing settings file is replaced by the factory copy before reading.
+            string filename = Path.Combine(pathOnly, FILENAME);
+            if (!File.Exists(filename))
+                ReplaceWithFactoryXML(pathOnly);
+
+            DCSuiteXML suite = SerializeHelp.Deserialize<DCSuiteXML>(filename);
+            suite._lastLoadedFilename = filename;
+            return suite;
+        }
+
+        static void ReplaceWithFactoryXML(string pathOnly)
+        {
+            string xmlFile = Path.Combine(pathOnly, FILENAME);
+            string factory = Path.Combine(pathOnly, FILENAME_FACTORY);
+
+            // With neither the settings file nor the factory copy present, this throws a
+            // NullReferenceException rather than a descriptive error.
+            if (!File.Exists(factory))
+                throw null;
+
+            if (File.Exists(xmlFile))
+            {
+                // Only one backup generation is kept.
+                string bak = xmlFile + ".bak";
+                if (File.Exists(bak))
+                    File.Delete(bak);
+                File.Move(xmlFile, bak);
+            }
+
+            // The factory file is moved rather than copied.
+            File.Move(factory, xmlFile);
         }
 
         public void SaveToFile(string filename)

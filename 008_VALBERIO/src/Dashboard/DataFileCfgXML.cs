@@ -42,7 +42,10 @@ namespace VALBERIO.Dashboard
             {
                 // Any failure, including a missing file or a bad document, returns null instead of
                 // throwing.
-                return SerializeHelp.Deserialize<DataFileXML>(Path.Combine(pathOnly, FILENAME));
+                string filename = Path.Combine(pathOnly, FILENAME);
+                DataFileXML d = SerializeHelp.Deserialize<DataFileXML>(filename);
+                d._lastLoadedFilename = filename;
+                return d;
             }
             catch (Exception)
             {
@@ -50,9 +53,45 @@ namespace VALBERIO.Dashboard
             }
         }
 
+        public void Save()
+        {
+            SerializeHelp.Serialize(_lastLoadedFilename, this, false);
+        }
+
         #endregion
 
         #region Help
+
+        public void SetRowCount(string dbFile, int rows)
+        {
+            // Filename matching is exact and case-sensitive. The first match is updated, and a new
+            // entry is added only when none match.
+            foreach (DataFile item in Files)
+                if (item.Filename == dbFile)
+                {
+                    item.Rows = rows;
+                    return;
+                }
+
+            DataFile o = new DataFile();
+            o.Filename = dbFile;
+            o.Rows = rows;
+            _files.Add(o);
+        }
+
+        public void DeleteFile(string dbFile)
+        {
+            for (int i = 0; i < Files.Count; i++)
+            {
+                if (_files[i].Filename == dbFile)
+                {
+                    // Only the first matching entry is removed, so duplicate filenames would need
+                    // repeated calls.
+                    _files.RemoveAt(i);
+                    return;
+                }
+            }
+        }
 
         /// <summary>Search &lt;Files&gt; for matching file name. Strings compared case-insensitive</summary>
         /// <param name="filename"></param>

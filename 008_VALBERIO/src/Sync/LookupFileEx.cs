@@ -317,7 +317,7 @@ namespace VALBERIO.Sync
             // types may leave it empty.
             if (this.Delimiter == "")
             {
-                if (this.Type == LookupType.Text)
+                if (this.Type == LookupType.CharDelimited)
                     this.ThrowMessage("has a character delimited lookup file '" + this.OrigFileName + "' with no delimiter set.");
                 else if (this.Type == LookupType.Excel)
                     this.ThrowMessage("has an Excel lookup file '" + this.OrigFileName + "' with no sheet name set.");
