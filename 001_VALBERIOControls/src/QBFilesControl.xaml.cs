@@ -56,10 +56,15 @@ namespace VALBERIO.Controls
             QBFile dev = null;
             string serial = device.SerialNum;
             int fileType = device.FileType;
-            // The loop body is empty, so dev stays null and the device is always inserted at the
-            // top of the list.
+            // A file already listed for the same device (serial number) is updated in place; a new
+            // one goes to the top of the list.
             foreach (QBFile file in fileColl)
             {
+                if (file.SerialNum == serial)
+                {
+                    dev = file;
+                    break;
+                }
             }
             if (dev != null)
             {

@@ -10,7 +10,7 @@ namespace VALBERIO.Database2
     /// Loads whole tables into memory on top of the connection handling in DbBase; the last table
     /// loaded by Open is owned here and disposed on Close.
     /// </summary>
-    public abstract class DbHandlerBase : DbBase
+    public abstract class DbHandlerBase : DbBase, Dashboard.IDbHandlerBase
     {
         // fields
         private DataTable fillTable;

@@ -104,7 +104,7 @@ namespace VALBERIO.Database2
         /// This function creates a SQL query, which is passed to SQLiteCommand.ExecuteNonQuery.<para>
         /// The resulting SQL query is represented by the following expression:<br></br>
         /// CREATE TABLE [tableName] (<br></br>
-        /// [primaryKeyName] INTEGER PRIMARY KEY NOT NULL AUTOINCREMENT,<br></br>
+        /// [primaryKeyName] INTEGER PRIMARY KEY AUTOINCREMENT NOT NULL,<br></br>
         /// [columnNames[0]][' '+colProperties[0]],<br></br>
         /// ...,<br></br>
         /// [columnNames[i]][' '+colProperties[i]])</para>

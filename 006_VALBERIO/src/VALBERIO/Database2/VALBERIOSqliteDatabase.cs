@@ -23,7 +23,7 @@ namespace VALBERIO.Database2
             // The table name goes in as a quoted literal, so names containing quotes cannot change
             // the statement.
             StringBuilder sb = new StringBuilder(
-@"SELECT 1 FROM sqlite_master WHERE type = 'table' AND name = ");
+@"SELECT name FROM sqlite_master WHERE type = 'table' AND name = ");
             sb.Append(DbSafe.GetSafeStringLiteral(tableName));
             return sb.ToString();
         }
