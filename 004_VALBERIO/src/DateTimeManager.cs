@@ -1,4 +1,5 @@
 using VALBERIO.Dashboard;
+using VALBERIO.DashUI;
 using System;
 using System.Threading;
 

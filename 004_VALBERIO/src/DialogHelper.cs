@@ -1,8 +1,8 @@
 using System.Windows.Forms;
 
-internal static class DialogHelper
+internal static class Win
 {
-    public static string ShowFolderBrowser(Control owner, string description)
+    public static string BrowseDialog(Control owner, string description)
     {
         var dlg = new FolderBrowserDialog();
         dlg.Description = description;

@@ -15,8 +15,8 @@ internal static class TwoStateBtnImages
 
     public static Image GetUpImage(TwoStateBtn pBtnType)
     {
-        // None has no image pair.
-        if (pBtnType == TwoStateBtn.None) throw new System.Exception();
+        // Invalid has no image pair.
+        if (pBtnType == TwoStateBtn.Invalid) throw new System.Exception();
         
         return ButtonPairs[pBtnType].Up;
     }
@@ -35,7 +35,7 @@ internal static class TwoStateBtnImages
 
     public static Image FlipImageFor(TwoStateBtn pBtnType, Image pNowImage)
     {
-        if (pBtnType == TwoStateBtn.None) throw new System.Exception();
+        if (pBtnType == TwoStateBtn.Invalid) throw new System.Exception();
         
         var aTwoStateBtn = ButtonPairs[pBtnType];
 

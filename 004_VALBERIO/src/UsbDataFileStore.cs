@@ -2,12 +2,13 @@ using VALBERIO.Sync;
 using System.Collections.Generic;
 
 /// <summary>
-/// Holds the valid data files found on a USB device.
+/// Holds the valid data files found on a USB device, and the task list of the data files found on
+/// the device over the connection, with that device's serial number.
 /// </summary>
-internal sealed class UsbDataFileStore
+internal sealed class SyncInfo
 {
     /// <summary>
-    /// GetFiles returns this list itself, not a copy, and SetFiles replaces it, so changes made by
+    /// GetTasks returns this list itself, not a copy, and SetTasks replaces it, so changes made by
     /// callers show up here.
     /// </summary>
     List<UsbDCDataFile> files;
@@ -15,24 +16,26 @@ internal sealed class UsbDataFileStore
     /// <summary>
     /// Creates an empty file list.
     /// </summary>
-    public UsbDataFileStore()
+    public SyncInfo()
     {
         files = new List<UsbDCDataFile>();
     }
 
-    public List<UsbDCDataFile> GetFiles()
+    public string SerialNumber;
+
+    public List<UsbDCDataFile> GetTasks()
     {
         return files;
     }
 
-    public void SetFiles(List<UsbDCDataFile> value)
+    public void SetTasks(List<UsbDCDataFile> value)
     {
-        // Stored as given. A null value makes FileCount, the indexer, AddFile and ResetFiles
+        // Stored as given. A null value makes GetTaskCount, the indexer, AddFile and ResetFiles
         // throw.
         files = value;
     }
 
-    public int FileCount()
+    public int GetTaskCount()
     {
         return files.Count;
     }
@@ -45,11 +48,27 @@ internal sealed class UsbDataFileStore
         }
     }
 
+    public UsbDCDataFile GetFetchDataFile(int i) { return this[i]; }
+
+    /// <summary>
+    /// Adds a data file found on the device (no owner) in the given state; like AddFile, only
+    /// valid files are added.
+    /// </summary>
+    public void AddUsbFileTask(string path, ItemState state)
+    {
+        UsbDCDataFile file = new UsbDCDataFile(path, null);
+        if (file.Valid())
+        {
+            file.SetItemState(state);
+            files.Add(file);
+        }
+    }
+
     public void AddFile(string path, FileSource source)
     {
         UsbDCDataFile file = new UsbDCDataFile(path, source);
 
-        // Files that fail Valid() are dropped without notice, so FileCount counts only valid
+        // Files that fail Valid() are dropped without notice, so GetTaskCount counts only valid
         // files.
         if (file.Valid())
         {

@@ -25,17 +25,9 @@ internal interface IAppActionHandler
     #endregion Loader notification events
 }
 
-internal delegate void AppHandler(aa app);
-
-internal delegate void CaptureFieldMouseHandler(CntrlCaptureField field, MouseEventArgs e);
-
-internal delegate void FieldMouseHandler(CntrlField field, MouseEventArgs e);
-
 /// <summary>
 /// Because handled is passed by ref, a handler can set it and the caller reads it back.
 /// </summary>
 internal delegate void TextCheckHandler(string text, ref bool handled);
-
-internal delegate void AppNotifier(aa app);
 
 internal delegate void FlagChangedHandler(bool flag);

@@ -43,6 +43,11 @@ public sealed class DriverAppControl : AppControlAbs
     }
 
 
+    Compare.Compare l()
+    {
+        return (Compare.Compare)App;
+    }
+
     protected override IAppView GetNewViewInstance()
     {
         return new Compare.Compare();

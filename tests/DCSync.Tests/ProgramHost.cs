@@ -31,8 +31,9 @@ namespace DCSync.Tests
         public void Dispose()
         {
             try { Probe.Close(); } catch { }
+            // The domain is not unloaded: under Mono, unloading a domain that ran Windows Forms
+            // can crash later forms of the process in libgdiplus.
             _ui.Join(5000);
-            try { AppDomain.Unload(_domain); } catch { }
         }
     }
 
@@ -65,6 +66,9 @@ namespace DCSync.Tests
         }
 
         public string Caption() { return Ui(() => MainForm.Text); }
+
+        /// <summary>Creates a T in the program's domain; its calls then run there.</summary>
+        public T New<T>() where T : MarshalByRefObject, new() { return new T(); }
 
         public void Close()
         {

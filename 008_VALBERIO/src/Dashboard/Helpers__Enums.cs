@@ -13,7 +13,9 @@ namespace VALBERIO.Dashboard
         Numeric,
         AlphaNumeric,
         Digit,
-        Custom = 255  //["custom_chars"] in DesignDef
+        Custom = 255,  //["custom_chars"] in DesignDef
+        /// <summary>The '#' digit mask (AllowedChars_Str); the same value as Custom.</summary>
+        Format = Custom
     }
 
     [Flags]
@@ -36,7 +38,11 @@ namespace VALBERIO.Dashboard
         Operation,
         LookupField,
         Increment,
-
+        /// <summary>A fixed default value (as Text) that ControlLogic keeps as the app's image path.</summary>
+        Hidden,
+        Hardcoded_Default = Text,
+        DateTimeLabel = TimeStamp,
+        HiddenLookup = LookupField,
     }
 
     public enum ControlType : byte
@@ -68,7 +74,11 @@ namespace VALBERIO.Dashboard
         TSV,
         EXCEL_ExtIsXLS,
         NONE,
-        QB
+        QB,
+        /// <summary>Data kept as PDF files; the Fetch palette asks no location for them.</summary>
+        PDF = 6,
+        /// <summary>The QuickBooks data file type (RapiOps); the same value as QB.</summary>
+        QuickBooksData = QB
     }
 
     [Flags]
@@ -79,9 +89,14 @@ namespace VALBERIO.Dashboard
         CanFocus = 2,
         Required = 4,
         /// <summary>
-        /// Bit 8 is unassigned; Persistent is 16.
+        /// Persistent is 16; bit 8 is GeneratesFormTitleChange.
         /// </summary>
-        Persistent = 16
+        Persistent = 16,
+        /// <summary>The field's text becomes the app's title (ControlLogic.SetTitle).</summary>
+        GeneratesFormTitleChange = 8,
+        Active = 32,
+        FocusFieldFlag = CanFocus,
+        IsRequied = Required
     }
     public interface IDbSearchFile
     {
@@ -100,6 +115,7 @@ namespace VALBERIO.Dashboard
         /// both.
         /// </summary>
         LockOnEntry = 2 + 1,  //Can't Edit during heater queue. Can't Edit on same load between stations.
+        InlineLocking = LockOnEntry,
     }
     /// <summary>
     /// Controls what a suite or Cab can do. individual suites can disable if necissary.
@@ -122,6 +138,7 @@ namespace VALBERIO.Dashboard
     public enum AppType : byte
     {
         Unknown = 0, 
+        None = Unknown,
         Standard= 0x01, 
         Custom_DLL = 0x02, 
         UserMade = 0x04,

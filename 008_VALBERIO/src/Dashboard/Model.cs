@@ -718,9 +718,9 @@ namespace VALBERIO.Dashboard
             return sb.ToString();
         }
         /// <summary>
-        /// Lengths must match exactly. A '#' position accepts any character except a digit, and
-        /// every other position must match the mask character literally. For example, mask "##-1"
-        /// accepts "ab-1" but rejects "a1-1".
+        /// Lengths must match exactly. A '#' position accepts only a digit, and every other
+        /// position must match the mask character literally. For example, mask "##-1" accepts
+        /// "12-1" but rejects "a1-1".
         /// </summary>
         public static bool IsAllowableFormat(string format, string str)
         {
@@ -735,7 +735,7 @@ namespace VALBERIO.Dashboard
                 char chformat = format[i];
                 if (chformat == '#')
                 {
-                    if (char.IsDigit(str[i])) {
+                    if (!char.IsDigit(str[i])) {
                         return false;
                     }
                 }

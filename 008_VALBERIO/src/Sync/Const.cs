@@ -93,7 +93,9 @@ namespace VALBERIO.Sync
         /// <summary>
         /// Cache filename.
         /// </summary>
-        public static string APP_SUITE_CACHE_FILE_PATH { get { return APP_STORAGE_DIR + "VALBERIO_App.xml"; } }
+        public static string APP_SUITE_CACHE_FILE_PATH { get { return APP_STORAGE_DIR + APP_SUITE_CACHE_FILE_NAME; } }
+
+        public const string APP_SUITE_CACHE_FILE_NAME = "VALBERIO_App.xml";
 
         #region Device Methods
 

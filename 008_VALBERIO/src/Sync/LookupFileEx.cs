@@ -284,13 +284,11 @@ namespace VALBERIO.Sync
         public void ResolveRealFileName(string appName)
 		{
             // Tries appName_1.db up to appName_99.db and takes the first name with no file in the
-            // cache location; throws if all 99 exist.
+            // storage folder; throws if all 99 exist.
             for (int i = 1; i < 100; i++)
             {
                 string n = appName + "_" + i + ".db";
-                // The existence check combines the name with the cache file path, not a directory,
-                // so the file looked for sits under a path whose last part is "VALBERIO_App.xml".
-                string fn = Path.Combine(Const.APP_SUITE_CACHE_FILE_PATH, n);
+                string fn = Path.Combine(Const.APP_STORAGE_DIR, n);
                 if (!File.Exists(fn))
                 {
                     this.RealFileName = n;

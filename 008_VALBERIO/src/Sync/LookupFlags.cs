@@ -16,6 +16,8 @@ namespace VALBERIO.Sync
         InvalidIfNotFound = 1,
         ImportColumnNames = 2,
         Rules = 4,
-        DisableAlert = 8
+        DisableAlert = 8,
+        /// <summary>Read only: a QuickBooks list cache attached to an app (QB.ImportNew).</summary>
+        Read = 16
     }
 }

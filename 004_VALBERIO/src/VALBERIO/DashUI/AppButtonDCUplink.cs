@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using VALBERIO.Common;
-using VALBERIO.Controls;
 using VALBERIO.Dashboard;
 
 namespace VALBERIO.DashUI

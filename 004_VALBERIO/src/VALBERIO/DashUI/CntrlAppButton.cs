@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using VALBERIO.Common;
-using VALBERIO.Controls;
 using VALBERIO.Dashboard;
 
 namespace VALBERIO.DashUI
@@ -272,6 +271,13 @@ namespace VALBERIO.DashUI
 			
 			base.OnPaint(e);
         }
+		
+		protected override void OnClick(EventArgs e)
+		{
+			base.OnClick(e);
+			if (appClicked != null)
+				appClicked(appIndex);
+		}
 		
 		protected override void Dispose(bool disposing)
 		{

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using VALBERIO.Common;
-using VALBERIO.Controls;
 using VALBERIO.Dashboard;
 using VALBERIO.Sync.Properties;
 
@@ -62,6 +61,18 @@ namespace VALBERIO.DashUI
 		
 		void settingsBtn_MouseUp(object sender, MouseEventArgs e)
 		{
+			if (Delay.Invalid(99))
+				return;
+			// With several pages the outer 60 px of the button turn the pages (the paged image);
+			// the rest of it is the settings button.
+			if (pages != null && pages.Length > 1 && (e.X < 60 || e.X >= settingsBtn.Width - 60))
+			{
+				currentPage = (currentPage + (e.X < 60 ? pages.Length - 1 : 1)) % pages.Length;
+				ChangeView();
+			}
+			else if (settingsBtnPressed != null)
+				settingsBtnPressed();
+			Delay.End();
 		}
 		
 		void ChangeView()

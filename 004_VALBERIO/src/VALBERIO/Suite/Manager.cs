@@ -307,15 +307,14 @@ namespace VALBERIO.Suite
 
         /// <summary>
         /// The session is switched to SyncOp before SuitePath() is read, so the path is that
-        /// session's suite file. File.Copy does not overwrite, so the cache file must not exist
-        /// yet.
+        /// session's suite file. The copy replaces the cache file.
         /// </summary>
         public static bool ResetCurrentSession()
         {
             string appDataFile = VALBERIO.Sync.Const.APP_SUITE_CACHE_FILE_PATH;
             SetSessionType(SessionType.SyncOp);
             ToolKit.CreateDirAsNeeded(VALBERIO.Sync.Const.APP_STORAGE_DIR);
-            File.Copy(SuitePath(), appDataFile);
+            File.Copy(SuitePath(), appDataFile, true);
             // Clears attributes such as read-only carried over from the source, so later saves can
             // overwrite the cache.
             File.SetAttributes(appDataFile, (FileAttributes.Normal));
@@ -347,9 +346,8 @@ namespace VALBERIO.Suite
                     string ext = Path.GetExtension(path).ToLowerInvariant();
                     if (ext == ".dcf")
                     {
-                        // File.Copy does not overwrite. An existing cache file makes this throw,
-                        // and the open is reported as failed.
-                        File.Copy(path, VALBERIO.Sync.Const.APP_SUITE_CACHE_FILE_PATH);
+                        // The copy replaces the cache file.
+                        File.Copy(path, VALBERIO.Sync.Const.APP_SUITE_CACHE_FILE_PATH, true);
                     }
                     else if (ext == ".act")
                     {
@@ -866,7 +864,7 @@ namespace VALBERIO.Suite
                     return;
                 }
                 aiUpload.AppOrder = (byte)(apps.Count + 1);
-                List<AppInfo> conflicts = (from ss in apps where ss.DriverName == aiUpload.DriverName select ss).ToList();
+                List<AppInfo> conflicts = (from ss in apps where ss.Driver == aiUpload.Driver select ss).ToList();
                 // filename comes from a non-empty path and is never null here, so a driver
                 // conflict always ends in the warning and a return. Nothing in the target file is
                 // replaced.
@@ -1086,9 +1084,9 @@ namespace VALBERIO.Suite
         /// <summary>
         /// Writes ai into suite in place of the entry whose AppName equals destinationDcfFile,
         /// which holds an app name, not a path. A reserved name may only replace itself, in either
-        /// direction. When ai carries a different name, any app already using its DriverName blocks
-        /// the write. Only on success does writeAppIndicator receive ai's AppOrder. A null suite
-        /// returns false with no message.
+        /// direction. When ai carries a different name, any app already using its Driver blocks
+        /// the write, except the entry being replaced. Only on success does writeAppIndicator
+        /// receive ai's AppOrder. A null suite returns false with no message.
         /// </summary>
         public static bool StoreSuiteFilePublicly(DCSuiteXML suite, string destinationDcfFile, AppInfo ai, ref byte writeAppIndicator)
         {
@@ -1117,7 +1115,7 @@ namespace VALBERIO.Suite
                 ai.AppOrder = (byte)(apps.Count + 1);
                 if (ai.AppName != destinationDcfFile)
                 {
-                    List<AppInfo> conflicts = (from ai2 in apps where ai2.DriverName == ai.DriverName select ai2).ToList();
+                    List<AppInfo> conflicts = (from ai2 in apps where ai2.Driver == ai.Driver && ai2.AppName != destinationDcfFile select ai2).ToList();
                     if (conflicts.Count > 0)
                     {
                         VALBERIOMsgBox.Show("Application  [" + ai.FriendlyName + "] is already linked with the selected filename to " + conflicts[0].FriendlyName + ". This software cannot overwrite the program with the same DCF file.", "DC Suite Manager", MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using VALBERIO.Dashboard;
+using VALBERIO.Sync.Properties;
 
 namespace VALBERIO.Sync
 {
@@ -364,5 +365,24 @@ namespace VALBERIO.Sync
 		}
 
 		#endregion Component Designer generated code
+	}
+
+	/// <summary>
+	/// The Fetch tab of the main window: the fetch palette above the fetch view.
+	/// </summary>
+	internal sealed class MainFetchView : CntrlTabHandler
+	{
+		public const string Title = "Fetch";
+
+		public MainFetchView()
+			: base(Title, -1)
+		{
+			Name = Title;
+			Controls.Add(new CntrlFetchView(Program.RapiManager.GetSyncInfo()) { Dock = DockStyle.Fill });
+			CntrlPaletteSubTabView palette = new CntrlPaletteSubTabView(new CntrlFetchPalette());
+			Add(palette);
+			palette.Dock = DockStyle.Top;
+			palette.Height = 138;
+		}
 	}
 }

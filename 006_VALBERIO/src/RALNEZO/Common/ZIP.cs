@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using System.IO;
 using System.IO.Compression;
 using Microsoft.Win32;
@@ -420,7 +420,7 @@ namespace RALNEZO.Common
         public static bool Exists()
         {
             RegistryKey rKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\WinRAR.exe");
-            return !string.IsNullOrEmpty(rKey.GetValue("").ToString());
+            return rKey != null && !string.IsNullOrEmpty(Convert.ToString(rKey.GetValue("")));
         }
 
         /// <summary>
@@ -514,8 +514,8 @@ namespace RALNEZO.Common
         /// </summary>
         private static bool IsInsideFolder(string baseDir, string path)
         {
-            string root = Path.GetFullPath(string.IsNullOrEmpty(baseDir) ? "." : baseDir).TrimEnd('\\', '/') + "\\";
-            string full = Path.GetFullPath(path).TrimEnd('\\', '/') + "\\";
+            string root = Path.GetFullPath(string.IsNullOrEmpty(baseDir) ? "." : baseDir).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
+            string full = Path.GetFullPath(path).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
 

@@ -75,7 +75,7 @@ namespace RALNEZO.Common
         /// <param name="fileName">存储到的文件名</param>
         public void GetRALNEZODataToFile(string fileName)
         {
-            GetRALNEZODataEntry();
+            // The constructor has already moved the stream to the data entry.
             ReadToFile(fileName);
         }
 

@@ -2,7 +2,6 @@ using System.IO ;
 
 using ICSharpCode.SharpZipLib.Zip;
 using RALNEZO.Interface ;
-using Common;
 
 namespace RALNEZO.Common
 {

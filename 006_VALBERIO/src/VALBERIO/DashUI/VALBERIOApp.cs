@@ -65,7 +65,7 @@ namespace VALBERIO.DashUI
             this.titleLabel.Location = new Point(0, 0);
             this.titleLabel.Name = "titleLabel";
             this.titleLabel.Size = new Size(240, 20);
-            this.titleLabel.Tag = "Hdr";
+            this.titleLabel.Tag = "title";
             this.titleLabel.Text = "label1";
             this.titleLabel.TextAlign = ContentAlignment.TopCenter;
             // 
@@ -80,7 +80,7 @@ namespace VALBERIO.DashUI
             this.valberio3.Size = new Size(80, 46);
             this.valberio3.TabIndex = 33;
             this.valberio3.TabStop = false;
-            this.valberio3.Tag = "Btn";
+            this.valberio3.Tag = 3;
             // 
             // valberio2
             // 
@@ -93,7 +93,7 @@ namespace VALBERIO.DashUI
             this.valberio2.Size = new Size(80, 46);
             this.valberio2.TabIndex = 32;
             this.valberio2.TabStop = false;
-            this.valberio2.Tag = "Btn";
+            this.valberio2.Tag = 2;
             // 
             // valberio1
             // 
@@ -106,7 +106,7 @@ namespace VALBERIO.DashUI
             this.valberio1.Size = new Size(80, 46);
             this.valberio1.TabIndex = 31;
             this.valberio1.TabStop = false;
-            this.valberio1.Tag = "Btn";
+            this.valberio1.Tag = 1;
             // 
             // VALBERIOApp
             // 

@@ -9,6 +9,7 @@ namespace VALBERIO.Dashboard
     using System.Windows.Forms;
     using VALBERIO.Common;
     using VALBERIO.DashUI;
+    using VALBERIO.Dashboard.ext;
     public sealed partial class ControlLogic : IDisposable
     {
         /// <summary>
@@ -178,6 +179,8 @@ namespace VALBERIO.Dashboard
                 focusIndex = 0;
                 focusFields[0].Focus();
             }
+            // Buttons and arrow keys are taken 200 ms after the app has started.
+            Delay.End();
             return true;
         }
         public void SetFocusField()

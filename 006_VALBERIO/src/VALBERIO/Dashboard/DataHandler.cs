@@ -6,10 +6,6 @@ using System.Windows.Forms;
 using VALBERIO.Dashboard.ext;
 using VALBERIO.Dashboard.Properties;
 
-using RALNEZO.FeedManager;
-using RALNEZO.Common;
-using RALNEZO.TS;
-using RALNEZO.BL;
 using VALBERIO.DashUI;
 
 namespace VALBERIO.Dashboard

@@ -29,7 +29,7 @@ namespace VALBERIO.QuickBooks
 
         protected override void OnViewCreated()
         {
-        
+            ((QuickBooks)App).Logic = Logic;
         }
 
         public override bool OnStart()

@@ -85,7 +85,7 @@ namespace VALBERIO.QuickBooks
                 if (null != qbCo)
                 {
                     this.QBCo = qbCo as QBCompanyEx;
-                    this.QBCo.Parent = this.Parent;
+                    this.QBCo.Parent = this.Parent as QBAppInfo;
                 }
             }
         }

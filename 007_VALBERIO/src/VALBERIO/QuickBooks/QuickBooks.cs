@@ -1,8 +1,7 @@
 using System.Windows;
-using VALBERIO.Controls;
 using VALBERIO.Dashboard;
+using VALBERIO.DashUI;
 using VALBERIO.Dashboard.Network;
-using VALBERIO.Prefs;
 using VALBERIO.Sync.QuickBooks;
 using h = RENNOREL.Help.Help;
 using A = RENNOREL.Help.Const;
@@ -17,11 +16,16 @@ namespace VALBERIO.QuickBooks
 		{
 		}
 
-		public override bool Start()
+		/// <summary>
+		/// The logic of the app this view shows (QBControl sets it).
+		/// </summary>
+		public ControlLogic Logic { get; set; }
+
+		public bool Start()
 		{
 			// Both flags are passed as true; their meaning is defined by Logic.Start, which is not
 			// part of this class.
-			return Logic.Start(true, true);
+			return Logic.Start(this, true, true);
 		}
 
 		/// <summary>

@@ -11,6 +11,7 @@ using VALBERIO.Dashboard;
 using VALBERIO.Model;
 using VALBERIO.Sync.QuickBooks;
 using VALBERIO.DesktopConnectSuite.Properties;
+using Network = VALBERIO.Dashboard.Network;
 
 namespace VALBERIO.Sync.DCRapiOps
 {
@@ -61,7 +62,7 @@ namespace VALBERIO.Sync.DCRapiOps
 
             try
             {
-                string fetchDir = Const.FETCH_STORAGE_DIR;
+                string fetchDir = Workspace.FetchDir();
 
                 String selectedTable = null;
                 if (objs[0] != null)

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Forms;
-using VALBERIO.Controls;
 using VALBERIO.Dashboard;
 using VALBERIO.Xml;
 using h = RENNOREL.Help.Help;

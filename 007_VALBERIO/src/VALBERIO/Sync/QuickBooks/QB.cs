@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.Common;
 using System.IO;
 using System.Windows.Forms;
-using VALBERIO.Controls;
 using VALBERIO.Database2;
 using VALBERIO.Dashboard;
 using VALBERIO.Dashboard.Network;

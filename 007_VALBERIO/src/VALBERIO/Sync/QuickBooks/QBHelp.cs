@@ -4,6 +4,7 @@ using System.IO;
 using System.Xml.Linq;
 using VALBERIO.Dashboard;
 using VALBERIO.QuickBooks;
+using VALBERIO.Xml.Serialize;
 using h = RENNOREL.Help.Help;
 
 namespace VALBERIO.Sync.QuickBooks
@@ -24,6 +25,14 @@ namespace VALBERIO.Sync.QuickBooks
                     dbNames.Add(str);
             }
             return dbNames;
+        }
+
+        /// <summary>
+        /// The suite manager's form of the call: the suite as the document it is saved as.
+        /// </summary>
+        public static void DeleteUnusedDbsFromSuite(string sourceDir, AppInfoFull appInfo, DCSuiteXML suite)
+        {
+            DeleteUnusedDbsFromSuite(sourceDir, appInfo, XDocument.Load(new MemoryStream(SerializeHelp.Serialize(suite))));
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using VALBERIO.Controls;
 using VALBERIO.Dashboard;
 using VALBERIO.Xml;
 using h = RENNOREL.Help.Help;

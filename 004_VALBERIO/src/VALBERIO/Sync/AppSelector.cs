@@ -1,0 +1,48 @@
+using System.Drawing;
+using System.Windows.Forms;
+using VALBERIO.Dashboard;
+using VALBERIO.Suite;
+
+namespace VALBERIO.Sync
+{
+    /// <summary>
+    /// The loader: the buttons that add a new app to the suite.
+    /// </summary>
+    internal static class AppSelector
+    {
+        /// <summary>
+        /// Opens the loader in the main window.
+        /// </summary>
+        public static void CreateApp()
+        {
+            MainForm form = DC.GetMainForm() as MainForm;
+            if (form != null)
+            {
+                form.ShowLoader(true);
+            }
+        }
+
+        /// <summary>
+        /// A blank app with one visible field; ReloadApp makes its name unique.
+        /// </summary>
+        public static AppInfo BlankApp()
+        {
+            AppInfo ai = new AppInfo { FriendlyName = "New App", RGBMain = AppInfo.DefaultRGBMain, RGBSelect = AppInfo.DefaultRGBSelect };
+            FieldInfo fi = new FieldInfo(ai) { DisplayName = "Field 1", CaptureName = "Field1", CntrlType = ControlType.LargeTextBox, DisplayOrder = 1 };
+            ai.AddField(fi);
+            return ai;
+        }
+
+        /// <summary>
+        /// Adds the apps of another suite file (a VALBERIO_App.xml or .dcf) to this suite.
+        /// </summary>
+        public static void LoadFile(string path)
+        {
+            DCSuiteXML suite = DCSuiteXML.LoadFromFile(path);
+            foreach (AppInfo ai in suite.Apps)
+            {
+                Manager.ReloadApp(ai);
+            }
+        }
+    }
+}

@@ -1,0 +1,259 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Ionic.Zip;
+using VALBERIO.Dashboard;
+using VALBERIO.Sync;
+using Xunit;
+
+namespace DCSync.Tests
+{
+    /// <summary>
+    /// Lives in the program's domain: works the Fetch tab's palette (CntrlFetchPalette) as a user
+    /// would, on the UI thread, and answers the boxes and dialogs it opens with the queued button
+    /// texts (none queued: the box is closed). Each box is logged as "caption|text|answer".
+    /// </summary>
+    public class FetchSide : MarshalByRefObject
+    {
+        public override object InitializeLifetimeService() { return null; }
+
+        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+        static Assembly Exe { get { return typeof(Const).Assembly; } }
+        static Form Main { get { return Application.OpenForms[0]; } }
+        static object Rapi { get { return Exe.GetType("VALBERIO.Sync.Program").GetField("RapiManager", Any).GetValue(null); } }
+        readonly Queue<string> _answers = new Queue<string>();
+        public readonly List<string> Boxes = new List<string>();
+
+        static IEnumerable<Control> All(Control c)
+        {
+            foreach (Control x in c.Controls)
+            {
+                yield return x;
+                foreach (Control y in All(x))
+                    yield return y;
+            }
+        }
+
+        static Control Palette { get { return All(Main).First(c => c.GetType().Name == "CntrlFetchPalette"); } }
+
+        static T Part<T>(Control palette, string field) { return (T)palette.GetType().GetField(field, Any).GetValue(palette); }
+
+        T Ui<T>(Func<T> f, params string[] answers)
+        {
+            foreach (string a in answers)
+                _answers.Enqueue(a);
+            bool done = false;
+            Thread presser = new Thread(() =>
+            {
+                while (!done)
+                {
+                    Thread.Sleep(200);
+                    try { Main.BeginInvoke((Action)PressOpenBoxes); } catch { }
+                }
+            });
+            presser.IsBackground = true;
+            presser.Start();
+            try { return (T)Main.Invoke(f); }
+            finally { done = true; }
+        }
+
+        void PressOpenBoxes()
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != Main && f.Visible).ToList())
+            {
+                System.Reflection.FieldInfo textField = f.GetType().GetField("msgbox_text", Any);
+                string text = textField != null ? (string)textField.GetValue(f)
+                    : string.Join(" ", All(f).OfType<Label>().Select(l => l.Text));
+                string answer = _answers.Count > 0 ? _answers.Dequeue() : null;
+                Boxes.Add(f.Text + "|" + text + "|" + (answer ?? "!"));
+                if (answer == null)
+                    f.Close();
+                else
+                    All(f).OfType<Button>().First(b => b.Text.Replace("&", "") == answer).PerformClick();
+            }
+        }
+
+        public string[] TakeBoxes()
+        {
+            string[] b = Boxes.ToArray();
+            Boxes.Clear();
+            return b;
+        }
+
+        public void Type(string location) { Ui(() => Part<TextBox>(Palette, "txtLocation").Text = location); }
+
+        public void Check(string box, bool value, params string[] answers)
+        {
+            Ui(() => Part<CheckBox>(Palette, box).Checked = value, answers);
+        }
+
+        /// <summary>Clicks a palette button and waits for the device operation it started.</summary>
+        public void Click(string button, params string[] answers)
+        {
+            Ui(() =>
+            {
+                ((MainForm)Main).ShowTab("Fetch");
+                Part<Button>(Palette, button).PerformClick();
+                return 0;
+            }, answers);
+            System.Reflection.FieldInfo busy = Rapi.GetType().GetField("RetrievingData", Any);
+            for (int i = 0; i < 300 && (bool)busy.GetValue(Rapi); i++)
+                Thread.Sleep(100);
+            Main.Invoke((MethodInvoker)delegate { });
+            Main.Invoke((MethodInvoker)delegate { });
+        }
+
+        /// <summary>What a new palette (the next start) shows: location, backup, result, zip.</summary>
+        public string[] NextStart()
+        {
+            return Ui(() =>
+            {
+                using (Control p = (Control)Activator.CreateInstance(Exe.GetType("VALBERIO.Sync.CntrlFetchPalette"), true))
+                    return new[] { Part<TextBox>(p, "txtLocation").Text, Part<CheckBox>(p, "chkBackup").Checked.ToString(),
+                        Part<CheckBox>(p, "chkFetch").Checked.ToString(), Part<CheckBox>(p, "chkZip").Checked.ToString() };
+            });
+        }
+
+        public string Setting(string name) { return DC.Settings.GetText(name); }
+
+        public string FetchDir() { return Const.FETCH_STORAGE_DIR; }
+
+        public void Setting(string name, string value) { DC.Settings.Option(name, value); }
+
+        public bool Connected()
+        {
+            for (int i = 0; i < 100; i++, Thread.Sleep(100))
+                if ((bool)Rapi.GetType().GetMethod("GetRetrievingData").Invoke(Rapi, null))
+                    return true;
+            return false;
+        }
+
+        /// <summary>Lists the device's data files with their apps, as a sync does; the device suite's app becomes the active app.</summary>
+        public void Bind(string binDir, string dbDir)
+        {
+            object syncInfo = Rapi.GetType().GetMethod("GetSyncInfo").Invoke(Rapi, null);
+            object state = Activator.CreateInstance(Exe.GetType("VALBERIO.Sync.RapiState"), true);
+            object ops = Activator.CreateInstance(Exe.GetType("VALBERIO.Sync.DCRapiOps.RapiOps"), Any, null, new[] { state }, null);
+            DCSuiteXML suite = DCSuiteXML.LoadFromPath(binDir);
+            ops.GetType().GetMethod("BindDataFilesWithApps", Any).Invoke(ops, new object[] { syncInfo, suite, DataFileXML.LoadFromPath(dbDir) });
+            Exe.GetType("VALBERIO.Suite.Manager").GetField("appInfo").SetValue(null, suite.Apps[0]);
+        }
+
+        public string SelectedTab() { return Ui(() => All(Main).OfType<TabControl>().First().SelectedTab.Name); }
+
+        public string[] ViewLines()
+        {
+            return Ui(() => All(All(Main).First(c => c.GetType().Name == "CntrlFetchView")).OfType<ListBox>().First()
+                .Items.Cast<object>().Select(o => o.ToString()).ToArray());
+        }
+    }
+
+    public class FetchTests : IDisposable
+    {
+        static readonly string[] Kept = { "FetchLocation", "FetchBackup", "FetchResult", "FetchZip" };
+        readonly string _root = Path.Combine(Path.GetTempPath(), "dcfetch_" + Guid.NewGuid().ToString("N"));
+        readonly string _bin, _db, _loc;
+        readonly string[] _kept;
+        readonly ProgramHost _host;
+        readonly FetchSide _side;
+
+        public FetchTests()
+        {
+            _bin = Path.Combine(_root, "device", "Program Files", "DCSuite", "Bin");
+            _db = Path.Combine(_root, "device", "Program Files", "DCSuite", "Database");
+            _loc = Path.Combine(_root, "fetched");
+            Directory.CreateDirectory(_bin);
+            Directory.CreateDirectory(_db);
+            Directory.CreateDirectory(_loc);
+            File.WriteAllText(Path.Combine(_bin, "VALBERIO_App.xml"),
+                "<DCSuite><AppInfo><App><AppName>Inv</AppName><DataFileName>Counts.csv</DataFileName><FileType>0</FileType>"
+                + "<Fields><Field><CaptureName>Qty</CaptureName><CaptureOrder>2</CaptureOrder></Field>"
+                + "<Field><CaptureName>Item</CaptureName><CaptureOrder>1</CaptureOrder></Field></Fields></App></AppInfo></DCSuite>");
+            using (var c = new SQLiteConnection("Data Source=" + Path.Combine(_db, "Count.Inv.db")))
+            {
+                c.Open();
+                new SQLiteCommand("CREATE TABLE Inv (id integer PRIMARY KEY, Item TEXT, Qty TEXT); INSERT INTO Inv (Item, Qty) VALUES ('A', '1'), ('B', '2')", c).ExecuteNonQuery();
+            }
+            File.WriteAllText(Path.Combine(_root, "device", "registry.txt"), "Software\\VALBERIO\\DCSuite\\Version=4.1.2\n");
+            Environment.SetEnvironmentVariable("DCSYNC_DEVICE", Path.Combine(_root, "device"));
+            _host = new ProgramHost();
+            _side = _host.Probe.New<FetchSide>();
+            _kept = Kept.Select(_side.Setting).ToArray();
+        }
+
+        public void Dispose()
+        {
+            for (int i = 0; i < Kept.Length; i++)
+                _side.Setting(Kept[i], _kept[i]);
+            _host.Dispose();
+            Environment.SetEnvironmentVariable("DCSYNC_DEVICE", null);
+            Directory.Delete(_root, true);
+        }
+
+        [Fact]
+        public void BrowseAndTheCheckBoxesAreKeptForTheNextStart()
+        {
+            _side.Type(_loc);
+            _side.Click("btnBrowse");
+            _side.Check("chkFetch", true);
+            _side.Check("chkZip", true);
+            _side.Check("chkBackup", true, "No");
+
+            Assert.Equal(_loc, _side.Setting("FetchLocation"));
+            Assert.Single(_side.TakeBoxes(), b => b.StartsWith("Backup|"));
+            Assert.Equal(new[] { _loc, "False", "True", "True" }, _side.NextStart());
+        }
+
+        [Fact]
+        public void FetchWritesTheDeviceDataIntoTheLocationWithBackupZipAndResult()
+        {
+            string old = Path.Combine(_loc, "old.txt");
+            File.WriteAllText(old, "mine");
+            File.SetLastWriteTime(old, DateTime.Now.AddDays(-1));
+            Assert.True(_side.Connected());
+            _side.Bind(_bin, _db);
+            _side.Type(_loc);
+            _side.Check("chkBackup", true, "Yes");
+            _side.Check("chkZip", true);
+            _side.Check("chkFetch", true);
+
+            _side.Click("btnFetchEx");
+
+            Assert.Equal("mine", File.ReadAllText(Directory.GetFiles(Path.Combine(_loc, "Backup"), "old.txt", SearchOption.AllDirectories).Single()));
+            Assert.Equal(new[] { "Counts.zip", "old.txt" }, Directory.GetFiles(_loc).Select(Path.GetFileName).OrderBy(f => f));
+            using (ZipFile zip = ZipFile.Read(Path.Combine(_loc, "Counts.zip")))
+            using (var text = new StreamReader(zip["Counts.csv"].OpenReader()))
+                Assert.Equal(new[] { "Item,Qty", "A,1", "B,2" }, text.ReadToEnd().Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+            Assert.Equal("Fetch", _side.SelectedTab());
+            Assert.Contains(_side.ViewLines(), l => l.StartsWith("Counts.csv - ") && l.Contains("2 rows"));
+        }
+
+        [Fact]
+        public void FetchWithoutLocationAsksForOne()
+        {
+            _side.Bind(_bin, _db);
+            _side.Type("");
+
+            _side.Click("btnFetchEx");
+
+            Assert.Contains("Select the folder to fetch the device's data into.", _side.TakeBoxes().Single());
+            Assert.False(File.Exists(Path.Combine(_side.FetchDir(), "Counts.csv")));
+        }
+
+        [Fact]
+        public void TemplateShowsTheActiveAppsDataFileHeader()
+        {
+            _side.Click("btnTemplate");
+            Assert.StartsWith("Sync Suite|Load a valid application", _side.TakeBoxes().Single());
+
+            _side.Bind(_bin, _db);
+            _side.Click("btnTemplate");
+            Assert.EndsWith(" - Template|Item,Qty|!", _side.TakeBoxes().Single());
+        }
+    }
+}
