@@ -120,6 +120,35 @@ namespace DCSync.Tests
                     jobs.Merge(a, _dir));
             }
         }
+
+        [Fact]
+        public void TheLauncherRunsAQuickBooksAppOnTheScreenWithItsFieldsAndKeys()
+        {
+            using (Form form = new Form { ClientSize = new System.Drawing.Size(240, 305) })
+            {
+                form.Show();
+                var app = new QBAppInfo { FriendlyName = "Stock count", AppName_Str = "qb", QBType = QBAppType.InvAdj };
+                app.AddField(new VALBERIO.Dashboard.FieldInfo { CaptureName = "c1", DisplayName = "Item", CntrlType = VALBERIO.Dashboard.ControlType.SmallTextBox,
+                    AllowedInput = VALBERIO.Dashboard.AllowedInputType.Any, CharCase = VALBERIO.Dashboard.CharCaseType.Upper, MaxLength = 20, DisplayOrder = 1, CaptureOrder = 1 });
+                var launcher = new VALBERIO.DashUI.DashboardLauncher(form);
+                launcher.Show(new List<VALBERIO.Dashboard.AppInfo> { app }, new VALBERIO.Dashboard.SuiteInfo { AppsPerPage = "9" }, null);
+                Assert.True(launcher.StartApp(0));
+
+                var qb = Assert.IsType<QBControl>(launcher.Running);
+                var view = Assert.IsType<VALBERIO.QuickBooks.QuickBooks>(qb.App);
+                Assert.Same(view, form.Controls[0]);
+                Assert.Equal("Stock count", view.TitleLabel.Text);
+                Assert.Equal(new[] { "&Clear", "&View" }, new[] { view.VALBERIOButton2.Text, view.VALBERIOButton3.Text });
+                Assert.Equal("Item", qb.Logic.LastFocusedFieldInfo.DisplayName);
+                var box = view.Controls.OfType<Control>().SelectMany(c => c.Controls.OfType<VALBERIO.DashUI.TextBoxPlus>()).Single();
+                typeof(Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(box, new object[] { new KeyPressEventArgs('a') });
+                Assert.Equal("A", box.Text);
+
+                launcher.Leave();
+                Assert.True(view.IsDisposed);
+            }
+        }
     }
 
     /// <summary>Runs QuickBooks jobs in the program's domain; closes the message boxes they show and keeps their texts.</summary>
