@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SQLite;
+using System.Data.Common;
 using VALBERIO.Database2;
 
 namespace VALBERIO.Sync
@@ -12,20 +12,19 @@ namespace VALBERIO.Sync
     /// </summary>
     internal sealed class SyncTable : IDisposable
     {
-        private readonly SQLiteConnection conn;
-        private readonly string dbPath;
+        private readonly SQLiteHandler db;
 
         private SyncTable(string path)
         {
-            dbPath = path;
-            conn = new SQLiteConnection("Data Source=" + path);
-            conn.Open();
+            db = new SQLiteHandler(path);
+            db.CreateDB(false);
+            db.Open();
         }
 
         /// <summary>The table open on path: the one given when it is, else a new one in its place.</summary>
         public static SyncTable Open(ref SyncTable table, string path)
         {
-            if (table != null && table.dbPath == path)
+            if (table != null && table.db.DataSource == path)
                 return table;
             if (table != null)
                 table.Dispose();
@@ -36,51 +35,34 @@ namespace VALBERIO.Sync
         /// <summary>The rows of a table, or null when the file has no such table.</summary>
         public DataTable Read(string tableName)
         {
-            using (SQLiteCommand cmd = new SQLiteCommand("SELECT name FROM sqlite_master WHERE type = 'table' AND name = @name", conn))
-            {
-                cmd.Parameters.AddWithValue("@name", tableName);
-                if (cmd.ExecuteScalar() == null)
-                    return null;
-            }
+            if (!db.TableExists(tableName))
+                return null;
             DataTable dt = new DataTable(tableName);
-            using (SQLiteDataAdapter da = new SQLiteDataAdapter("SELECT * FROM " + DbSafe.GetSafeIdentifier(tableName), conn))
-                da.Fill(dt);
+            using (DbDataReader reader = db.ExecuteReader(SQLiteConstants.SELECT + DbSafe.GetSafeIdentifier(tableName)))
+                dt.Load(reader);
             return dt;
         }
 
         /// <summary>Replaces a table's rows: the table is made anew with the given text columns.</summary>
         public void Replace(string tableName, string[] columns, List<string[]> rows)
         {
-            string table = DbSafe.GetSafeIdentifier(tableName);
-            List<string> names = new List<string>();
-            foreach (string c in columns)
-                names.Add(DbSafe.GetSafeIdentifier(c));
-            using (SQLiteTransaction tr = conn.BeginTransaction())
+            db.BeginTrans();
+            if (db.TableExists(tableName))
+                db.DeleteTable(tableName);
+            db.CreateTable(tableName, columns);
+            db.SetInsertCommand(tableName, columns);
+            foreach (string[] row in rows)
             {
-                using (SQLiteCommand cmd = new SQLiteCommand("DROP TABLE IF EXISTS " + table, conn, tr))
-                    cmd.ExecuteNonQuery();
-                using (SQLiteCommand cmd = new SQLiteCommand("CREATE TABLE " + table + " (" + String.Join(" TEXT, ", names) + " TEXT)", conn, tr))
-                    cmd.ExecuteNonQuery();
-                List<string> ps = new List<string>();
-                for (int i = 0; i < columns.Length; i++)
-                    ps.Add("@p" + i);
-                using (SQLiteCommand cmd = new SQLiteCommand("INSERT INTO " + table + " (" + String.Join(", ", names) + ") VALUES (" + String.Join(", ", ps) + ")", conn, tr))
-                {
-                    foreach (string[] row in rows)
-                    {
-                        cmd.Parameters.Clear();
-                        for (int i = 0; i < columns.Length; i++)
-                            cmd.Parameters.AddWithValue(ps[i], i < row.Length ? row[i] : null);
-                        cmd.ExecuteNonQuery();
-                    }
-                }
-                tr.Commit();
+                string[] values = new string[columns.Length];
+                Array.Copy(row, values, Math.Min(row.Length, values.Length));
+                db.Insert(values);
             }
+            db.CommmitAndDisposeTrans();
         }
 
         public void Dispose()
         {
-            conn.Dispose();
+            db.Dispose();
         }
     }
 }
