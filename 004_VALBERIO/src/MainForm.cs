@@ -72,7 +72,7 @@ namespace VALBERIO.Sync
             AddButton(toolbar, TwoStateBtn.SuiteToDevice, delegate { Program.RapiManager.InstallApp(); });
             AddButton(toolbar, TwoStateBtn.SyncRefresh, delegate { Program.RapiManager.CheckDevCon(false); });
             AddButton(toolbar, TwoStateBtn.SyncClear, delegate { Program.RapiManager.CheckDevCon(new List<object> { null, false, true, true }); });
-            AddButton(toolbar, TwoStateBtn.SyncFetch, delegate { Program.RapiManager.CheckDevCon(new List<object> { null, false, false, true }); });
+            AddButton(toolbar, TwoStateBtn.SyncFetch, delegate { DataHelper.FetchWorker(false); });
             AddButton(toolbar, TwoStateBtn.Check, delegate { Program.RapiManager.InstallNewVersion(); });
             Controls.Add(toolbar);
         }
@@ -110,7 +110,7 @@ namespace VALBERIO.Sync
         /// <summary>
         /// The app operations need an active app; without one, Manager says so.
         /// </summary>
-        static bool ActiveApp()
+        internal static bool ActiveApp()
         {
             if (Manager.appInfo == null)
             {

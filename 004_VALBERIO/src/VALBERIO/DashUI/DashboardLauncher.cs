@@ -52,18 +52,19 @@ namespace VALBERIO.DashUI
             {
                 AppInfo ai = apps[i];
                 CntrlAppButton tile;
+                bool startable = true;
                 if (ai.isDCUplink())
                 {
                     // This copy has no licence: the uplink tile stays grey and starts nothing.
                     AppButtonDCUplink uplink = new AppButtonDCUplink();
-                    uplink.Licensed = DC.IsSyncAllowed();
+                    uplink.Licensed = startable = DC.IsSyncAllowed();
                     tile = uplink;
                 }
                 else
                     tile = new CntrlAppButton();
                 tile.Init(ai.FriendlyName, ai.RGBSecond, ai.RGBMain, ai.AppName, i);
                 tile.AppInfo = ai;
-                if (!(tile is AppButtonDCUplink) || ((AppButtonDCUplink)tile).Licensed)
+                if (startable)
                     tile.AppClicked += index => StartApp(index);
                 tiles.Add(tile);
             }

@@ -70,12 +70,9 @@ namespace VALBERIO.Sync
         /// </summary>
         public static void ShowTemplate()
         {
-            AppInfo app = Manager.appInfo;
-            if (app == null)
-            {
-                Manager.SetActiveApp(null);
+            if (!MainForm.ActiveApp())
                 return;
-            }
+            AppInfo app = Manager.appInfo;
             string separator = app.FileType == DataFileType.TSV ? "\t" : ",";
             VALBERIOMsgBox.Show(string.Join(separator, (app.GetSortedCaptureFields() ?? new FieldInfo[0]).Select(f => f.CaptureName)),
                 app.FriendlyName + " - " + Msg.TemplateCaption);
