@@ -26,17 +26,11 @@ namespace DCSync.Tests
         static Assembly Exe { get { return typeof(Const).Assembly; } }
         static Form Main { get { return Application.OpenForms[0]; } }
         static object Rapi { get { return Exe.GetType("VALBERIO.Sync.Program").GetField("RapiManager", Any).GetValue(null); } }
-        readonly Queue<string> _answers = new Queue<string>();
-        public readonly List<string> Boxes = new List<string>();
+        readonly BoxPresser _boxes = new BoxPresser();
 
         static IEnumerable<Control> All(Control c)
         {
-            foreach (Control x in c.Controls)
-            {
-                yield return x;
-                foreach (Control y in All(x))
-                    yield return y;
-            }
+            return BoxPresser.Descendants(c);
         }
 
         static Control Palette { get { return All(Main).First(c => c.GetType().Name == "CntrlFetchPalette"); } }
@@ -45,44 +39,13 @@ namespace DCSync.Tests
 
         T Ui<T>(Func<T> f, params string[] answers)
         {
-            foreach (string a in answers)
-                _answers.Enqueue(a);
-            bool done = false;
-            Thread presser = new Thread(() =>
-            {
-                while (!done)
-                {
-                    Thread.Sleep(200);
-                    try { Main.BeginInvoke((Action)PressOpenBoxes); } catch { }
-                }
-            });
-            presser.IsBackground = true;
-            presser.Start();
-            try { return (T)Main.Invoke(f); }
-            finally { done = true; }
-        }
-
-        void PressOpenBoxes()
-        {
-            foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != Main && f.Visible).ToList())
-            {
-                System.Reflection.FieldInfo textField = f.GetType().GetField("msgbox_text", Any);
-                string text = textField != null ? (string)textField.GetValue(f)
-                    : string.Join(" ", All(f).OfType<Label>().Select(l => l.Text));
-                string answer = _answers.Count > 0 ? _answers.Dequeue() : null;
-                Boxes.Add(f.Text + "|" + text + "|" + (answer ?? "!"));
-                if (answer == null)
-                    f.Close();
-                else
-                    All(f).OfType<Button>().First(b => b.Text.Replace("&", "") == answer).PerformClick();
-            }
+            _boxes.Answer(answers);
+            return (T)Main.Invoke(f);
         }
 
         public string[] TakeBoxes()
         {
-            string[] b = Boxes.ToArray();
-            Boxes.Clear();
-            return b;
+            return _boxes.Take();
         }
 
         public void Type(string location) { Ui(() => Part<TextBox>(Palette, "txtLocation").Text = location); }

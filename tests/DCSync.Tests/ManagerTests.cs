@@ -246,36 +246,18 @@ namespace DCSync.Tests
         public override object InitializeLifetimeService() { return null; }
 
         static readonly Type Manager = typeof(Const).Assembly.GetType("VALBERIO.Suite.Manager");
-        readonly Queue<string> _answers = new Queue<string>();
-        public readonly List<string> Boxes = new List<string>();
+        readonly BoxPresser _boxes = new BoxPresser();
 
         static Form Main { get { return Application.OpenForms[0]; } }
 
         public void Answer(params string[] answers)
         {
-            Ui(() => { foreach (string a in answers) _answers.Enqueue(a); return true; });
+            _boxes.Answer(answers);
         }
 
         public string[] TakeBoxes()
         {
-            return Ui(() => { string[] b = Boxes.ToArray(); Boxes.Clear(); return b; });
-        }
-
-        readonly HashSet<Form> _seen = new HashSet<Form>();
-        readonly HashSet<Form> _answered = new HashSet<Form>();
-
-        public ManagerJobs()
-        {
-            Thread presser = new Thread(() =>
-            {
-                while (true)
-                {
-                    Thread.Sleep(200);
-                    try { Main.BeginInvoke((Action)PressOpenBoxes); } catch { }
-                }
-            });
-            presser.IsBackground = true;
-            presser.Start();
+            return _boxes.Take();
         }
 
         static T Ui<T>(Func<T> f)
@@ -283,41 +265,9 @@ namespace DCSync.Tests
             return (T)Main.Invoke(f);
         }
 
-        /// <summary>Answers each box once, on the tick after it was first seen open.</summary>
-        void PressOpenBoxes()
-        {
-            foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != Main && f.Visible && !_answered.Contains(f)).ToList())
-            {
-                if (_seen.Add(f))
-                    continue;
-                _answered.Add(f);
-                List<Control> all = Descendants(f).ToList();
-                System.Reflection.FieldInfo textField = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                string text = textField != null ? (string)textField.GetValue(f) : "";
-                string answer = _answers.Count > 0 ? _answers.Dequeue() : null;
-                Boxes.Add(f.Text + "|" + text + "|" + (answer ?? "!"));
-                // A file dialog's file name box is its last plain ComboBox.
-                ComboBox name = all.OfType<ComboBox>().LastOrDefault(c => c.GetType() == typeof(ComboBox));
-                if (answer == null)
-                    f.Close();
-                else if (!(f.GetType().Name.Contains("MessageBox")) && name != null)
-                {
-                    name.Text = answer;
-                    all.OfType<Button>().First(b => b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save").PerformClick();
-                }
-                else
-                    all.OfType<Button>().First(b => b.Text.Replace("&", "") == answer).PerformClick();
-            }
-        }
-
         static IEnumerable<Control> Descendants(Control c)
         {
-            foreach (Control x in c.Controls)
-            {
-                yield return x;
-                foreach (Control y in Descendants(x))
-                    yield return y;
-            }
+            return BoxPresser.Descendants(c);
         }
 
         /// <summary>Calls the Manager method of that name whose parameter count matches.</summary>

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -74,6 +76,95 @@ namespace DCSync.Tests
         {
             if (MainForm != null && !MainForm.IsDisposed)
                 MainForm.BeginInvoke((Action)(() => MainForm.Close()));
+        }
+    }
+
+    /// <summary>
+    /// Lives in the program's domain and answers its message boxes and file dialogs (under Mono,
+    /// Forms of Application.OpenForms) once each, on the tick after it first saw them open: with
+    /// the next queued answer (a button's text; for a file dialog the file name), or by closing the
+    /// box when none is queued. Each box is logged as "caption|text|answer" ("!" when closed).
+    /// </summary>
+    public sealed class BoxPresser
+    {
+        readonly Queue<string> _answers = new Queue<string>();
+        readonly List<string> _boxes = new List<string>();
+        readonly HashSet<Form> _seen = new HashSet<Form>();
+        readonly HashSet<Form> _answered = new HashSet<Form>();
+
+        static Form Main { get { return Application.OpenForms[0]; } }
+
+        public BoxPresser()
+        {
+            Thread presser = new Thread(() =>
+            {
+                while (true)
+                {
+                    Thread.Sleep(200);
+                    try { Main.BeginInvoke((Action)Press); } catch { }
+                }
+            });
+            presser.IsBackground = true;
+            presser.Start();
+        }
+
+        /// <summary>Queues the answers for the next boxes.</summary>
+        public void Answer(params string[] answers)
+        {
+            lock (_answers)
+                foreach (string a in answers)
+                    _answers.Enqueue(a);
+        }
+
+        /// <summary>The boxes answered since the last call.</summary>
+        public string[] Take()
+        {
+            lock (_boxes)
+            {
+                string[] b = _boxes.ToArray();
+                _boxes.Clear();
+                return b;
+            }
+        }
+
+        void Press()
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != Main && f.Visible && !_answered.Contains(f)).ToList())
+            {
+                if (_seen.Add(f))
+                    continue;
+                _answered.Add(f);
+                List<Control> all = Descendants(f).ToList();
+                System.Reflection.FieldInfo textField = f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                string text = textField != null ? (string)textField.GetValue(f) : string.Join(" ", all.OfType<Label>().Select(l => l.Text));
+                string answer;
+                lock (_answers)
+                    answer = _answers.Count > 0 ? _answers.Dequeue() : null;
+                lock (_boxes)
+                    _boxes.Add(f.Text + "|" + text + "|" + (answer ?? "!"));
+                // A file dialog's file name box is its last plain ComboBox.
+                ComboBox name = all.OfType<ComboBox>().LastOrDefault(c => c.GetType() == typeof(ComboBox));
+                if (answer == null)
+                    f.Close();
+                else if (!(f.GetType().Name.Contains("MessageBox")) && name != null)
+                {
+                    name.Text = answer;
+                    all.OfType<Button>().First(b => b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save").PerformClick();
+                }
+                else
+                    all.OfType<Button>().First(b => b.Text.Replace("&", "") == answer).PerformClick();
+            }
+        }
+
+        /// <summary>Every control inside c, depth first.</summary>
+        public static IEnumerable<Control> Descendants(Control c)
+        {
+            foreach (Control x in c.Controls)
+            {
+                yield return x;
+                foreach (Control y in Descendants(x))
+                    yield return y;
+            }
         }
     }
 }

@@ -155,75 +155,48 @@ namespace DCSync.Tests
     public class QBJobs : MarshalByRefObject
     {
         public override object InitializeLifetimeService() { return null; }
-        public readonly List<string> Boxes = new List<string>();
-
-        T WithBoxes<T>(Func<T> job)
-        {
-            Form main = Application.OpenForms[0];
-            bool done = false;
-            Thread presser = new Thread(() =>
-            {
-                while (!done)
-                {
-                    Thread.Sleep(100);
-                    main.BeginInvoke((Action)(() =>
-                    {
-                        foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != main).ToList())
-                        { Boxes.Add(f.Text + "|" + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text))); f.Close(); }
-                    }));
-                }
-            });
-            presser.IsBackground = true;
-            presser.Start();
-            try { return job(); }
-            finally { done = true; }
-        }
+        // Closes the boxes the jobs show, while this object lives.
+        readonly BoxPresser _boxes = new BoxPresser();
 
         /// <summary>Attaches PO apps to company files a, a and b: their IDs and the first one's flags.</summary>
         public string Import(string a, string b)
         {
-            return WithBoxes(() =>
+            QBAppInfo[] apps = Enumerable.Range(0, 3).Select(i => new QBAppInfo { QBType = QBAppType.PO }).ToArray();
+            using (QB qb = new QB())
             {
-                QBAppInfo[] apps = Enumerable.Range(0, 3).Select(i => new QBAppInfo { QBType = QBAppType.PO }).ToArray();
-                using (QB qb = new QB())
-                {
-                    qb.ImportNew(apps[0], a);
-                    qb.ImportNew(apps[1], a);
-                    qb.ImportNew(apps[2], b);
-                    Assert.Throws<QBResponseException>(() => qb.ImportNew(apps[0], ""));
-                }
-                return string.Join(" ", apps.Select(x => x.QBCo.ID)) + " " + apps[0].QBCo.Flags;
-            });
+                qb.ImportNew(apps[0], a);
+                qb.ImportNew(apps[1], a);
+                qb.ImportNew(apps[2], b);
+                Assert.Throws<QBResponseException>(() => qb.ImportNew(apps[0], ""));
+            }
+            return string.Join(" ", apps.Select(x => x.QBCo.ID)) + " " + apps[0].QBCo.Flags;
         }
 
         /// <summary>Merges a device file with a row, one without rows and a missing one into company co for an
         /// inventory-adjust app (co has no items: with items, QBMasterDb.Init stops on the hidden key column h.k(4432)).</summary>
         public string Merge(string co, string dir)
         {
-            return WithBoxes(() =>
-            {
-                QBAppInfo app = new QBAppInfo { QBType = QBAppType.InvAdj };
-                app.QBCo = new QBCompanyEx(app) { CompanyFile = co, ID = 7 };
-                foreach (string rows in new[] { "INSERT INTO Shrink VALUES ('Bolt','-2');", "" })
-                    using (var c = new SQLiteConnection("Data Source=" + Path.Combine(dir, (rows == "" ? "Empty" : "Scan") + ".Shrink.db")))
-                    {
-                        c.Open();
-                        using (var cmd = c.CreateCommand()) { cmd.CommandText = "CREATE TABLE Shrink (ItemRef TEXT, QtyDifference TEXT);" + rows; cmd.ExecuteNonQuery(); }
-                    }
-                var results = new List<string>();
-                using (QB qb = new QB())
+            QBAppInfo app = new QBAppInfo { QBType = QBAppType.InvAdj };
+            app.QBCo = new QBCompanyEx(app) { CompanyFile = co, ID = 7 };
+            foreach (string rows in new[] { "INSERT INTO Shrink VALUES ('Bolt','-2');", "" })
+                using (var c = new SQLiteConnection("Data Source=" + Path.Combine(dir, (rows == "" ? "Empty" : "Scan") + ".Shrink.db")))
                 {
-                    foreach (string name in new[] { "Scan.Shrink.db", "Empty.Shrink.db", "Gone.Shrink.db" })
-                    {
-                        var file = new NetDCDataFile(name) { App = app };
-                        string msg = null;
-                        SvrTaskResult r = qb.Merge(dir, file, ref msg);
-                        results.Add((r == SvrTaskResult.FAILED ? "FAILED " + msg : r == SvrTaskResult.NO_DATA_ROWS ? "NO_DATA_ROWS " + file.NoDataRows : r.ToString()));
-                    }
+                    c.Open();
+                    using (var cmd = c.CreateCommand()) { cmd.CommandText = "CREATE TABLE Shrink (ItemRef TEXT, QtyDifference TEXT);" + rows; cmd.ExecuteNonQuery(); }
                 }
-                SQLiteConnection.ClearAllPools();
-                return string.Join(" | ", results);
-            });
+            var results = new List<string>();
+            using (QB qb = new QB())
+            {
+                foreach (string name in new[] { "Scan.Shrink.db", "Empty.Shrink.db", "Gone.Shrink.db" })
+                {
+                    var file = new NetDCDataFile(name) { App = app };
+                    string msg = null;
+                    SvrTaskResult r = qb.Merge(dir, file, ref msg);
+                    results.Add((r == SvrTaskResult.FAILED ? "FAILED " + msg : r == SvrTaskResult.NO_DATA_ROWS ? "NO_DATA_ROWS " + file.NoDataRows : r.ToString()));
+                }
+            }
+            SQLiteConnection.ClearAllPools();
+            return string.Join(" | ", results);
         }
     }
 }
