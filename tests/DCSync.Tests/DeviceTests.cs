@@ -20,9 +20,9 @@ namespace DCSync.Tests
     {
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
         static Assembly Exe { get { return typeof(Const).Assembly; } }
-        static object Rapi { get { return Exe.GetType("VALBERIO.Sync.Program").GetField("RapiManager", Any).GetValue(null); } }
+        internal static object Rapi { get { return Exe.GetType("VALBERIO.Sync.Program").GetField("RapiManager", Any).GetValue(null); } }
 
-        static object Call(object o, string name, params object[] args)
+        internal static object Call(object o, string name, params object[] args)
         {
             return o.GetType().GetMethods(Any).First(m => m.Name == name && m.GetParameters().Length == args.Length
                 && (args.Length == 0 || m.GetParameters()[0].ParameterType.IsInstanceOfType(args[0]))).Invoke(o, args);
@@ -49,7 +49,7 @@ namespace DCSync.Tests
             return queued;
         }
 
-        static void WaitIdle(object rapi)
+        internal static void WaitIdle(object rapi)
         {
             System.Reflection.FieldInfo busy = rapi.GetType().GetField("RetrievingData", Any);
             for (int i = 0; i < 300 && (bool)busy.GetValue(rapi); i++)
@@ -70,13 +70,20 @@ namespace DCSync.Tests
             }));
         }
 
+        /// <summary>Binds the device's data files to the device suite's apps as a sync does; the suite.</summary>
+        internal static DCSuiteXML Bind(string binDir, string dbDir)
+        {
+            object state = Activator.CreateInstance(Exe.GetType("VALBERIO.Sync.RapiState"), true);
+            object ops = Activator.CreateInstance(Exe.GetType("VALBERIO.Sync.DCRapiOps.RapiOps"), Any, null, new[] { state }, null);
+            DCSuiteXML suite = DCSuiteXML.LoadFromPath(binDir);
+            Call(ops, "BindDataFilesWithApps", Call(Rapi, "GetSyncInfo"), suite, DataFileXML.LoadFromPath(dbDir));
+            return suite;
+        }
+
         /// <summary>Binds the device's data files to the device suite's apps as a sync does, then fetches.</summary>
         public bool Fetch(string binDir, string dbDir)
         {
-            object syncInfo = Call(Rapi, "GetSyncInfo");
-            object state = Activator.CreateInstance(Exe.GetType("VALBERIO.Sync.RapiState"), true);
-            object ops = Activator.CreateInstance(Exe.GetType("VALBERIO.Sync.DCRapiOps.RapiOps"), Any, null, new[] { state }, null);
-            Call(ops, "BindDataFilesWithApps", syncInfo, DCSuiteXML.LoadFromPath(binDir), DataFileXML.LoadFromPath(dbDir));
+            Bind(binDir, dbDir);
             return Run("CheckDevCon", new List<object> { null, false, false, true });
         }
 

@@ -25,7 +25,6 @@ namespace DCSync.Tests
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
         static Assembly Exe { get { return typeof(Const).Assembly; } }
         static Form Main { get { return Application.OpenForms[0]; } }
-        static object Rapi { get { return Exe.GetType("VALBERIO.Sync.Program").GetField("RapiManager", Any).GetValue(null); } }
         readonly BoxPresser _boxes = new BoxPresser();
 
         static IEnumerable<Control> All(Control c)
@@ -64,10 +63,7 @@ namespace DCSync.Tests
                 Part<Button>(Palette, button).PerformClick();
                 return 0;
             }, answers);
-            System.Reflection.FieldInfo busy = Rapi.GetType().GetField("RetrievingData", Any);
-            for (int i = 0; i < 300 && (bool)busy.GetValue(Rapi); i++)
-                Thread.Sleep(100);
-            Main.Invoke((MethodInvoker)delegate { });
+            DeviceSide.WaitIdle(DeviceSide.Rapi);
             Main.Invoke((MethodInvoker)delegate { });
         }
 
@@ -91,7 +87,7 @@ namespace DCSync.Tests
         public bool Connected()
         {
             for (int i = 0; i < 100; i++, Thread.Sleep(100))
-                if ((bool)Rapi.GetType().GetMethod("GetRetrievingData").Invoke(Rapi, null))
+                if ((bool)DeviceSide.Call(DeviceSide.Rapi, "GetRetrievingData"))
                     return true;
             return false;
         }
@@ -99,11 +95,7 @@ namespace DCSync.Tests
         /// <summary>Lists the device's data files with their apps, as a sync does; the device suite's app becomes the active app.</summary>
         public void Bind(string binDir, string dbDir)
         {
-            object syncInfo = Rapi.GetType().GetMethod("GetSyncInfo").Invoke(Rapi, null);
-            object state = Activator.CreateInstance(Exe.GetType("VALBERIO.Sync.RapiState"), true);
-            object ops = Activator.CreateInstance(Exe.GetType("VALBERIO.Sync.DCRapiOps.RapiOps"), Any, null, new[] { state }, null);
-            DCSuiteXML suite = DCSuiteXML.LoadFromPath(binDir);
-            ops.GetType().GetMethod("BindDataFilesWithApps", Any).Invoke(ops, new object[] { syncInfo, suite, DataFileXML.LoadFromPath(dbDir) });
+            DCSuiteXML suite = DeviceSide.Bind(binDir, dbDir);
             Exe.GetType("VALBERIO.Suite.Manager").GetField("appInfo").SetValue(null, suite.Apps[0]);
         }
 
