@@ -90,17 +90,16 @@ namespace DCSync.Tests
         /// <summary>Starts InstallNewVersion, closes the message box it shows and returns its caption.</summary>
         public string InstallNewVersionBox()
         {
+            BoxPresser boxes = new BoxPresser();
             object rapi = Rapi;
             Call(rapi, "InstallNewVersion");
             for (int i = 0; i < 300; i++, Thread.Sleep(100))
             {
-                Form box = DC.GetMainForm().Invoke(new Func<Form>(() => Application.OpenForms.Cast<Form>().FirstOrDefault(x => x != DC.GetMainForm()))) as Form;
+                string box = boxes.Take().FirstOrDefault();
                 if (box != null)
                 {
-                    string text = (string)box.Invoke(new Func<string>(() => box.Text));
-                    box.Invoke((MethodInvoker)delegate { box.Close(); });
                     WaitIdle(rapi);
-                    return text;
+                    return box.Split('|')[0];
                 }
             }
             return null;
