@@ -50,7 +50,7 @@ namespace VALBERIO.Sync
             loader.Dock = DockStyle.Top;
             loader.AutoSize = true;
             loader.Visible = false;
-            AddButton(loader, TwoStateBtn.LoadPredefined, null);
+            AddButton(loader, TwoStateBtn.LoadPredefined, delegate { ShowLoader(false); AppSelector.LoadFile(Const.TEMPLATE_APP_XML_FILE_NAME2); });
             AddButton(loader, TwoStateBtn.LoadDevice, delegate { ShowLoader(false); Program.RapiManager.RefetchApps(); });
             AddButton(loader, TwoStateBtn.LoadFile, delegate { LoadFile(); });
             AddButton(loader, TwoStateBtn.LoadBlank, delegate { ShowLoader(false); Manager.ReloadApp(AppSelector.BlankApp()); });

@@ -88,6 +88,8 @@ namespace DCSync.Tests
         [Fact]
         public void OpenEditSaveAndReopenAnActSuite()
         {
+            // The files of the suite open before are not carried into this one.
+            _jobs.Call("OpenDCSuite", Act("last", App("Receiving", 1, "Receiving_1.db")));
             string act = Act("shop", App("Sales", 1, "Sales_1.db"), App("Stock", 2));
             Assert.True((bool)_jobs.Call("OpenDCSuite", act), string.Join("\n", _jobs.TakeBoxes()));
             Assert.Equal(new[] { "Sales", "Stock" }, _jobs.LeftFrame());
@@ -107,8 +109,9 @@ namespace DCSync.Tests
         }
 
         [Fact]
-        public void NewSuiteFromTheToolbarThenBlankAppsGetUniqueNames()
+        public void NewSuiteFromTheToolbarThenBlankAppsGetUniqueNamesAndSave()
         {
+            _jobs.Call("OpenDCSuite", Act("last", App("Receiving", 1, "Receiving_1.db")));
             string act = Path.Combine(_dir, "new.act");
             _jobs.Answer(act);
             _jobs.Click("NewSuite");
@@ -123,6 +126,51 @@ namespace DCSync.Tests
             Assert.Equal(new[] { "New App:1", "New App 2:2" }, AppsIn(act));
             Assert.Equal(new[] { "New App", "New App 2" }, _jobs.LeftFrame());
             Assert.Empty(_jobs.TakeBoxes());
+
+            _jobs.SelectApp(0);
+            _jobs.EditFriendlyName("Putaway");
+            _jobs.Answer("OK");
+            _jobs.Click("SaveSuite");
+            Assert.Equal(new[] { "Putaway:1", "New App 2:2" }, AppsIn(act));
+        }
+
+        [Fact]
+        public void ACopyCanBeRenamedButNotOntoAnotherAppsName()
+        {
+            string act = Act("rename", App("Receiving", 1), App("Cycle Count", 2));
+            _jobs.Call("OpenDCSuite", act);
+            _jobs.Answer("OK");
+            _jobs.Click("CopyApp");
+            _jobs.SelectApp(2);
+            _jobs.EditFriendlyName("Dock");
+            _jobs.Answer("OK");
+            _jobs.Click("SaveSuite");
+            Assert.Equal(new[] { "Receiving:1", "Cycle Count:2", "Dock:3" }, AppsIn(act));
+
+            _jobs.TakeBoxes();
+            _jobs.EditFriendlyName("Cycle Count");
+            _jobs.Answer("OK");
+            _jobs.Click("SaveSuite");
+            Assert.Contains("already linked", _jobs.TakeBoxes().Single());
+            Assert.Equal(new[] { "Receiving:1", "Cycle Count:2", "Dock:3" }, AppsIn(act));
+        }
+
+        [Fact]
+        public void LoaderAddsThePredefinedAppsAndReportsAFileThatIsNoSuite()
+        {
+            string act = Act("load", App("Sales", 1));
+            string bad = Path.Combine(_dir, "bad.xml");
+            File.WriteAllText(bad, "<DCSuite>");
+            _jobs.Call("OpenDCSuite", act);
+            _jobs.Click("NewApp");
+            _jobs.Click("LoadPredefined");
+            Assert.Equal(new[] { "Sales:1", "Inventory:2" }, AppsIn(act));
+
+            _jobs.Answer(bad, "OK");
+            _jobs.Click("NewApp");
+            _jobs.Click("LoadFile");
+            Assert.Contains("could not be opened", _jobs.TakeBoxes().Last());
+            Assert.Equal(new[] { "Sales", "Inventory" }, _jobs.LeftFrame());
         }
 
         [Fact]

@@ -329,7 +329,7 @@ namespace VALBERIO.Suite
         /// <summary>
         /// A null path opens the file dialog, and an empty path means the dialog was cancelled. A
         /// .dcf file becomes the cache file directly, while an .act archive is unpacked into the
-        /// storage folder. Extensions are compared in lower case.
+        /// emptied storage folder. Extensions are compared in lower case.
         /// </summary>
         public static bool OpenDCSuite(string path)
         {
@@ -524,8 +524,7 @@ namespace VALBERIO.Suite
         }
 
         /// <summary>
-        /// The storage folder is not emptied first, so any files already there are packed into the
-        /// new archive along with the empty suite.
+        /// The storage folder is emptied first, so the new archive holds only the empty suite.
         /// </summary>
         public static void CreateNewSuiteFile()
         {
@@ -538,7 +537,7 @@ namespace VALBERIO.Suite
             {
                 try
                 {
-                    ToolKit.CreateDirAsNeeded(VALBERIO.Sync.Const.APP_STORAGE_DIR);
+                    ToolKit.EmptyDir(VALBERIO.Sync.Const.APP_STORAGE_DIR);
                     if (StoreSuiteFilePublicly(new DCSuiteXML(), path))
                     {
                         SetSessionType(path);
@@ -864,8 +863,8 @@ namespace VALBERIO.Suite
                     return;
                 }
                 aiUpload.AppOrder = (byte)(apps.Count + 1);
-                List<AppInfo> conflicts = (from ss in apps where ss.Driver == aiUpload.Driver select ss).ToList();
-                // filename comes from a non-empty path and is never null here, so a driver
+                List<AppInfo> conflicts = (from ss in apps where ss.AppName == aiUpload.AppName select ss).ToList();
+                // filename comes from a non-empty path and is never null here, so an app-name
                 // conflict always ends in the warning and a return. Nothing in the target file is
                 // replaced.
                 if (conflicts.Count > 0)
@@ -1084,9 +1083,8 @@ namespace VALBERIO.Suite
         /// <summary>
         /// Writes ai into suite in place of the entry whose AppName equals destinationDcfFile,
         /// which holds an app name, not a path. A reserved name may only replace itself, in either
-        /// direction. When ai carries a different name, any app already using its Driver blocks
-        /// the write, except the entry being replaced. Only on success does writeAppIndicator
-        /// receive ai's AppOrder. A null suite returns false with no message.
+        /// direction. When ai carries a different name, an app already holding that name blocks
+        /// the write. Only on success does writeAppIndicator receive ai's AppOrder. A null suite returns false with no message.
         /// </summary>
         public static bool StoreSuiteFilePublicly(DCSuiteXML suite, string destinationDcfFile, AppInfo ai, ref byte writeAppIndicator)
         {
@@ -1115,7 +1113,7 @@ namespace VALBERIO.Suite
                 ai.AppOrder = (byte)(apps.Count + 1);
                 if (ai.AppName != destinationDcfFile)
                 {
-                    List<AppInfo> conflicts = (from ai2 in apps where ai2.Driver == ai.Driver && ai2.AppName != destinationDcfFile select ai2).ToList();
+                    List<AppInfo> conflicts = (from ai2 in apps where ai2.AppName == ai.AppName select ai2).ToList();
                     if (conflicts.Count > 0)
                     {
                         VALBERIOMsgBox.Show("Application  [" + ai.FriendlyName + "] is already linked with the selected filename to " + conflicts[0].FriendlyName + ". This software cannot overwrite the program with the same DCF file.", "DC Suite Manager", MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);

@@ -17,13 +17,25 @@ namespace VALBERIO.kit
         }
 
         /// <summary>
-        /// Unpacks zip into dir, overwriting files already there.
+        /// Deletes dir with everything in it and creates it anew.
+        /// </summary>
+        public static void EmptyDir(string dir)
+        {
+            if (Directory.Exists(dir))
+            {
+                Directory.Delete(dir, true);
+            }
+            Directory.CreateDirectory(dir);
+        }
+
+        /// <summary>
+        /// Unpacks zip into dir, emptied once the zip has been read.
         /// </summary>
         public static void ExtractZip(string zip, string dir)
         {
-            CreateDirAsNeeded(dir);
             using (ZipFile zf = ZipFile.Read(zip))
             {
+                EmptyDir(dir);
                 zf.ExtractAll(dir, ExtractExistingFileAction.OverwriteSilently);
             }
         }
