@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -257,6 +258,31 @@ namespace DCSync.Tests
             {
                 foreach (string f in new[] { "Count.Inv.db", "Empty.Inv.db", "Stray.Gone.db" })
                     File.Delete(Path.Combine(_dev.FetchDir(), f));
+            }
+        }
+
+        [Fact]
+        public void CheckSendsTheUpdateAndTheDeviceProgramTakesItsVersion()
+        {
+            string dir = Path.GetDirectoryName(typeof(Const).Assembly.Location), dll = typeof(Ionic.Zip.ZipFile).Assembly.Location;
+            string version = FileVersionInfo.GetVersionInfo(dll).FileVersion;
+            File.Copy(dll, Path.Combine(dir, "DC_new.exe"), true);
+            File.WriteAllText(Path.Combine(dir, "Update.ini"), "[Update]");
+            try
+            {
+                Assert.True(_dev.Run("InstallNewVersion", null));
+
+                Assert.Contains("DC.exe was updated to version " + version + ".", _dev.Report());
+                Assert.Equal(File.ReadAllBytes(dll), File.ReadAllBytes(Path.Combine(_bin, "DCSuite.exe")));
+                string[] registry = File.ReadAllLines(Path.Combine(_root, "registry.txt"));
+                Assert.Contains("Software\\VALBERIO\\DCSuite\\Version=" + version, registry);
+                Assert.Contains("Software\\VALBERIO\\DCSuite\\WorkFolderProtect=", registry);
+                Assert.Empty(Directory.GetFiles(Path.Combine(_root, "Program Files", "DCSuite")));
+            }
+            finally
+            {
+                File.Delete(Path.Combine(dir, "DC_new.exe"));
+                File.Delete(Path.Combine(dir, "Update.ini"));
             }
         }
 
