@@ -20,7 +20,7 @@ namespace VALBERIO.Sync
         public MainForm()
         {
             Text = Const.FRIENDLY_NAME;
-            ClientSize = new Size(900, 600);
+            ClientSize = new Size(1240, 600); // the Fetch palette is laid out 1024 wide, beside the left frame
             VALBERIOMsgBox.MainInstance = this;
 
             TwoStateBtnImages.ButtonPairs = new Dictionary<TwoStateBtn, ButtonTwoState>();
