@@ -75,6 +75,8 @@ namespace VALBERIO.Sync
             AddButton(toolbar, TwoStateBtn.SyncFetch, delegate { DataHelper.FetchWorker(false); });
             AddButton(toolbar, TwoStateBtn.Check, delegate { Program.RapiManager.InstallNewVersion(); });
             Controls.Add(toolbar);
+            // Once shown, the fetch palette loads its layouts and fetches quietly into the kept location.
+            Shown += delegate { ((MainFetchView)tabs.TabPages[MainFetchView.Title]).Palette.Init(true); };
         }
 
         static void AddPage(TabControl tc, string name, Control view)

@@ -189,6 +189,20 @@ namespace DCSync.Tests
         }
 
         [Fact]
+        public void StartFetchesQuietlyWhenALocationIsKept()
+        {
+            _side.Setting("FetchLocation", _loc);
+            _host.Dispose();
+            using (var next = new ProgramHost())
+            {
+                DeviceSide dev = next.Probe.New<DeviceSide>();
+                for (int i = 0; i < 100 && dev.Report().Length == 0; i++)
+                    Thread.Sleep(100);
+                Assert.Equal(new[] { "Task completed." }, dev.Report());
+            }
+        }
+
+        [Fact]
         public void FetchWithoutLocationAsksForOne()
         {
             _side.Bind(_bin, _db);

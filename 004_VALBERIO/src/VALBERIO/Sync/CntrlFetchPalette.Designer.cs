@@ -374,12 +374,15 @@ namespace VALBERIO.Sync
 	{
 		public const string Title = "Fetch";
 
+		/// <summary>The tab's palette.</summary>
+		public readonly CntrlFetchPalette Palette;
+
 		public MainFetchView()
 			: base(Title, -1)
 		{
 			Name = Title;
 			Controls.Add(new CntrlFetchView(Program.RapiManager.GetSyncInfo()) { Dock = DockStyle.Fill });
-			CntrlPaletteSubTabView palette = new CntrlPaletteSubTabView(new CntrlFetchPalette());
+			CntrlPaletteSubTabView palette = new CntrlPaletteSubTabView(Palette = new CntrlFetchPalette());
 			Add(palette);
 			palette.Dock = DockStyle.Top;
 			palette.Height = 138;
