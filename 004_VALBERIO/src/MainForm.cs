@@ -20,7 +20,7 @@ namespace VALBERIO.Sync
         public MainForm()
         {
             Text = Const.FRIENDLY_NAME;
-            ClientSize = new Size(900, 600);
+            ClientSize = new Size(1240, 600); // the Fetch palette is laid out 1024 wide, beside the left frame
             VALBERIOMsgBox.MainInstance = this;
 
             TwoStateBtnImages.ButtonPairs = new Dictionary<TwoStateBtn, ButtonTwoState>();
@@ -75,6 +75,8 @@ namespace VALBERIO.Sync
             AddButton(toolbar, TwoStateBtn.SyncFetch, delegate { DataHelper.FetchWorker(false); });
             AddButton(toolbar, TwoStateBtn.Check, delegate { Program.RapiManager.InstallNewVersion(); });
             Controls.Add(toolbar);
+            // Once shown, the fetch palette loads its layouts and fetches quietly into the kept location.
+            Shown += delegate { ((MainFetchView)tabs.TabPages[MainFetchView.Title]).Palette.Init(true); };
         }
 
         static void AddPage(TabControl tc, string name, Control view)
