@@ -86,6 +86,17 @@ namespace DCSync.Tests
         }
 
         [Fact]
+        public void SuiteWithoutAppsPerPageShowsNineTilesAPage()
+        {
+            using (Form form = Screen())
+            {
+                var launcher = new DashboardLauncher(form);
+                launcher.Show(Enumerable.Range(1, 12).Select(i => App("a" + i, Color.Red, 1)).ToList(), new SuiteInfo(), null);
+                Assert.Equal(new[] { 9, 3 }, Pages(launcher.Dashboard).Select(p => p.Controls.Count));
+            }
+        }
+
+        [Fact]
         public void TileStartsItsAppWhichTakesKeysUntilLeft()
         {
             using (Form form = Screen())

@@ -173,7 +173,7 @@ namespace VALBERIO.DashUI
 				return;
 			
 			// A value of 4 gives a 2x2 grid of 102x70 tiles starting at y 80, below the logo at y
-			// 8..67. Any other value gives a 3x3 grid of 72x68 tiles with 5 px gaps.
+			// 8..67. Any other value gives 9 a page, a 3x3 grid of 72x68 tiles with 5 px gaps.
 			if (maxPerPage == 4)
 			{
 				xs = new int[] { 15, 122 };
@@ -187,6 +187,7 @@ namespace VALBERIO.DashUI
 				ys = new int[] { 3, 76, 149 };
 				tileSize = new Size(72, 68);
 				tileFontSize = 8;
+				maxPerPage = 9;
 			}
 			
 			List<Panel> pageList = new List<Panel>();

@@ -21,7 +21,7 @@ namespace VALBERIO.DashUI
         void SetSettingsImage(Object img);
 
         /// <summary>
-        /// Each tile in btns is placed on the dashboard with at most maxAppsPerPage tiles per page.
+        /// Each tile in btns is placed on the dashboard, 4 a page when maxAppsPerPage is 4, else 9.
         /// </summary>
         void SetupDashboardUI(
             List<IAppTile> btns,
