@@ -165,8 +165,7 @@ namespace DCSync.Tests
                 Assert.Equal("Lot", run.Focused);
                 run.Key(Keys.Up);
                 Assert.Equal("Qty", run.Focused);
-                run.Key(Keys.Down);                         // first Down selects all of Qty
-                run.Key(Keys.Down);
+                run.Key(Keys.Down);                         // Up left all of Qty selected, so Down moves on
                 Assert.Equal("Lot", run.Focused);
 
                 var colors = new List<Color>();
@@ -175,6 +174,21 @@ namespace DCSync.Tests
                 Assert.Equal(new[] { info.RGBSelect, info.RGBMain }, colors);
                 run.Key(Keys.Up);                           // right after a press, arrow keys wait for the Delay
                 Assert.Equal("Lot", run.Focused);
+                run.Form.Close();
+            });
+        }
+
+        [Fact]
+        public void Enter_IntoTheRadioField_FocusesItsGroupAndTurnsToItsPage()
+        {
+            AppInfo info = LoadApp();
+            OnUi(() =>
+            {
+                var run = new Run(info);
+                run.Type("a\r1\r1234\r");
+                Assert.Equal("Grade", run.Focused);
+                for (int i = 0; i < 100 && run.Page(1).Top != 20; i++) Pump(10);
+                Assert.Equal(20, run.Page(1).Top);
                 run.Form.Close();
             });
         }

@@ -19,7 +19,7 @@ namespace VALBERIO.Dashboard
         /// </summary>
         private void A_formEvent(object sender, EventArgs e)
         {
-            if (sender is IFocusField)
+            if (sender is IFocusField || sender is IRadioButtonPlus)
             {
                 IFocusField ff = sender as IFocusField;
                 if (!(sender is ITextBoxPlus))
