@@ -126,6 +126,25 @@ namespace DCSync.Tests
         }
 
         [Fact]
+        public void ClockLabelOfAStartedAppTicks()
+        {
+            using (Form form = Screen())
+            {
+                AppInfo app = App("clock", Color.Red, 0);
+                app.AddField(new FieldInfo { CaptureName = "t", DisplayName = "Time", CntrlType = ControlType.SmallLabelBox,
+                    DefaultValType = DefaultValType.DateTimeLabel, DefaultValue = "HH:mm:ss", DisplayOrder = 1 });
+                var launcher = new DashboardLauncher(form);
+                launcher.Show(new List<AppInfo> { app }, new SuiteInfo(), null);
+                Assert.True(launcher.StartApp(0));
+                LabelPlus clock = Descendants((Control)launcher.Running.App).OfType<LabelPlus>().Single();
+                string shown = clock.Text;
+                for (int i = 0; i < 150 && clock.Text == shown; i++) { Application.DoEvents(); Thread.Sleep(10); }
+                Assert.NotEqual(shown, clock.Text);
+                launcher.Leave();
+            }
+        }
+
+        [Fact]
         public void CompareAppGivesGoodFeedbackForEqualScansAndBadForDifferentOnes()
         {
             using (Form form = Screen())

@@ -99,6 +99,7 @@ namespace VALBERIO.Dashboard
         }
         private void DisposeStepsControlLogic()
         {
+            Timer(false);
             focusIndex = -1;
             try
             {
@@ -181,6 +182,7 @@ namespace VALBERIO.Dashboard
             }
             // Buttons and arrow keys are taken 200 ms after the app has started.
             Delay.End();
+            Timer(true);
             return true;
         }
         public void SetFocusField()
