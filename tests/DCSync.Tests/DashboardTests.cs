@@ -86,6 +86,17 @@ namespace DCSync.Tests
         }
 
         [Fact]
+        public void SuiteWithoutAppsPerPageShowsNineTilesAPage()
+        {
+            using (Form form = Screen())
+            {
+                var launcher = new DashboardLauncher(form);
+                launcher.Show(Enumerable.Range(1, 12).Select(i => App("a" + i, Color.Red, 1)).ToList(), new SuiteInfo(), null);
+                Assert.Equal(new[] { 9, 3 }, Pages(launcher.Dashboard).Select(p => p.Controls.Count));
+            }
+        }
+
+        [Fact]
         public void TileStartsItsAppWhichTakesKeysUntilLeft()
         {
             using (Form form = Screen())
@@ -112,6 +123,25 @@ namespace DCSync.Tests
         static IEnumerable<Control> Descendants(Control c)
         {
             return new[] { c }.Concat(c.Controls.OfType<Control>().SelectMany(Descendants));
+        }
+
+        [Fact]
+        public void ClockLabelOfAStartedAppTicks()
+        {
+            using (Form form = Screen())
+            {
+                AppInfo app = App("clock", Color.Red, 0);
+                app.AddField(new FieldInfo { CaptureName = "t", DisplayName = "Time", CntrlType = ControlType.SmallLabelBox,
+                    DefaultValType = DefaultValType.DateTimeLabel, DefaultValue = "HH:mm:ss", DisplayOrder = 1 });
+                var launcher = new DashboardLauncher(form);
+                launcher.Show(new List<AppInfo> { app }, new SuiteInfo(), null);
+                Assert.True(launcher.StartApp(0));
+                LabelPlus clock = Descendants((Control)launcher.Running.App).OfType<LabelPlus>().Single();
+                string shown = clock.Text;
+                for (int i = 0; i < 150 && clock.Text == shown; i++) { Application.DoEvents(); Thread.Sleep(10); }
+                Assert.NotEqual(shown, clock.Text);
+                launcher.Leave();
+            }
         }
 
         [Fact]
