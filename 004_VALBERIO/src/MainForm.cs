@@ -42,7 +42,8 @@ namespace VALBERIO.Sync
             AddPage(setup, "DC Database", CntrlDCDatabaseView.Instance);
             AddPage(setup, "Sync Parameters", CntrlSyncParmsView.Instance);
             AddPage(tabs, "Program Setup", setup);
-            tabs.TabPages.Add(new MainFetchView());
+            MainFetchView fetch = new MainFetchView();
+            tabs.TabPages.Add(fetch);
             tabs.TabPages.Add(new VALBERIO.Sync.QuickBooks.MainQuickbooksView());
             Controls.Add(tabs);
             Controls.Add(CntrlLeftFrame.Instance);
@@ -76,7 +77,7 @@ namespace VALBERIO.Sync
             AddButton(toolbar, TwoStateBtn.Check, delegate { Program.RapiManager.InstallNewVersion(); });
             Controls.Add(toolbar);
             // Once shown, the fetch palette loads its layouts and fetches quietly into the kept location.
-            Shown += delegate { ((MainFetchView)tabs.TabPages[MainFetchView.Title]).Palette.Init(true); };
+            Shown += delegate { fetch.Palette.Init(true); };
         }
 
         static void AddPage(TabControl tc, string name, Control view)

@@ -841,12 +841,8 @@ namespace VALBERIO.Suite
                     return;
                 }
                 string tempSuiteFile = VALBERIO.Sync.Const.TEMP_STORAGE_DIR + VALBERIO.Sync.Const.APP_SUITE_CACHE_FILE_NAME;
-                // Cleared first so files from an earlier or failed upload are not packed into this
-                // archive.
-                if (Directory.Exists(VALBERIO.Sync.Const.TEMP_STORAGE_DIR))
-                {
-                    Directory.Delete(VALBERIO.Sync.Const.TEMP_STORAGE_DIR, true);
-                }
+                // ExtractZip empties the folder first, so files from an earlier or failed upload
+                // are not packed into this archive.
                 ToolKit.ExtractZip(path, VALBERIO.Sync.Const.TEMP_STORAGE_DIR);
                 DCSuiteXML suiteFile = ReadDCSuiteFile(tempSuiteFile, false, false);
                 if (suiteFile == null)
@@ -1084,7 +1080,8 @@ namespace VALBERIO.Suite
         /// Writes ai into suite in place of the entry whose AppName equals destinationDcfFile,
         /// which holds an app name, not a path. A reserved name may only replace itself, in either
         /// direction. When ai carries a different name, an app already holding that name blocks
-        /// the write. Only on success does writeAppIndicator receive ai's AppOrder. A null suite returns false with no message.
+        /// the write. Only on success does writeAppIndicator receive ai's AppOrder. A null suite
+        /// returns false with no message.
         /// </summary>
         public static bool StoreSuiteFilePublicly(DCSuiteXML suite, string destinationDcfFile, AppInfo ai, ref byte writeAppIndicator)
         {
