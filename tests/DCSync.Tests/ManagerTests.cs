@@ -232,8 +232,21 @@ namespace DCSync.Tests
             DCSuiteXML suite = new DCSuiteXML();
             suite.Apps.Add(App("Old", 1));
             suite.SaveToFile(dcf);
+            // A .dcf that cannot be read keeps the open suite's files; one that opens drops them.
+            _jobs.Call("OpenDCSuite", Act("last", App("Receiving", 1, "Receiving_1.db")));
+            _jobs.Answer("OK");
+            Assert.False((bool)_jobs.Call("OpenDCSuite", Path.Combine(_dir, "missing.dcf")));
+            Assert.Contains("could not be opened", _jobs.TakeBoxes().Single());
+            string kept = Path.Combine(_dir, "kept.act");
+            _jobs.Call("CopyCacheFileToSuiteFile", kept);
+            Assert.Equal(new[] { "Receiving_1.db", DCSuiteXML.FILENAME }, Entries(kept));
             Assert.True((bool)_jobs.Call("OpenDCSuite", dcf));
             Assert.True((bool)_jobs.Call("OpenDCSuite", dcf));
+            string act = Path.Combine(_dir, "old.act");
+            _jobs.Answer("OK", act, "OK");
+            Assert.True((bool)_jobs.Call("SaveIntoUserFile"), string.Join("\n", _jobs.TakeBoxes()));
+            Assert.Equal(new[] { DCSuiteXML.FILENAME }, Entries(act));
+            Assert.Equal(new[] { "Old:1" }, AppsIn(act));
 
             suite.Apps.Add(App("Dev", 2));
             suite.SaveToFile(_jobs.DeviceSuitePath());

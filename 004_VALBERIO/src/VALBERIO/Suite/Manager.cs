@@ -328,8 +328,9 @@ namespace VALBERIO.Suite
 
         /// <summary>
         /// A null path opens the file dialog, and an empty path means the dialog was cancelled. A
-        /// .dcf file becomes the cache file directly, while an .act archive is unpacked into the
-        /// emptied storage folder. Extensions are compared in lower case.
+        /// .dcf file becomes the cache file, and an .act archive is unpacked, in the storage folder
+        /// emptied once the file has been read, so a file that cannot be read keeps the open
+        /// suite's files. Extensions are compared in lower case.
         /// </summary>
         public static bool OpenDCSuite(string path)
         {
@@ -346,8 +347,9 @@ namespace VALBERIO.Suite
                     string ext = Path.GetExtension(path).ToLowerInvariant();
                     if (ext == ".dcf")
                     {
-                        // The copy replaces the cache file.
-                        File.Copy(path, VALBERIO.Sync.Const.APP_SUITE_CACHE_FILE_PATH, true);
+                        byte[] suite = File.ReadAllBytes(path);
+                        ToolKit.EmptyDir(storageDir);
+                        File.WriteAllBytes(VALBERIO.Sync.Const.APP_SUITE_CACHE_FILE_PATH, suite);
                     }
                     else if (ext == ".act")
                     {
