@@ -33,15 +33,20 @@ namespace DCSync.Tests
                 + "</AppInfo><SuiteInfo><AppsPerPage>4</AppsPerPage></SuiteInfo></DCSuite>");
 
             DCSuiteXML suite = DCSuiteXML.LoadFromFile(path);
-            Assert.Equal(new[] { "a", "b" }, suite.Apps.Select(a => a.AppName));
-            Assert.Equal(new byte[] { 1, 2 }, suite.Apps.Select(a => a.AppOrder));
+            Assert.Equal(new[] { "dup", "a", "b" }, suite.Apps.Select(a => a.AppName));
+            Assert.Equal(new byte[] { 1, 2, 3 }, suite.Apps.Select(a => a.AppOrder));
 
             string copy = Path.Combine(_dir, "copy.xml");
             suite.SaveToFile(copy);
             DCSuiteXML again = DCSuiteXML.LoadFromFile(copy);
-            Assert.Equal(new[] { "a", "b" }, again.Apps.Select(a => a.AppName));
+            Assert.Equal(new[] { "dup", "a", "b" }, again.Apps.Select(a => a.AppName));
             Assert.Equal("4", again.SuiteInfo.AppsPerPage);
             Assert.Equal("c1", again.Apps[0].Fields7.Single().CaptureName);
+
+            // A suite that cannot be written keeps the file saved before under its name.
+            again.Apps[0].FriendlyName = "bad\u0001";
+            Assert.ThrowsAny<Exception>(() => again.SaveToFile(copy));
+            Assert.Equal(3, DCSuiteXML.LoadFromFile(copy).Apps.Count);
         }
 
         [Fact]
@@ -93,12 +98,28 @@ namespace DCSync.Tests
         }
 
         [Fact]
-        public void ValidateRejectsUserAppWithoutDriver()
+        public void ValidateRejectsUserAppWithoutDriverAndTakesTextOnlyFieldsWithoutCaptureName()
         {
             string path = Write(DCSuiteXML.FILENAME, "<DCSuite><AppInfo>" + App("u", 1).Replace("<AppOrder>", "<AppType>4</AppType><AppOrder>") + "</AppInfo></DCSuite>");
             AppInfo app = DCSuiteXML.LoadFromFile(path).Apps[0];
             Exception e = Assert.ThrowsAny<Exception>(() => app.Validate());
             Assert.Contains("Driver", e.Message);
+
+            string text = "<Field><DisplayName>Note</DisplayName><CntrlType>5</CntrlType><DefaultValType>1</DefaultValType><DefaultValue>Scan</DefaultValue></Field>";
+            path = Write(DCSuiteXML.FILENAME, "<DCSuite><AppInfo>" + App("s", 1, "<Fields><Field><DisplayName>Item</DisplayName><CaptureName>c1</CaptureName><CaptureOrder>1</CaptureOrder>"
+                + "<CntrlType>1</CntrlType><AllowedInput>1</AllowedInput><MaxLength>9</MaxLength></Field>" + text + text.Replace("Note", "Hint") + "</Fields>").Replace("<AppOrder>", "<AppType>1</AppType><AppOrder>") + "</AppInfo></DCSuite>");
+            DCSuiteXML.LoadFromFile(path).Apps[0].Validate();
+        }
+
+        [Fact]
+        public void XmlNodesStopAfterTheFirstBranchAndAllChildrenComeWithoutNames()
+        {
+            string path = Write("nodes.xml", "<r><a><c>" + string.Concat(Enumerable.Repeat("<b/>", 6)) + "</c></a><a><c><b/></c></a></r>");
+            Assert.Equal(6, VALBERIO.Xml.XmlDocHelp.GetXmlNodes(path, "r/a/c/b").Count);
+            Assert.Equal(7, VALBERIO.Xml.XmlDocHelp.GetAllXmlNodes(path, "r/a/c/b").Count);
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml("<r><x>1</x><y>2</y></r>");
+            Assert.Equal(2, VALBERIO.Xml.XmlDocHelp.ChildNodesToDictionary(doc.DocumentElement).Count);
         }
     }
 }

@@ -216,9 +216,7 @@ namespace VALBERIO.Dashboard
 
         public override int GetHashCode()
         {
-            // The hash is per instance, so two entries that Equals considers equal can hash
-            // differently in hash-based collections.
-            return base.GetHashCode();
+            return (Filename ?? "").GetHashCode() ^ Rows ^ ModifiedDate.GetHashCode();
         }
     }
 

@@ -495,6 +495,7 @@ namespace VALBERIO.Dashboard
         public void RemoveAllLookupFiles()
         {
             LookupFiles.Clear();
+            OnModified(EventArgs.Empty);
         }
 
         /// <summary>
@@ -666,7 +667,7 @@ namespace VALBERIO.Dashboard
             foreach(FieldInfo fi in cols)
                 fi.Validate(this);     //causes fieldname to get checked,
             // Duplicate non-empty capture names are rejected; blank names can repeat.
-            if(cols.Where(x => x.CaptureName != "").GroupBy(x => x.CaptureName).Where(x => x.Count() > 1).Count() > 0)//group by capturename, show groups with > 1 line, skip ''
+            if(cols.Where(x => !string.IsNullOrEmpty(x.CaptureName)).GroupBy(x => x.CaptureName).Where(x => x.Count() > 1).Count() > 0)//group by capturename, show groups with > 1 line, skip ''
                 ThrowMessage("has duplicate capture column names.");
 
             // Sorting after the checks means the display order is compacted only for an app that

@@ -134,11 +134,12 @@ namespace VALBERIO.Dashboard
         {
             string dups = null;
             List<AppInfo> apps = this.Apps;
-            // Every app sharing a duplicated name is removed, not just the extra copies.
+            // Of the apps sharing a name, the first stays and only the extra copies are removed.
             foreach(string appName in apps.GroupBy(x => x.AppName).Where(grouped => grouped.Count() > 1).Select(grouped => grouped.Key))    //treat as duplicate
             {
-                if(apps.FindIndex(f => f.AppName == appName) > -1)//should always be true
-                    apps.RemoveAll(x => x.AppName == appName);
+                AppInfo first = apps.Find(f => f.AppName == appName);
+                if(first != null)//should always be true
+                    apps.RemoveAll(x => x.AppName == appName && x != first);
             }
             // Renumbers apps from 1 in AppOrder sequence: orders 5, 2, 255 become 2→1, 5→2, 255→3.
             apps = apps.OrderBy(o => o.AppOrder).ToList();

@@ -121,14 +121,12 @@ namespace VALBERIO.Dashboard
             DataFile df = obj as DataFile;
             if (df == null)
                 return false;
-            // Equals compares values but GetHashCode is per instance, so equal items hash apart in
-            // hashed collections.
             return df.Filename == this.Filename && df.Rows == this.Rows && df.ModifiedDate == this.ModifiedDate;
         }
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (Filename ?? "").GetHashCode() ^ Rows ^ ModifiedDate.GetHashCode();
         }
     }
 }

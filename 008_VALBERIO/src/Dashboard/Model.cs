@@ -619,13 +619,13 @@ namespace VALBERIO.Dashboard
             else if (CntrlType == ControlType.TextOnly)
             {
                 //text don't need ALIAS (CaptureName)
-                if (CaptureName != "" || CaptureOrder != 0) {
+                if (!string.IsNullOrEmpty(CaptureName) || CaptureOrder != 0) {
                     ThrowFieldMessage("cannot be captured.");
                 }
             }
             else if (CntrlType == default(ControlType))
             {
-                if (CaptureName == "" || CaptureOrder == 0) {
+                if (string.IsNullOrEmpty(CaptureName) || CaptureOrder == 0) {
                     ThrowFieldMessage("is required to have a capture column name.");
                 }
             }

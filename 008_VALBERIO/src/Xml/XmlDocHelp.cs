@@ -27,13 +27,13 @@ namespace VALBERIO.Xml
                 System.Threading.Thread.Sleep(100);
                 try
                 {
-                    // FileShare.None succeeds only when no other handle is open on the file. Any
-                    // failure is swallowed and retried.
+                    // FileShare.None succeeds only when no other handle is open on the file. An I/O
+                    // failure (the file in use) is retried; others, such as no read right, throw.
                     FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.None);
                     fs.Close();
                     break;
                 }
-                catch { }
+                catch (IOException) { }
             }
 
 
@@ -168,7 +168,7 @@ namespace VALBERIO.Xml
             Dictionary<String, String> dict = new Dictionary<String, String>();
             foreach (XmlNode cn in node.ChildNodes)
             {
-                if (childNodeNames == null || childNodeNames.Contains(cn.Name))
+                if (childNodeNames == null || childNodeNames.Length == 0 || childNodeNames.Contains(cn.Name))
                 {
                     // Values are trimmed inner text. Two children with the same name make Add
                     // throw ArgumentException.
@@ -263,10 +263,10 @@ namespace VALBERIO.Xml
                     conditions[i] = new XmlCondition(parts[1]);
                 }
             }
-            __GetXmlNodes__(nodeList, justNodes, conditions, targetNodes, 0);
+            __GetXmlNodes__(nodeList, justNodes, conditions, targetNodes, 0, targetNodes.Capacity);
 
         }
-        private static void __GetXmlNodes__(XmlNodeList nodeList, String[] nodeSequence, XmlCondition[] conditions, List<XmlNode> targetNodes, int index)
+        private static void __GetXmlNodes__(XmlNodeList nodeList, String[] nodeSequence, XmlCondition[] conditions, List<XmlNode> targetNodes, int index, int mode)
         {
             // Paths deeper than 20 segments throw, e.g. a 21-segment path fails at index 20.
             if (index > 19) { throw new Exception("Limit is 20 tags deep"); }
@@ -283,10 +283,9 @@ namespace VALBERIO.Xml
 
             if (index + 1 < nodeSequence.Length)
             { //Need more data so do recursion call.
-                // Capacity doubles as the search mode. With 1 or 5, no new branch is entered once
-                // targetNodes holds a node. Adding more nodes than the capacity grows the list,
-                // and that changes its capacity.
-                if (targetNodes.Count == 0 || targetNodes.Capacity != 1 && targetNodes.Capacity != 5)
+                // The mode is the list's capacity when the search began. With 1 or 5, no new branch
+                // is entered once targetNodes holds a node.
+                if (targetNodes.Count == 0 || mode != 1 && mode != 5)
                 {
                     for (int i = 0; i < len; i++)
                     {
@@ -307,14 +306,14 @@ namespace VALBERIO.Xml
                         len = listOfChidNodes.Count;
                         for (int i = 0; i < len; i++)
                         {
-                            __GetXmlNodes__(listOfChidNodes[i].ChildNodes, nodeSequence, conditions, targetNodes, index + 1);
+                            __GetXmlNodes__(listOfChidNodes[i].ChildNodes, nodeSequence, conditions, targetNodes, index + 1, mode);
                         }
                     }
                 }
             }
             else
             {
-                int capacity = targetNodes.Capacity;
+                int capacity = mode;
                 for (int i = 0; i < len; i++)
                 {
                     XmlNode newNode = nodeList[i];

@@ -33,7 +33,7 @@ namespace VALBERIO.Xml
                         break;
                     }
                 }
-                catch { }
+                catch (IOException) { }
             }
         }
 
@@ -128,9 +128,9 @@ namespace VALBERIO.Xml
             Dictionary<string, string> dic = new Dictionary<string, string>();
             foreach (XmlNode n in node.ChildNodes)
             {
-                // A null list takes every child, including text and comment nodes. Dictionary.Add
-                // throws on a repeated child name.
-                if (childNodeNames == null || childNodeNames.Contains(n.Name))
+                // A null or empty list takes every child, including text and comment nodes.
+                // Dictionary.Add throws on a repeated child name.
+                if (childNodeNames == null || childNodeNames.Length == 0 || childNodeNames.Contains(n.Name))
                 {
                     dic.Add(n.Name, n.InnerText.Trim());
                 }
@@ -156,8 +156,7 @@ namespace VALBERIO.Xml
 
         public static List<XmlNode> GetXmlNodes(string fileAndPath, string nodeSequence)
         {
-            // Capacity 5 makes getDoc skip later branches once nodes is non-empty. Once more than
-            // five results are added, the capacity grows and that mode no longer applies.
+            // Capacity 5 makes getDoc skip later branches once nodes is non-empty.
             List<XmlNode> nodes = new List<XmlNode>(5);
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
@@ -212,11 +211,11 @@ namespace VALBERIO.Xml
                 names[i] = ss[0];
                 if (ss.Length > 1) { elems[i] = new NameValueToken(ss[1]); }
             }
-            getDoc(childNodes, names, elems, nodes, 0);
+            getDoc(childNodes, names, elems, nodes, 0, nodes.Capacity);
         }
 
         //pathで指定されたdocを捜す
-        private static void getDoc(XmlNodeList childNodes, string[] paths, NameValueToken[] elems, List<XmlNode> nodelist, int depth)
+        private static void getDoc(XmlNodeList childNodes, string[] paths, NameValueToken[] elems, List<XmlNode> nodelist, int depth, int mode)
         {
             // Recursion is limited to 20 levels, so a longer path throws.
             if (depth > 19)
@@ -235,7 +234,7 @@ namespace VALBERIO.Xml
             {
                 // In the first-match and first-branch modes, descending stops once any result
                 // exists. Later siblings are not searched.
-                if (nodelist.Count == 0 || nodelist.Capacity != 1 && nodelist.Capacity != 5)
+                if (nodelist.Count == 0 || mode != 1 && mode != 5)
                 {
                     for (int i = 0; i < count; i++)
                     {
@@ -255,16 +254,15 @@ namespace VALBERIO.Xml
                         count = ret.Count;
                         for (int i = 0; i < count; i++)
                         {
-                            getDoc(ret[i].ChildNodes, paths, elems, nodelist, depth + 1);
+                            getDoc(ret[i].ChildNodes, paths, elems, nodelist, depth + 1, mode);
                         }
                     }
                 }
             }
             else//最後の階層だったら
             {
-                // The mode is read from the list's current Capacity, which grows as results are
-                // added.
-                int size = nodelist.Capacity;
+                // The mode is the list's Capacity when the search began, not its grown one.
+                int size = mode;
                 for (int i = 0; i < count; i++)
                 {
                     var node = childNodes[i];

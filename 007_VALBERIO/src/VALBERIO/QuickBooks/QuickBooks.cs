@@ -14,6 +14,7 @@ namespace VALBERIO.QuickBooks
 
 		public QuickBooks()
 		{
+			InitializeComponent();
 		}
 
 		/// <summary>

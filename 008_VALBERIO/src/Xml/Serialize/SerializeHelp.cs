@@ -63,16 +63,25 @@ namespace VALBERIO.Xml.Serialize
         }
         public static void Serialize<T>(String filename, T obj, bool deleteBackup)
         {
-            // The old file is renamed first, e.g. data.xml to data.xml.bak. If serialization
-            // throws, the previous content survives only in the .bak file.
-            String backup = Backup(filename);
+            String backup;
             using (MemoryStream ms = new MemoryStream())
             {
                 Serialize<T>(ms, obj);
-                using (FileStream fs = new FileStream(filename, FileMode.Create, FileAccess.Write))
+                // The old file is renamed only once the object has serialized, e.g. data.xml to
+                // data.xml.bak, and copied back if the new one cannot be written.
+                backup = Backup(filename);
+                try
                 {
-                    CopyTo(ms, fs);
-                    fs.Flush();
+                    using (FileStream fs = new FileStream(filename, FileMode.Create, FileAccess.Write))
+                    {
+                        CopyTo(ms, fs);
+                        fs.Flush();
+                    }
+                }
+                catch
+                {
+                    if (backup != null) { File.Copy(backup, filename, true); }
+                    throw;
                 }
             }
             if (deleteBackup && backup != null) { File.Delete(backup); }

@@ -95,23 +95,29 @@ namespace VALBERIO.Xml.Serialize
         /// </summary>
         public static void Serialize<T>(string filename, T obj, bool deleteBackup)
         {
-            // The old file is moved to ".bak" before anything is serialized. If serialization or
-            // writing throws, the previous contents survive only in the backup and the target name
-            // may not exist.
-            string bakFile = saveBackupFile(filename);
+            string bakFile;
 
             using (MemoryStream ms = new MemoryStream())
             {
                 // Serializing into memory first means a serializer failure happens before the
-                // target file is created.
+                // old file is moved to ".bak"; a failed write copies the backup back.
                 serializeInternal<T>(ms, obj);
+                bakFile = saveBackupFile(filename);
 
                 // ファイル書き出し
-                using (FileStream fs = new FileStream(
-                    filename, FileMode.Create, FileAccess.Write))
+                try
                 {
-                    copyStream(ms, fs);
-                    fs.Flush();
+                    using (FileStream fs = new FileStream(
+                        filename, FileMode.Create, FileAccess.Write))
+                    {
+                        copyStream(ms, fs);
+                        fs.Flush();
+                    }
+                }
+                catch
+                {
+                    if (bakFile != null) { File.Copy(bakFile, filename, true); }
+                    throw;
                 }
             }
 
