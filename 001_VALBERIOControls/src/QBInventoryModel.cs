@@ -33,9 +33,8 @@ namespace VALBERIO.Controls
             this.count = count;
             this.onHand = onHand;
             this.amount = amount;
-            // The differences are worked out only here. Setting Count or OnHand later leaves
-            // Difference and AmountDiff as they were. Example: count 7, onHand 10, amount 2.5
-            // gives difference -3 and amountDiff -7.5.
+            // The differences are worked out here and again whenever Count or OnHand is set.
+            // Example: count 7, onHand 10, amount 2.5 gives difference -3 and amountDiff -7.5.
             this.difference = count - onHand;
             this.amountDiff = difference * this.amount;
         }
@@ -80,6 +79,8 @@ namespace VALBERIO.Controls
                 if (count == value) return;
                 count = value;
                 OnPropertyChanged("Count");
+                Difference = count - onHand;
+                AmountDiff = difference * amount;
             }
         }
         public int OnHand
@@ -90,6 +91,8 @@ namespace VALBERIO.Controls
                 if (onHand == value) return;
                 onHand = value;
                 OnPropertyChanged("OnHand");
+                Difference = count - onHand;
+                AmountDiff = difference * amount;
             }
         }
         public int Difference

@@ -41,6 +41,12 @@ namespace DCSync.Tests
                 QBInvItem pin = quoted.InvItems.Single();
                 Assert.Equal(-10, pin.Difference);
                 Assert.Equal(-50.0M, pin.AmountDiff);
+                pin.Count = 95;
+                Assert.Equal(-5, pin.Difference);
+                Assert.Equal(-25.0M, pin.AmountDiff);
+                pin.OnHand = 93;
+                Assert.Equal(2, pin.Difference);
+                Assert.Equal(10.0M, pin.AmountDiff);
             }
         }
     }
