@@ -120,9 +120,7 @@ namespace VALBERIO.Controls
         #region Static Methods
         public static string DtNow()
         {
-            // "hh" is a 12-hour clock with no AM/PM marker, so 09:00 and 21:00 format the same
-            // way.
-            return System.DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss");
+            return System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
         }
         #endregion
     }
