@@ -23,9 +23,8 @@ namespace VALBERIO.Controls
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             ListView lv = value as ListView;
-            // This reads Width and not ActualWidth, so an auto-sized ListView gives NaN and the
-            // result is NaN too.
-            double width = lv.Width;
+            // An auto-sized ListView has no Width (NaN), so its laid-out width is taken instead.
+            double width = double.IsNaN(lv.Width) ? lv.ActualWidth : lv.Width;
             GridView gv = lv.View as GridView;
             double star = width;
             // non-resizeable width is minus from star width
