@@ -115,10 +115,9 @@ namespace VALBERIO.Controls
         {
             Expander exp = sender as Expander;
             // Tag holds the item's AlternationIndex; AlternationCount is int.MaxValue, so it
-            // equals the row position. It indexes QBFiles.Files, not the filtered list, so it
-            // lines up with the bound row only while the "All" type is shown.
+            // equals the row position in the shown (possibly filtered) list.
             int index = (int)exp.Tag;
-            QBFiles.Files[index].IsExpanded = exp.IsExpanded;
+            QBFilesDisplay.Files[index].IsExpanded = exp.IsExpanded;
         }
 
         /// <summary>
