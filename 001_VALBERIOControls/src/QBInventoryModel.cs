@@ -33,9 +33,8 @@ namespace VALBERIO.Controls
             this.count = count;
             this.onHand = onHand;
             this.amount = amount;
-            // The differences are worked out only here. Setting Count or OnHand later leaves
-            // Difference and AmountDiff as they were. Example: count 7, onHand 10, amount 2.5
-            // gives difference -3 and amountDiff -7.5.
+            // The differences are worked out here and again whenever Count or OnHand is set.
+            // Example: count 7, onHand 10, amount 2.5 gives difference -3 and amountDiff -7.5.
             this.difference = count - onHand;
             this.amountDiff = difference * this.amount;
         }
@@ -80,6 +79,8 @@ namespace VALBERIO.Controls
                 if (count == value) return;
                 count = value;
                 OnPropertyChanged("Count");
+                Difference = count - onHand;
+                AmountDiff = difference * amount;
             }
         }
         public int OnHand
@@ -90,6 +91,8 @@ namespace VALBERIO.Controls
                 if (onHand == value) return;
                 onHand = value;
                 OnPropertyChanged("OnHand");
+                Difference = count - onHand;
+                AmountDiff = difference * amount;
             }
         }
         public int Difference
@@ -117,9 +120,7 @@ namespace VALBERIO.Controls
         #region Static Methods
         public static string DtNow()
         {
-            // "hh" is a 12-hour clock with no AM/PM marker, so 09:00 and 21:00 format the same
-            // way.
-            return System.DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss");
+            return System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
         }
         #endregion
     }
