@@ -30,15 +30,16 @@ namespace DCSync.Tests
         }
 
         [Fact]
-        public void ZipFolderAndUnzip_LeavesOutGzFiles()
+        public void ZipFolderAndUnzip_WithPassword_LeavesOutGzFiles()
         {
             Put("src/a.txt", "alpha");
             Put("src/b.dat", "beta");
             Put("src/c.gz", "skipped");
             string zip = Path.Combine(_dir, "f.zip"), outDir = Path.Combine(_dir, "out");
 
-            Assert.True(ZIP.ZipFile(Path.Combine(_dir, "src"), zip, ""));
-            ZIP.unZipFile(zip, outDir, "");
+            Assert.True(ZIP.ZipFile(Path.Combine(_dir, "src"), zip, "pw"));
+            Assert.StartsWith("1; ", ZIP.unZipFile(zip, Path.Combine(_dir, "nopw"), ""));
+            ZIP.unZipFile(zip, outDir, "pw");
 
             Assert.Equal(new[] { "a.txt", "b.dat" }, Directory.GetFiles(outDir).Select(Path.GetFileName).OrderBy(n => n));
             Assert.Equal("alpha", File.ReadAllText(Path.Combine(outDir, "a.txt")));
@@ -59,28 +60,30 @@ namespace DCSync.Tests
         }
 
         [Fact]
-        public void SingleFileZip_WithPassword_RoundTrips()
+        public void SingleFileZip_WithPassword_RoundTripsIntoTheFolder()
         {
             string src = Put("one.txt", "single file body");
             string zip = Path.Combine(_dir, "one.zip"), back = Path.Combine(_dir, "back.txt");
 
             ZIP.ZipsingleFile(src, zip, 6, "pw");
-            ZIP.UnZipSingleFile(zip, _dir, back, "pw");
+            ZIP.UnZipSingleFile(zip, _dir, "back.txt", "pw");
 
             Assert.Equal("single file body", File.ReadAllText(back));
         }
 
         [Fact]
-        public void Gzip_RoundTrips()
+        public void Gzip_RoundTripsOverALongerFile()
         {
             string text = string.Concat(Enumerable.Repeat("gzip line 0123456789\r\n", 200));
             string src = Put("g.txt", text);
-            string gz = Path.Combine(_dir, "g.txt.gz"), back = Path.Combine(_dir, "g.back");
+            string gz = Put("g.txt.gz", text), back = Path.Combine(_dir, "g.back");
 
             ZIP.CompressFile(src, gz, "");
             ZIP.UnCompressStringToFile(gz, back);
 
             Assert.Equal(text, File.ReadAllText(back));
+            byte[] bytes = File.ReadAllBytes(gz);   // the file ends with the gzip trailer's length
+            Assert.Equal(text.Length, BitConverter.ToInt32(bytes, bytes.Length - 4));
         }
 
         [Fact]

@@ -32,8 +32,10 @@ namespace RALNEZO.Common
             FileStream fs = null;
             Crc32 crc = new Crc32();
 
-            ZipOutputStream s = new ZipOutputStream(File.Create(FileToZip));
+            FileStream zipFs = File.Create(FileToZip);
+            ZipOutputStream s = new ZipOutputStream(zipFs);
             s.SetLevel(9); // 压缩质量和压缩速度的平衡点   
+            s.Password = PassWord; // 空密码不加密
 
             try
             {
@@ -77,6 +79,7 @@ namespace RALNEZO.Common
                     fs.Close();
                     fs.Dispose();
                 }
+                zipFs.Close(); // 出错时也释放压缩文件
 
                 if (entry != null)
                 {
@@ -180,21 +183,27 @@ namespace RALNEZO.Common
                             throw new IOException("压缩文件条目路径超出解压目录：" + theEntry.Name);
                         }
                         FileStream streamWriter = File.Create(directoryName + fielt_filename); //directoryName = “fileDom\A\B",theEntry.Name = "1.txt" 
-                        int size = 2048;
-                        byte[] data = new byte[2048];
-                        while (true)
+                        try
                         {
-                            size = s.Read(data, 0, data.Length);
-                            if (size > 0)
+                            int size = 2048;
+                            byte[] data = new byte[2048];
+                            while (true)
                             {
-                                streamWriter.Write(data, 0, size);
-                            }
-                            else
-                            {
-                                break;
+                                size = s.Read(data, 0, data.Length);
+                                if (size > 0)
+                                {
+                                    streamWriter.Write(data, 0, size);
+                                }
+                                else
+                                {
+                                    break;
+                                }
                             }
                         }
-                        streamWriter.Close();
+                        finally
+                        {
+                            streamWriter.Close();
+                        }
                     }
                 }
 
@@ -237,30 +246,33 @@ namespace RALNEZO.Common
             FileStream ZipFile = File.Create(ZipedFile);
             ZipOutputStream ZipStream = new ZipOutputStream(ZipFile);
 
-            if (strPassword.Length > 0) ZipStream.Password = strPassword;
-
-            ZipEntry ZipEntry = new ZipEntry("ZippedFile");
-            ZipStream.PutNextEntry(ZipEntry);
-            ZipStream.SetLevel(CompressionLevel);
-            byte[] buffer = new byte[2048];
-            int sizeRead = StreamToZip.Read(buffer, 0, buffer.Length);
-            ZipStream.Write(buffer, 0, sizeRead);
             try
             {
+                if (strPassword.Length > 0) ZipStream.Password = strPassword;
+
+                ZipEntry ZipEntry = new ZipEntry("ZippedFile");
+                ZipStream.PutNextEntry(ZipEntry);
+                ZipStream.SetLevel(CompressionLevel);
+                byte[] buffer = new byte[2048];
+                int sizeRead = StreamToZip.Read(buffer, 0, buffer.Length);
+                ZipStream.Write(buffer, 0, sizeRead);
                 while (sizeRead < StreamToZip.Length)
                 {
                     int size = StreamToZip.Read(buffer, 0, buffer.Length);
                     ZipStream.Write(buffer, 0, size);
                     sizeRead += size;
                 }
+                ZipStream.Finish();
             }
             catch (Exception ex)
             {
                 throw ex;
             }
-            ZipStream.Finish();
-            ZipStream.Close();
-            StreamToZip.Close();
+            finally
+            {
+                ZipStream.Close();
+                StreamToZip.Close();
+            }
         }
 
         #region 解压文件
@@ -285,22 +297,28 @@ namespace RALNEZO.Common
                     string directoryName = fileDir;
                     if (strUnzipName != string.Empty) //如果文件不为空，执行文件写入 (因为有可能是个空目录)
                     {
-                        FileStream streamWriter = File.Create(strUnzipName);
-                        int size = 2048;
-                        byte[] data = new byte[2048];
-                        while (true)
+                        FileStream streamWriter = File.Create(Path.Combine(directoryName, strUnzipName));
+                        try
                         {
-                            size = s.Read(data, 0, data.Length);
-                            if (size > 0)
+                            int size = 2048;
+                            byte[] data = new byte[2048];
+                            while (true)
                             {
-                                streamWriter.Write(data, 0, size);
-                            }
-                            else
-                            {
-                                break;
+                                size = s.Read(data, 0, data.Length);
+                                if (size > 0)
+                                {
+                                    streamWriter.Write(data, 0, size);
+                                }
+                                else
+                                {
+                                    break;
+                                }
                             }
                         }
-                        streamWriter.Close();
+                        finally
+                        {
+                            streamWriter.Close();
+                        }
 
                     }
                 }
@@ -346,7 +364,7 @@ namespace RALNEZO.Common
                 }
 
                 //创建输出流
-                destinationStream = new FileStream(destinationFile, FileMode.OpenOrCreate, FileAccess.Write);
+                destinationStream = new FileStream(destinationFile, FileMode.Create, FileAccess.Write);
                 //创建压缩流
                 compressedStream = new GZipStream(destinationStream, CompressionMode.Compress, true);
 
@@ -381,33 +399,40 @@ namespace RALNEZO.Common
         {
             byte[] data = new byte[4];
             FileStream infile = new FileStream(gzfileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-            FileStream outFile;
+            FileStream outFile = null;
             GZipStream Decompress = new GZipStream(infile, CompressionMode.Decompress, true);
             data = new byte[4];
-            if (infile.Length > 0)
+            try
             {
-                infile.Position = infile.Length - 4;
-                infile.Read(data, 0, 4);
-                infile.Position = 0;
-                int FileLen = BitConverter.ToInt32(data, 0);
-                byte[] data2 = new byte[FileLen + 100];
-
-                int sum = 0;
-                int sum0 = 0;
-                while (true)
+                if (infile.Length > 0)
                 {
-                    int len = Decompress.Read(data2, sum, 100);
-                    if (len == 0)
-                        break;
-                    sum += len;
-                    sum0 += len;
+                    infile.Position = infile.Length - 4;
+                    infile.Read(data, 0, 4);
+                    infile.Position = 0;
+                    int FileLen = BitConverter.ToInt32(data, 0);
+                    byte[] data2 = new byte[FileLen + 100];
+
+                    int sum = 0;
+                    int sum0 = 0;
+                    while (true)
+                    {
+                        int len = Decompress.Read(data2, sum, 100);
+                        if (len == 0)
+                            break;
+                        sum += len;
+                        sum0 += len;
+                    }
+                    outFile = new FileStream(ungzfileName, FileMode.Create);
+                    outFile.Write(data2, 0, sum0);
                 }
-                outFile = new FileStream(ungzfileName, FileMode.Create);
-                outFile.Write(data2, 0, sum0);
-                outFile.Close();
             }
-            infile.Close();
-            Decompress.Close();
+            finally
+            {
+                if (outFile != null)
+                    outFile.Close();
+                infile.Close();
+                Decompress.Close();
+            }
         }
         #endregion
         #endregion
@@ -434,6 +459,7 @@ namespace RALNEZO.Common
             try
             {
                 string rarPath;
+                if (!Exists()) throw new FileNotFoundException("WinRAR is not installed");
                 RegistryKey rKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\WinRAR.exe");
                 object exePath = rKey.GetValue("");
                 rarPath = exePath.ToString();
@@ -477,6 +503,7 @@ namespace RALNEZO.Common
             try
             {
                 string rarPath;
+                if (!Exists()) throw new FileNotFoundException("WinRAR is not installed");
                 RegistryKey rKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\WinRAR.exe");
                 object exePath = rKey.GetValue("");
                 rarPath = exePath.ToString();
