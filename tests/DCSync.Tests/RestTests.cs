@@ -100,6 +100,7 @@ namespace DCSync.Tests
             var fromXml = Serializer.DeXmlSerialize<RestItem>(Serializer.XmlSerialize(item));
             var fromBinary = Serializer.Deserialize<RestItem>(Serializer.Serialize(item));
             var clone = (RestItem)Serializer.CloneObject(item);
+            Assert.Null(Serializer.Deserialize<RestItem>(Serializer.Serialize(null)));
 
             foreach (var o in new[] { fromXml, fromBinary, clone })
             {

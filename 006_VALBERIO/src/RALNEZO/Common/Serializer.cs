@@ -89,7 +89,7 @@ namespace RALNEZO.Common
         public static object Deserialize(string serializedObject)
         {
             object deserializedObject = null;
-            if (serializedObject != "")
+            if (!string.IsNullOrEmpty(serializedObject))
             {
                 System.Runtime.Serialization.IFormatter formatter = new BinaryFormatter();
                 byte[] bytes = Convert.FromBase64String(serializedObject);
@@ -112,7 +112,7 @@ namespace RALNEZO.Common
         public static TObject Deserialize<TObject>(string serializedObject)
         {
             object mObject = Deserialize(serializedObject);
-            return mObject != null ? (TObject)mObject : (TObject)Convert.ChangeType(null, typeof(TObject));
+            return mObject != null ? (TObject)mObject : default(TObject);
         }
 
 
@@ -170,7 +170,7 @@ namespace RALNEZO.Common
         public static T DeXmlSerialize<T>(string xml)
         {
             object mObject = DeXmlSerialize(typeof(T), xml);
-            return mObject != null ? (T)mObject : (T)Convert.ChangeType(null, typeof(T));
+            return mObject != null ? (T)mObject : default(T);
         }
 
         /// <summary>
@@ -217,14 +217,7 @@ namespace RALNEZO.Common
             {
                 using (StringReader sr = new StringReader(xml))
                 {
-                    try
-                    {
-                        list.Add((T)serializer.Deserialize(sr));
-                    }
-                    catch (Exception ex)
-                    {
-                        string x = ex.Message;
-                    }
+                    list.Add((T)serializer.Deserialize(sr));
                 }
             }
             return list;
