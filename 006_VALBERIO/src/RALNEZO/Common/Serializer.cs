@@ -217,7 +217,15 @@ namespace RALNEZO.Common
             {
                 using (StringReader sr = new StringReader(xml))
                 {
-                    list.Add((T)serializer.Deserialize(sr));
+                    try
+                    {
+                        list.Add((T)serializer.Deserialize(sr));
+                    }
+                    catch (Exception ex)
+                    {
+                        string x = ex.Message;
+                        throw;
+                    }
                 }
             }
             return list;
