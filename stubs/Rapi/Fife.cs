@@ -53,7 +53,10 @@ namespace VALBERIO.Sync
             string key;
             lock (keys)
                 if (!keys.TryGetValue(hKey, out key) || !DeviceFolder.Connected) return 1;
-            DeviceFolder.SetValue(key, name, Encoding.Unicode.GetString(data, 0, data.Length & ~1).TrimEnd('\0'));
+            // RAPI sends size bytes of data; a size past its end, which RAPI would read from
+            // beyond the buffer, answers ERROR_INVALID_PARAMETER.
+            if (size > data.Length) return 87;
+            DeviceFolder.SetValue(key, name, Encoding.Unicode.GetString(data, 0, size).TrimEnd('\0'));
             return 0;
         }
 

@@ -438,14 +438,14 @@ namespace VALBERIO.Sync.DCRapiOps
             {
                 if (Fife.RapiRegCreateKey(HKEY_LOCAL_MACHINE, Const.DCSUITE_REG_KEY, 0, 1u, out rapiHkey) == 0)
                 {
-                    // The buffer holds the UTF-16 bytes plus one extra zero byte. For example,
-                    // "ab" is 4 bytes, so the buffer is 5.
-                    byte[] pBytes = new byte[Encoding.Unicode.GetByteCount(value) + 1];
+                    // The buffer holds the UTF-16 bytes plus a two-byte terminator. For example,
+                    // "ab" is 4 bytes, so the buffer is 6.
+                    byte[] pBytes = new byte[Encoding.Unicode.GetByteCount(value) + 2];
                     byte[] baValue = Encoding.Unicode.GetBytes(value);
                     for (int i = 0; i < baValue.Length; i++)
                         pBytes[i] = baValue[i];
                     pBytes[pBytes.Length - 1] = Convert.ToByte('\0');
-                    result = Fife.RapiRegSetValueEx(rapiHkey, subKey, 0, REG_SZ, pBytes, pBytes.Length + 1) == 0;
+                    result = Fife.RapiRegSetValueEx(rapiHkey, subKey, 0, REG_SZ, pBytes, pBytes.Length) == 0;
                 }
             }
             catch
