@@ -60,6 +60,8 @@ namespace DCSync.Tests
 
         public string ExceptionEvent() { return (string)Call(Rapi, "GetExceptionEvent"); }
 
+        public void Setting(string name, string value) { DC.Settings.Option(name, value); }
+
         /// <summary>The progress view's lines.</summary>
         public string[] Report()
         {
@@ -186,8 +188,22 @@ namespace DCSync.Tests
             Assert.False(_dev.Run("InstallApp", null));
             Assert.Equal(before, File.Exists(suite) ? File.ReadAllText(suite) : null);
 
-            Environment.SetEnvironmentVariable("DCSYNC_DEVICE", _root);
-            Assert.True(_dev.WaitConnected(true));
+            // The device program needs no update, so no message is shown and no web page opens.
+            string page = Path.Combine(_root, "page.sh"), opened = Path.Combine(_root, "opened");
+            File.WriteAllText(page, "#!/bin/sh\ntouch '" + opened + "'\n");
+            Process.Start("chmod", "+x " + page).WaitForExit();
+            _dev.Setting("MainSite", page);
+            try
+            {
+                Environment.SetEnvironmentVariable("DCSYNC_DEVICE", _root);
+                Assert.True(_dev.WaitConnected(true));
+                Thread.Sleep(1000);
+                Assert.False(File.Exists(opened));
+            }
+            finally
+            {
+                _dev.Setting("MainSite", "");
+            }
         }
 
         [Fact]

@@ -298,7 +298,8 @@ namespace VALBERIO.Sync
         #endregion
 
         /// <summary>
-        /// Returns true only when an update message was shown. Every path opens a web page.
+        /// Returns true only when an update message was shown; the user's answer to it opens a web
+        /// page.
         /// </summary>
         private bool VersionUpdateCheck()
         {
@@ -344,7 +345,6 @@ namespace VALBERIO.Sync
                     return true;
                 }
             }
-            WebHelper.GoToMainSite();
             return false;
         }
 
