@@ -72,7 +72,7 @@ namespace DCSync.Tests
                 return zf.EntryFileNames.OrderBy(n => n).ToArray();
         }
 
-        static string[] AppsIn(string act)
+        static DCSuiteXML SuiteIn(string act)
         {
             using (ZipFile zf = ZipFile.Read(act))
             using (MemoryStream ms = new MemoryStream())
@@ -80,9 +80,14 @@ namespace DCSync.Tests
                 zf[DCSuiteXML.FILENAME].Extract(ms);
                 string tmp = Path.GetTempFileName();
                 File.WriteAllBytes(tmp, ms.ToArray());
-                try { return DCSuiteXML.LoadFromFile(tmp).Apps.OrderBy(a => a.AppOrder).Select(a => a.FriendlyName + ":" + a.AppOrder).ToArray(); }
+                try { return DCSuiteXML.LoadFromFile(tmp); }
                 finally { File.Delete(tmp); }
             }
+        }
+
+        static string[] AppsIn(string act)
+        {
+            return SuiteIn(act).Apps.OrderBy(a => a.AppOrder).Select(a => a.FriendlyName + ":" + a.AppOrder).ToArray();
         }
 
         [Fact]
@@ -253,6 +258,16 @@ namespace DCSync.Tests
             Assert.True((bool)_jobs.Call("ResetCurrentSession"));
             Assert.Equal(new[] { "Old", "Dev" }, _jobs.LeftFrame());
             Assert.Empty(_jobs.TakeBoxes());
+
+            // Edited suite details of the device suite go into the file that Yes saves it as.
+            _jobs.SelectApp(0);
+            _jobs.EditServerIP("10.0.0.9");
+            string synced = Path.Combine(_dir, "synced.act");
+            _jobs.Answer("Yes", synced, "OK");
+            Assert.False((bool)_jobs.Call("CheckSessionCriticalEx"));
+            Assert.Contains("[synced.act]", _jobs.TakeBoxes().Last());
+            Assert.Equal("10.0.0.9", SuiteIn(synced).SuiteInfo.ServerIP);
+            Assert.True((bool)_jobs.Call("CheckSessionCriticalEx"));
         }
 
         [Fact]
@@ -389,6 +404,12 @@ namespace DCSync.Tests
         public void EditFriendlyName(string name)
         {
             Ui(() => Descendants(CntrlAppSetupView.Instance).OfType<TextBox>().First(t => !t.ReadOnly).Text = name);
+        }
+
+        /// <summary>Types into the suite settings' Sync Server IP box.</summary>
+        public void EditServerIP(string ip)
+        {
+            Ui(() => Descendants(CntrlSyncParmsView.Instance).OfType<TextBox>().First(t => !t.ReadOnly).Text = ip);
         }
 
         public void ShowSubTab(string name)

@@ -654,7 +654,8 @@ namespace VALBERIO.Suite
         }
 
         /// <summary>
-        /// Reads the cache file fresh instead of using storage and writes it to a new .act path.
+        /// Reads the cache file fresh instead of using storage and writes it, with the edited suite
+        /// details, to a new .act path.
         /// After success the session moves to that path. writeAppIndicator stays 1 unless an app
         /// was written.
         /// </summary>
@@ -673,7 +674,7 @@ namespace VALBERIO.Suite
                         if (suiteFile != null)
                         {
                             byte writeAppIndicator = 1;
-                            suiteInfo.DeepCopyTo(suiteInfoAutoSave);
+                            suiteInfo.DeepCopyTo(suiteFile.SuiteInfo);
                             if (DC.RetailMode() == "Program Setup")
                             {
                                 if (StoreSuiteFilePublicly(suiteFile, AppName(), appInfo, ref writeAppIndicator))
