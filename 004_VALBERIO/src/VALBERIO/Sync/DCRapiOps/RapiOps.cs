@@ -131,7 +131,7 @@ namespace VALBERIO.Sync.DCRapiOps
                                         file.SetItemState(ItemState.SyncOperationFailed);
 
                                     if (serialNumberToSave != null)
-                                        file.SetItemState(serialNumberToSave);
+                                        syncInfo.SerialNumber = serialNumberToSave;
 
                                     // With updateSettings on, a failed file is deleted from the
                                     // device. The default error text is appended whether or not
