@@ -48,7 +48,7 @@ internal sealed class DateTimeManager
         {
             Timer1 = new Timer(Timer1_Tick, null, 1000, 1000);
         }
-        else if (Timer1 != null)
+        else if (!pEnabled && Timer1 != null)
         {
             ResumeOrPauseTimer(false);
             Timer1.Dispose();

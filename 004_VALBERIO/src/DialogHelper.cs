@@ -4,15 +4,17 @@ internal static class Win
 {
     public static string BrowseDialog(Control owner, string description)
     {
-        var dlg = new FolderBrowserDialog();
-        dlg.Description = description;
-
-        if (dlg.ShowDialog(owner) == DialogResult.OK)
+        using (var dlg = new FolderBrowserDialog())
         {
-            var path = dlg.SelectedPath;
-            if (!string.IsNullOrEmpty(path))
+            dlg.Description = description;
+
+            if (dlg.ShowDialog(owner) == DialogResult.OK)
             {
-                return path;
+                var path = dlg.SelectedPath;
+                if (!string.IsNullOrEmpty(path))
+                {
+                    return path;
+                }
             }
         }
 

@@ -283,6 +283,8 @@ namespace VALBERIO.DashUI
 		{
 			if (disposing && (components != null))
 				components.Dispose();
+			if (disposing && (actual != null))
+				actual.Dispose();
 			
 			base.Dispose(disposing);
 		}

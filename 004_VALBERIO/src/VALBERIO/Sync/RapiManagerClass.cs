@@ -275,11 +275,13 @@ namespace VALBERIO.Sync
                         // Thrown only to reach the "cannot launch helper" message below.
                         throw new NullReferenceException();
                     }
-                    System.Diagnostics.Process dcRepair 
-                        = System.Diagnostics.Process.Start(launchExe, Load.RapiManager.AdminCMD);
-                    // Waits at most 60 s. The retry flag is set whether or not the helper has
-                    // finished.
-                    dcRepair.WaitForExit(60000);
+                    using (System.Diagnostics.Process dcRepair 
+                        = System.Diagnostics.Process.Start(launchExe, Load.RapiManager.AdminCMD))
+                    {
+                        // Waits at most 60 s. The retry flag is set whether or not the helper has
+                        // finished.
+                        dcRepair.WaitForExit(60000);
+                    }
 
                     //Encourage user to retry, setting trigger at this pt will kick off a check
                     DC.Settings.SetFlag(Load.RapiManager.SyncAppFlag, true);

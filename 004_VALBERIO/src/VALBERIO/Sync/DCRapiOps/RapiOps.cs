@@ -241,10 +241,11 @@ namespace VALBERIO.Sync.DCRapiOps
                 // cleanup spot
                 Fife.Delete(remoteEmbPath + tempExeFileName);
                 Fife.Delete(remoteEmbPath + updateIniFileName);
+                SetWorkFolderProtection(false);
                 return ReportPatchFailure();
             }
-            // Work folder protection, turned on inside UploadPatchIni, is cleared here only after
-            // the device has applied the patch.
+            // Work folder protection, turned on inside UploadPatchIni, is cleared here once the
+            // device has applied the patch, and above when the patch failed.
             SetWorkFolderProtection(false);
 
             Fife.Delete(remoteEmbPath + updateIniFileName);
