@@ -275,11 +275,13 @@ namespace VALBERIO.Sync
                         // Thrown only to reach the "cannot launch helper" message below.
                         throw new NullReferenceException();
                     }
-                    System.Diagnostics.Process dcRepair 
-                        = System.Diagnostics.Process.Start(launchExe, Load.RapiManager.AdminCMD);
-                    // Waits at most 60 s. The retry flag is set whether or not the helper has
-                    // finished.
-                    dcRepair.WaitForExit(60000);
+                    using (System.Diagnostics.Process dcRepair 
+                        = System.Diagnostics.Process.Start(launchExe, Load.RapiManager.AdminCMD))
+                    {
+                        // Waits at most 60 s. The retry flag is set whether or not the helper has
+                        // finished.
+                        dcRepair.WaitForExit(60000);
+                    }
 
                     //Encourage user to retry, setting trigger at this pt will kick off a check
                     DC.Settings.SetFlag(Load.RapiManager.SyncAppFlag, true);
@@ -298,7 +300,8 @@ namespace VALBERIO.Sync
         #endregion
 
         /// <summary>
-        /// Returns true only when an update message was shown. Every path opens a web page.
+        /// Returns true only when an update message was shown; the user's answer to it opens a web
+        /// page.
         /// </summary>
         private bool VersionUpdateCheck()
         {
@@ -344,7 +347,6 @@ namespace VALBERIO.Sync
                     return true;
                 }
             }
-            WebHelper.GoToMainSite();
             return false;
         }
 

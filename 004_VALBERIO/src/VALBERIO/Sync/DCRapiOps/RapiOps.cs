@@ -131,7 +131,7 @@ namespace VALBERIO.Sync.DCRapiOps
                                         file.SetItemState(ItemState.SyncOperationFailed);
 
                                     if (serialNumberToSave != null)
-                                        file.SetItemState(serialNumberToSave);
+                                        syncInfo.SerialNumber = serialNumberToSave;
 
                                     // With updateSettings on, a failed file is deleted from the
                                     // device. The default error text is appended whether or not
@@ -241,10 +241,11 @@ namespace VALBERIO.Sync.DCRapiOps
                 // cleanup spot
                 Fife.Delete(remoteEmbPath + tempExeFileName);
                 Fife.Delete(remoteEmbPath + updateIniFileName);
+                SetWorkFolderProtection(false);
                 return ReportPatchFailure();
             }
-            // Work folder protection, turned on inside UploadPatchIni, is cleared here only after
-            // the device has applied the patch.
+            // Work folder protection, turned on inside UploadPatchIni, is cleared here once the
+            // device has applied the patch, and above when the patch failed.
             SetWorkFolderProtection(false);
 
             Fife.Delete(remoteEmbPath + updateIniFileName);
@@ -438,14 +439,14 @@ namespace VALBERIO.Sync.DCRapiOps
             {
                 if (Fife.RapiRegCreateKey(HKEY_LOCAL_MACHINE, Const.DCSUITE_REG_KEY, 0, 1u, out rapiHkey) == 0)
                 {
-                    // The buffer holds the UTF-16 bytes plus one extra zero byte. For example,
-                    // "ab" is 4 bytes, so the buffer is 5.
-                    byte[] pBytes = new byte[Encoding.Unicode.GetByteCount(value) + 1];
+                    // The buffer holds the UTF-16 bytes plus a two-byte terminator. For example,
+                    // "ab" is 4 bytes, so the buffer is 6.
+                    byte[] pBytes = new byte[Encoding.Unicode.GetByteCount(value) + 2];
                     byte[] baValue = Encoding.Unicode.GetBytes(value);
                     for (int i = 0; i < baValue.Length; i++)
                         pBytes[i] = baValue[i];
                     pBytes[pBytes.Length - 1] = Convert.ToByte('\0');
-                    result = Fife.RapiRegSetValueEx(rapiHkey, subKey, 0, REG_SZ, pBytes, pBytes.Length + 1) == 0;
+                    result = Fife.RapiRegSetValueEx(rapiHkey, subKey, 0, REG_SZ, pBytes, pBytes.Length) == 0;
                 }
             }
             catch
