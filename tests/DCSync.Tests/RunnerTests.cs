@@ -263,8 +263,14 @@ namespace DCSync.Tests
                     grid.Init(v, info.RGBSelect, dt, c => true, hits.Add, k => { });
                 });
                 Assert.Same(grid, run.Logic.Grid);
+                var widths = grid.TableStyles[0].GridColumnStyles.Cast<DataGridColumnStyle>().Select(c => c.Width).ToList();
+                Assert.Equal(grid.Width - 5, widths.Sum());  // every column sized; the last fills the rest
                 grid.MoveToAndSelectFirstRow();
                 Assert.Equal("A1", grid.GetSelectedRowValue(1));
+                grid.MoveToAndSelectNext();
+                grid.MoveToAndSelectNext();
+                Assert.Equal("C3", grid.GetSelectedRowValue(1));
+                grid.MoveToAndSelectFirstRow();
                 grid.MoveToAndSelectLastRow();
                 Assert.Equal("C3", grid.GetSelectedRowValue(1));
                 Assert.True(counts > 0);

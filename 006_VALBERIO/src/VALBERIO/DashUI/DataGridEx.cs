@@ -261,8 +261,7 @@ namespace VALBERIO.DashUI
 
         public void MoveToAndSelectNext()
         {
-            // Stops at the second-to-last row: with 10 rows the index never goes past 8.
-            if (CurrentRowIndex < DT.Rows.Count - 2)            
+            if (CurrentRowIndex < DT.Rows.Count - 1)            
                CurrentRowIndex = CurrentRowIndex + 1;        
         }
 
@@ -313,7 +312,7 @@ namespace VALBERIO.DashUI
 
         /// <summary>
         /// The up and down arrows on this control scroll sideways, one horizontal LargeChange per
-        /// click.
+        /// click, no further than either end.
         /// </summary>
         void vScrollBarExN_MouseUp(object sender, MouseEventArgs e)
         {
@@ -322,11 +321,11 @@ namespace VALBERIO.DashUI
 
             if (this.vScrollBarExN.ArrowUpHit(x, y))
             {
-                this.hScrollBar.Value -= this.hScrollBar.LargeChange;
+                this.hScrollBar.Value = Math.Max(this.hScrollBar.Minimum, this.hScrollBar.Value - this.hScrollBar.LargeChange);
             }
             else if (this.vScrollBarExN.ArrowDownHit(x, y))
             {
-                this.hScrollBar.Value += this.hScrollBar.LargeChange;
+                this.hScrollBar.Value = Math.Min(this.hScrollBar.Maximum - this.hScrollBar.LargeChange + 1, this.hScrollBar.Value + this.hScrollBar.LargeChange);
             }
         }
 
@@ -393,8 +392,7 @@ namespace VALBERIO.DashUI
 
         /// <summary>
         /// Width of a column = the widest of its bold header and its cell texts, plus 5 pixels. The
-        /// last column stretches to fill the rest of the grid. Column 0 is skipped and keeps the
-        /// width set in InitDataGridStyles.
+        /// last column stretches to fill the rest of the grid.
         /// </summary>
         public void AutosizeGridColumns()
         {
@@ -415,7 +413,7 @@ namespace VALBERIO.DashUI
 
                 using (Graphics graphics = this.CreateGraphics())
                 {
-                    for (int i = 1; i < colCount; i++)
+                    for (int i = 0; i < colCount; i++)
                     {
                         s = dt.Columns[i].ColumnName;
                         var col = TableStyles[0].GridColumnStyles[s];
