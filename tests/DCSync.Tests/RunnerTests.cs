@@ -238,6 +238,16 @@ namespace DCSync.Tests
                 Assert.Equal(20, run.Page(1).Top);
                 Assert.True(run.Page(0).Bottom <= 20);
                 Assert.False(Delay.Yes);                  // the slide blocks input only while it runs
+
+                // Enabling the pages again shows page 0 and counts from it.
+                var htl = typeof(ControlLogic).GetField("htl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(run.Logic);
+                var pages = (PanelManager)htl.GetType().GetField("pages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(htl);
+                pages.EnablePages(false);
+                pages.EnablePages(true);
+                Assert.Equal(20, run.Page(0).Top);
+                run.Logic.MoveToPage(1);
+                for (int i = 0; i < 100 && run.Page(1).Top != 20; i++) Pump(10);
+                Assert.Equal(20, run.Page(1).Top);
                 run.Form.Close();
             });
         }

@@ -192,6 +192,7 @@ namespace VALBERIO.DashUI
 		/// </summary>
 		private void SetRecordPositions()
 		{
+			_currentPageIndex = 0;
 			if (_panelPages.Count < 2) return;
 
 			if (_bNoVanish)
@@ -212,7 +213,7 @@ namespace VALBERIO.DashUI
 		}
 
 		/// <summary>
-		/// Enabling also resets the pages to page 0, but _currentPageIndex is left unchanged.
+		/// Enabling also resets the pages, and the current index, to page 0.
 		/// </summary>
 		public void EnablePages(bool enable)
 		{
