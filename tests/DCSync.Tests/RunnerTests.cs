@@ -137,6 +137,17 @@ namespace DCSync.Tests
                 Assert.Equal("Item", run.Focused);
                 Assert.True(run.Box("Item").Focused);
                 Assert.Equal(new[] { 1, 2, 3, 4, 5 }, run.Logic.CaptureFields.Select(c => (int)((FieldInfo)c.Tag).CaptureOrder));
+
+                // A press on the label over a button's middle is the button's; count mode keeps its slot.
+                var colors = new List<Color>();
+                run.View.VALBERIOButton2.BackColorChanged += (s, e) => colors.Add(run.View.VALBERIOButton2.BackColor);
+                Label text = run.View.VALBERIOButton2.Controls.OfType<Label>().Single();
+                foreach (string m in new[] { "OnMouseDown", "OnMouseUp" })
+                    typeof(Control).GetMethod(m, BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(text, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 40, 10, 0) });
+                Assert.Equal(new[] { info.RGBSelect, info.RGBMain }, colors);
+                run.View.VALBERIOButton3.CountMode = true;
+                Assert.Equal(160, run.View.VALBERIOButton3.Left);
                 run.Form.Close();
             });
         }

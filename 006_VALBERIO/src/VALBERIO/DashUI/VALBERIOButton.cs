@@ -14,7 +14,8 @@ namespace VALBERIO.DashUI
         private bool countMode = false;
         /// <summary>
         /// Created once, when count mode is first entered. It is kept after leaving count mode and
-        /// released only by the finalizer. DrawCount draws only through it.
+        /// released by Dispose, or else by the finalizer. DrawCount draws only through it; a paint
+        /// puts the paint event's Graphics in its place while it draws.
         /// </summary>
         Graphics g;
         int countLen=0;
@@ -44,7 +45,7 @@ namespace VALBERIO.DashUI
         /// <summary>
         /// Repeated sets of the same value do nothing. Entering count mode moves the button up 5 px
         /// and makes it 5 px taller (254+51 = 305 = 259+46), so its bottom edge stays in place
-        /// while the label is hidden. Both branches place the button at X 0.
+        /// while the label is hidden. The button keeps its X.
         /// </summary>
         public bool CountMode
         {
@@ -56,7 +57,7 @@ namespace VALBERIO.DashUI
                     if (countMode == false)
                     {
                         countMode = true;
-                        Location = new Point(0, 254);
+                        Location = new Point(Left, 254);
                         Size = new Size(80, 51);
                         label1.Visible = false;
                         if (g == null)
@@ -67,7 +68,7 @@ namespace VALBERIO.DashUI
                 {
                     if (countMode == true)
                     {
-                        Location = new Point(0, 259);
+                        Location = new Point(Left, 259);
                         Size = new Size(80, 46);
                         label1.Visible = true;
                         countMode = false;
@@ -216,7 +217,12 @@ namespace VALBERIO.DashUI
         {
             // Outside count mode nothing is drawn here, and the child label carries the text.
             if (countMode)
-                DrawCount();
+            {
+                Graphics cached = g;
+                g = e.Graphics;
+                try { DrawCount(); }
+                finally { g = cached; }
+            }
         }
         void VALBERIOButton_MouseUp(object sender, MouseEventArgs e) { this.OnMouseUp(e); }
         void VALBERIOButton_MouseDown(object sender, MouseEventArgs e) { this.OnMouseDown(e); }
@@ -232,7 +238,12 @@ namespace VALBERIO.DashUI
             base.OnMouseUp(e);
             if (this.Pressed != null) this.Pressed(false);
         }
-        protected override void Dispose(bool disposing) { if (disposing && (this.components != null)) this.components.Dispose(); base.Dispose(disposing); }
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (this.components != null)) this.components.Dispose();
+            if (disposing && g != null) { g.Dispose(); g = null; }
+            base.Dispose(disposing);
+        }
         private void InitializeComponent()
         {
             this.label1 = new Label();
@@ -247,6 +258,8 @@ namespace VALBERIO.DashUI
             this.label1.Size = new Size(80, 20);
             this.label1.Text = "label1";
             this.label1.TextAlign = ContentAlignment.TopCenter;
+            this.label1.MouseDown += new MouseEventHandler(this.VALBERIOButton_MouseDown);
+            this.label1.MouseUp += new MouseEventHandler(this.VALBERIOButton_MouseUp);
             // 
             // VALBERIOButton
             // 
