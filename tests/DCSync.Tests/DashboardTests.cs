@@ -134,12 +134,15 @@ namespace DCSync.Tests
                 app.AddField(new FieldInfo { CaptureName = "t", DisplayName = "Time", CntrlType = ControlType.SmallLabelBox,
                     DefaultValType = DefaultValType.DateTimeLabel, DefaultValue = "HH:mm:ss", DisplayOrder = 1 });
                 var launcher = new DashboardLauncher(form);
-                launcher.Show(new List<AppInfo> { app }, new SuiteInfo(), null);
+                launcher.Show(new List<AppInfo> { app, App("empty", Color.Red, 0) }, new SuiteInfo(), null);
                 Assert.True(launcher.StartApp(0));
                 LabelPlus clock = Descendants((Control)launcher.Running.App).OfType<LabelPlus>().Single();
                 string shown = clock.Text;
                 for (int i = 0; i < 150 && clock.Text == shown; i++) { Application.DoEvents(); Thread.Sleep(10); }
                 Assert.NotEqual(shown, clock.Text);
+                // A double click on the count button clears a form that has no field to focus.
+                Assert.True(launcher.StartApp(1));
+                Raise(((VALBERIOApp)launcher.Running.App).VALBERIOButton1, "OnDoubleClick", EventArgs.Empty);
                 launcher.Leave();
             }
         }

@@ -161,6 +161,9 @@ namespace DCSync.Tests
                 var run = new Run(info);
                 run.Type("ab-1cdefg");                      // '-' is not alphanumeric; upper case; MaxLength 6
                 Assert.Equal("AB1CDE", run.Box("Item").Text);
+                run.Box("Item").SelectAll();                // a selected text is replaced, full or not
+                run.Type("x");
+                Assert.Equal("X", run.Box("Item").Text);
                 run.Type("\r");
                 Assert.Equal("Qty", run.Focused);
                 run.Type("x12345");                         // digits only, MaxLength 4

@@ -618,7 +618,7 @@ namespace VALBERIO.Dashboard
             {
                 return true;
             }
-            if (tbx.Text.Length >= tbx.MaxLength)
+            if (tbx.Text.Length - tbx.SelectionLength >= tbx.MaxLength)
             {
                 return true;
             }
@@ -630,12 +630,13 @@ namespace VALBERIO.Dashboard
             {
                 keyPressed = Char.ToLower(keyPressed);
             }
-            // A case-changed character is inserted by hand and the original key swallowed. For
-            // example, with Upper, typing 'a' at caret 2 inserts 'A' at 2 and puts the caret at 3.
+            // A case-changed character replaces the selection by hand and the original key is
+            // swallowed. For example, with Upper, typing 'a' at caret 2 inserts 'A' at 2 and puts
+            // the caret at 3.
             if (keyPressed != c)
             {
                 int selectionStart = tbx.SelectionStart;
-                tbx.Text = tbx.Text.Insert(selectionStart, keyPressed.ToString());
+                tbx.Text = tbx.Text.Remove(selectionStart, tbx.SelectionLength).Insert(selectionStart, keyPressed.ToString());
                 tbx.SelectionStart = selectionStart + 1;
                 return true;
             }

@@ -218,6 +218,7 @@ namespace VALBERIO.Dashboard
         public void ForceResetFields()
         {
             int index = ResetFieldsNoFocus(true);
+            if (focusFields.Count == 0) return;
             // Focus() raises no GotFocus on a field that already has it, so A_formEvent is called
             // directly to keep focusIndex and the hide-tab page in step.
             if (focusFields[index].Focused)
@@ -232,6 +233,7 @@ namespace VALBERIO.Dashboard
         public void ResetFields()
         {
             int index = ResetFieldsNoFocus(false);
+            if (focusFields.Count == 0) return;
             if (focusFields[index].Focused)
             {
                 A_formEvent(focusFields[index], null);
@@ -268,8 +270,8 @@ namespace VALBERIO.Dashboard
             {
                 cap.Reset();
             }
-            // -1 (nothing reset) and 0 both map to 0, so callers always get a valid index into a
-            // non-empty focusFields.
+            // -1 (nothing reset) and 0 both map to 0, so callers get a valid index into a non-empty
+            // focusFields; with no focus fields there is nothing to focus.
             if (lowestResetFocus <= 0)
             {
                 return 0;
