@@ -62,22 +62,22 @@ namespace VALBERIO.Dashboard
                 {
                     _countMode = true;
                     // Count mode moves the button up 5 pixels and makes it 5 taller, keeping the
-                    // bottom edge at 305.
-                    this.Location = new Point(0, 254);
+                    // bottom edge at 305 and its X.
+                    this.Location = new Point(this.Left, 254);
                     this.Size = new Size(80, 51);
                     label1.Visible = false;
                     if (_g == null)
                     {
-                        // The Graphics is created once and kept for DrawCount; it is drawn through
-                        // directly, not through the paint event's Graphics.
+                        // The Graphics is created once and kept for DrawCount; a paint puts the
+                        // paint event's Graphics in its place while it draws.
                         _g = this.CreateGraphics();
                     }
                 }
                 else if (value == false && _countMode == true)
                 {
-                    // Leaving count mode restores the designer location and size; the cached
-                    // Graphics is kept.
-                    this.Location = new Point(0, 259);
+                    // Leaving count mode restores the designer Y and size; the cached Graphics is
+                    // kept.
+                    this.Location = new Point(this.Left, 259);
                     this.Size = new Size(80, 46);
                     label1.Visible = true;
                     _countMode = false;
@@ -99,7 +99,7 @@ namespace VALBERIO.Dashboard
         #endregion
 
         /// <summary>
-        /// The finalizer releases the cached Graphics, since Dispose does not.
+        /// The finalizer releases the cached Graphics when Dispose has not.
         /// </summary>
         ~VALBERIOButton()
         {
@@ -237,7 +237,10 @@ namespace VALBERIO.Dashboard
             // look.
             if (CountMode)
             {
-                DrawCount();
+                Graphics cached = _g;
+                _g = e.Graphics;
+                try { DrawCount(); }
+                finally { _g = cached; }
             }
         }
 
@@ -262,6 +265,11 @@ namespace VALBERIO.Dashboard
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && _g != null)
+            {
+                _g.Dispose();
+                _g = null;
             }
             base.Dispose(disposing);
         }
@@ -296,6 +304,8 @@ namespace VALBERIO.Dashboard
             this.label1.Size = new System.Drawing.Size(80, 20);
             this.label1.Text = "gznwstai";
             this.label1.TextAlign = System.Drawing.ContentAlignment.TopCenter;
+            this.label1.MouseDown += new System.Windows.Forms.MouseEventHandler(this.VALBERIOButton_MouseDown);
+            this.label1.MouseUp += new System.Windows.Forms.MouseEventHandler(this.VALBERIOButton_MouseUp);
             // 
             // VALBERIOButton
             // 

@@ -38,8 +38,8 @@ namespace VALBERIO.Dashboard
         }
 
         /// <summary>
-        /// Returns true only when a matching app was found and the user chose OK. The element is
-        /// removed from doc, and the later apps shift down one place.
+        /// Returns true only when a matching app was found, it is not on a device, and the user
+        /// chose OK. The element is removed from doc, and the later apps shift down one place.
         /// </summary>
         public static bool DeleteAppFromXML(XDocument doc, AppMainInfo appInfo, bool usingDevice)
         {
@@ -61,12 +61,14 @@ namespace VALBERIO.Dashboard
             {
                 string msg;
 
-                // While the app is on a device, the same OK/Cancel box is shown as a warning, and
-                // OK still deletes the app.
+                // While the app is on a device, the warning is shown with OK alone and nothing is
+                // deleted.
                 if (usingDevice)
                 {
                     msg = "Deleting " + appInfo.FriendlyName + " is not possible while the application is on a " +
                                 Const.ACRONYM + ". You must delete this app from the device before deleting it from this computer.";
+                    VALBERIOMsgBox.Show(msg, "Delete Application", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                    return false;
                 }
                 else
                 {
