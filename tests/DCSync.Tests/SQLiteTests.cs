@@ -40,6 +40,7 @@ namespace DCSync.Tests
                 Assert.Equal(1, db.Insert(new[] { "bolt", "3" }));
                 Assert.Equal(1, db.Insert(new[] { "nut", "5" }));
                 db.CommmitAndDisposeTrans();
+                db.CommmitAndDisposeTrans();                // nothing left to commit
                 Assert.True(db.HasRows("Items"));
 
                 db.SetUpdateCommand("Items", new[] { "Qty" }, "Name");
@@ -88,8 +89,9 @@ namespace DCSync.Tests
                 var auto = new SQLiteTable(db, "Auto");
                 auto.SetPrimaryKey(new SQLiteColumn("Id", DbType.Int64, true));
                 auto.Add(new SQLiteColumn("When", DbType.DateTime));
+                auto.Add(new SQLiteColumn("Seq", DbType.Int32, true));
                 auto.CreateTable();
-                Assert.Equal(new[] { "Id", "When" }, db.GetColumnNames("Auto"));
+                Assert.Equal(new[] { "Id", "When", "Seq" }, db.GetColumnNames("Auto"));
             }
         }
 

@@ -77,7 +77,8 @@ namespace VALBERIO.Database2
 		/// 
 		protected virtual void Dispose(bool disposing)
 		{
-			Close();
+			if (disposing)
+				Close();
 		}
 
 		#endregion
@@ -105,6 +106,7 @@ namespace VALBERIO.Database2
 			{
 				m_transaction.Commit();
 				m_transaction.Dispose();
+				m_transaction = null;
 			}
 		}
 

@@ -72,9 +72,9 @@ namespace VALBERIO.Database2
             sql.Append(SQLiteConstants.DEFAULT_PRIMARY_KEY);
 
             bool result = false;
+            DbDataReader reader = null;
             try
             {
-                DbDataReader reader;
                 if (db.GetDataReader(sql.ToString(), out reader))
                 {
                     table.Clear();
@@ -87,6 +87,8 @@ namespace VALBERIO.Database2
             }
             catch (Exception ex)
             {
+                if (reader != null)
+                    reader.Close();
                 db.HandleError("[DbHandlerBase.FillTable]: ", ex);
             }
 

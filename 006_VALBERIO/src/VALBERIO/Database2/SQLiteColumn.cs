@@ -47,8 +47,8 @@ namespace VALBERIO.Database2
         }
 
         /// <summary>
-        /// When set, SQLiteTable appends its auto increment clause after the type whether or not
-        /// the column is the key.
+        /// When set on the primary key, SQLiteTable appends its auto increment clause; SQLite takes
+        /// it on no other column.
         /// </summary>
         public bool AutoIncrement
         {

@@ -52,7 +52,7 @@ namespace VALBERIO.Database2
                 sb.Append(DbSafe.GetSafeStringLiteral(autoKey.Name)).Append(GetTypeAffinity(autoKey.Type)).Append(SQLiteConstants.PRIMARY_KEY_NOTNULL);
                 if (autoKey.AutoIncrement)
                 {
-                    sb.Append(SQLiteConstants.AUTO_INCREMENT); // does not have to be primary
+                    sb.Append(SQLiteConstants.AUTO_INCREMENT);
                 }
             }
             else
@@ -63,11 +63,9 @@ namespace VALBERIO.Database2
             for (int i = 0; i < columns.Count; ++i)
             {
                 SQLiteColumn col = columns[i];
+                // SQLite takes AUTOINCREMENT only on the integer primary key, so a column's flag
+                // writes nothing here.
                 sb.Append(',').Append(DbSafe.GetSafeStringLiteral(col.Name)).Append(GetTypeAffinity(col.Type));
-                if (col.AutoIncrement)
-                {
-                    sb.Append(SQLiteConstants.AUTO_INCREMENT); // does not have to be primary
-                }
                 if (col.NotNullable)
                 {
                     sb.Append(SQLiteConstants.NOTNULL);
