@@ -21,7 +21,7 @@ namespace VALBERIO.DashUI
         {           
             // DefaultValue starts empty, so Reset clears the text unless a default is set.
             this.DefaultValue = string.Empty;
-            // The border pen is created once and reused on every paint.
+            // The border pen is created once, reused on every paint and disposed with the label.
             this.blackBorder = new System.Drawing.Pen(System.Drawing.Color.Black);
 
         }
@@ -45,6 +45,13 @@ namespace VALBERIO.DashUI
             // Width and Height are reduced by 1 so the right and bottom edges fall inside the
             // control: on 100x20 the rectangle spans pixels 0 to 99 and 0 to 19.
             e.Graphics.DrawRectangle(blackBorder, 0, 0, this.Width - 1, this.Height - 1);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                blackBorder.Dispose();
+            base.Dispose(disposing);
         }
 
         /// <summary>

@@ -12,7 +12,8 @@ namespace VALBERIO.DashUI
         public LabelPlusAbs() : base()
         {
             this.Text = string.Intern(string.Empty);
-            // The brush is made here because OnPaint uses it; the ForeColor setter replaces it.
+            // The brush is made here because OnPaint uses it; the ForeColor setter replaces it,
+            // and a colour taken from the parent reaches it in OnForeColorChanged.
             this.m_foreColorBrush = new System.Drawing.SolidBrush(this.ForeColor);
         }
         #endregion
@@ -59,6 +60,23 @@ namespace VALBERIO.DashUI
             }
         }
 
+        protected override void OnForeColorChanged(System.EventArgs e)
+        {
+            if (m_foreColorBrush != null)
+                m_foreColorBrush.Color = this.ForeColor;
+            base.OnForeColorChanged(e);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && m_foreColorBrush != null)
+            {
+                m_foreColorBrush.Dispose();
+                m_foreColorBrush = null;
+            }
+            base.Dispose(disposing);
+        }
+
         public override string Text
         {
             get
@@ -71,7 +89,7 @@ namespace VALBERIO.DashUI
                 // string skips the repaint.
                 if ((object)this.Text != (object)value)
                 {
-                    base.Text = string.Intern(value);
+                    base.Text = string.Intern(value ?? string.Empty);
                     this.Invalidate();
                 }
             }

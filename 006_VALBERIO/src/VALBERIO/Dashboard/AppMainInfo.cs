@@ -305,8 +305,8 @@ namespace VALBERIO.Dashboard
 		/// <returns>If format is invalid, returns defColor</returns>
 		internal static Color ParseRgbOrDefault(string cStr, Color defColor)
 		{
-			// Any parse error, including null cStr, gives defColor. A component outside 0..255
-			// makes Color.FromArgb throw, because that call sits outside the try.
+			// Any parse error, including null cStr or a component outside 0..255, gives
+			// defColor.
 			int r, g, b;
 			try
 			{
@@ -316,10 +316,9 @@ namespace VALBERIO.Dashboard
 				r = Int32.Parse(cSplit[0].Trim());
 				g = Int32.Parse(cSplit[1].Trim());
 				b = Int32.Parse(cSplit[2].Trim());
-				
+				return Color.FromArgb(r, g, b);
 			}
 			catch { return defColor; }
-			return Color.FromArgb(r, g, b);
 
 		}
 

@@ -188,6 +188,8 @@ namespace VALBERIO.Dashboard
 			{
 				ipAddress = ipAddress.Trim();
 				string[] split = ipAddress.Split('.');
+				if (split.Length != 4)
+					return false;
 				byte[] p = new byte[4];
 				for (int i = 0; i < 4; i++)
 					p[i] = Byte.Parse(split[i]);
