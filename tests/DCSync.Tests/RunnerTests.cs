@@ -137,6 +137,17 @@ namespace DCSync.Tests
                 Assert.Equal("Item", run.Focused);
                 Assert.True(run.Box("Item").Focused);
                 Assert.Equal(new[] { 1, 2, 3, 4, 5 }, run.Logic.CaptureFields.Select(c => (int)((FieldInfo)c.Tag).CaptureOrder));
+
+                // A press on the label over a button's middle is the button's; count mode keeps its slot.
+                var colors = new List<Color>();
+                run.View.VALBERIOButton2.BackColorChanged += (s, e) => colors.Add(run.View.VALBERIOButton2.BackColor);
+                Label text = run.View.VALBERIOButton2.Controls.OfType<Label>().Single();
+                foreach (string m in new[] { "OnMouseDown", "OnMouseUp" })
+                    typeof(Control).GetMethod(m, BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(text, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 40, 10, 0) });
+                Assert.Equal(new[] { info.RGBSelect, info.RGBMain }, colors);
+                run.View.VALBERIOButton3.CountMode = true;
+                Assert.Equal(160, run.View.VALBERIOButton3.Left);
                 run.Form.Close();
             });
         }
@@ -150,6 +161,9 @@ namespace DCSync.Tests
                 var run = new Run(info);
                 run.Type("ab-1cdefg");                      // '-' is not alphanumeric; upper case; MaxLength 6
                 Assert.Equal("AB1CDE", run.Box("Item").Text);
+                run.Box("Item").SelectAll();                // a selected text is replaced, full or not
+                run.Type("x");
+                Assert.Equal("X", run.Box("Item").Text);
                 run.Type("\r");
                 Assert.Equal("Qty", run.Focused);
                 run.Type("x12345");                         // digits only, MaxLength 4
@@ -238,6 +252,16 @@ namespace DCSync.Tests
                 Assert.Equal(20, run.Page(1).Top);
                 Assert.True(run.Page(0).Bottom <= 20);
                 Assert.False(Delay.Yes);                  // the slide blocks input only while it runs
+
+                // Enabling the pages again shows page 0 and counts from it.
+                var htl = typeof(ControlLogic).GetField("htl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(run.Logic);
+                var pages = (PanelManager)htl.GetType().GetField("pages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(htl);
+                pages.EnablePages(false);
+                pages.EnablePages(true);
+                Assert.Equal(20, run.Page(0).Top);
+                run.Logic.MoveToPage(1);
+                for (int i = 0; i < 100 && run.Page(1).Top != 20; i++) Pump(10);
+                Assert.Equal(20, run.Page(1).Top);
                 run.Form.Close();
             });
         }
@@ -263,8 +287,14 @@ namespace DCSync.Tests
                     grid.Init(v, info.RGBSelect, dt, c => true, hits.Add, k => { });
                 });
                 Assert.Same(grid, run.Logic.Grid);
+                var widths = grid.TableStyles[0].GridColumnStyles.Cast<DataGridColumnStyle>().Select(c => c.Width).ToList();
+                Assert.Equal(grid.Width - 5, widths.Sum());  // every column sized; the last fills the rest
                 grid.MoveToAndSelectFirstRow();
                 Assert.Equal("A1", grid.GetSelectedRowValue(1));
+                grid.MoveToAndSelectNext();
+                grid.MoveToAndSelectNext();
+                Assert.Equal("C3", grid.GetSelectedRowValue(1));
+                grid.MoveToAndSelectFirstRow();
                 grid.MoveToAndSelectLastRow();
                 Assert.Equal("C3", grid.GetSelectedRowValue(1));
                 Assert.True(counts > 0);
