@@ -117,6 +117,10 @@ namespace DCSync.Tests
         readonly ProgramHost _host;
         readonly DeviceSide _dev;
 
+        /// <summary>libc's chmod: the test starts no process of its own.</summary>
+        [System.Runtime.InteropServices.DllImport("libc")]
+        static extern int chmod(string path, int mode);
+
         public DeviceTests()
         {
             _save = _root + "_out";
@@ -191,7 +195,7 @@ namespace DCSync.Tests
             // The device program needs no update, so no message is shown and no web page opens.
             string page = Path.Combine(_root, "page.sh"), opened = Path.Combine(_root, "opened");
             File.WriteAllText(page, "#!/bin/sh\ntouch '" + opened + "'\n");
-            Process.Start("chmod", "+x " + page).WaitForExit();
+            Assert.Equal(0, chmod(page, Convert.ToInt32("755", 8)));
             _dev.Setting("MainSite", page);
             try
             {
