@@ -148,8 +148,17 @@ namespace DCSync.Tests
                     f.Close();
                 else if (!(f.GetType().Name.Contains("MessageBox")) && name != null)
                 {
+                    Button ok = all.OfType<Button>().First(b => b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save");
+                    // An open dialog is first taken to the file's folder, as a user would: under Mono
+                    // one with no start folder opens where the last was left, or on the Desktop when
+                    // that folder is gone, and takes no file while its folder does not exist.
+                    if (ok.Text.Replace("&", "") == "Open")
+                    {
+                        name.Text = Path.GetDirectoryName(answer);
+                        ok.PerformClick();
+                    }
                     name.Text = answer;
-                    all.OfType<Button>().First(b => b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save").PerformClick();
+                    ok.PerformClick();
                 }
                 else
                     all.OfType<Button>().First(b => b.Text.Replace("&", "") == answer).PerformClick();
