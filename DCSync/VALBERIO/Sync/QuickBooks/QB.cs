@@ -174,7 +174,7 @@ namespace VALBERIO.Sync.QuickBooks
                 if (app.QBType == QBAppType.InvAdj)
                 {
                     string fileToCopy = db.GetFullFilename(QBTableType.ItemInventory);
-                    string filePath = Path.Combine(Path.Combine(Const.APP_STORAGE_DIR), Path.GetFileName(fileToCopy));
+                    string filePath = Path.Combine(Const.APP_STORAGE_DIR, Path.GetFileName(fileToCopy));
                     File.Copy(fileToCopy, filePath, true);
                 }
             }
