@@ -151,13 +151,13 @@ namespace VALBERIO.Sync.QuickBooks
                     max = val;
             }
             _major = (short)max;
-            string str = max.ToString(CultureInfo.InvariantCulture);
-            int indexOfDecimal = str.IndexOf('.');
+            string version = max.ToString(CultureInfo.InvariantCulture);
+            int indexOfDecimal = version.IndexOf('.');
             // A value with no fraction prints without a '.', so minor falls back to 0.
-            if (indexOfDecimal > 0 && indexOfDecimal < str.Length - 1)
+            if (indexOfDecimal > 0 && indexOfDecimal < version.Length - 1)
             {
-                str = str.Substring(indexOfDecimal + 1, str.Length - (indexOfDecimal + 1));
-                _minor = Int16.Parse(str);
+                version = version.Substring(indexOfDecimal + 1, version.Length - (indexOfDecimal + 1));
+                _minor = Int16.Parse(version);
             }
             else
                 _minor = 0;

@@ -20,9 +20,9 @@ namespace VALBERIO.Sync.QuickBooks
             List<string> dbNames = new List<string>();
             foreach (var element in doc.Root.Descendants(h.k(5512)))
             {
-                string str = element.Value;
-                if (!dbNames.Contains(str))
-                    dbNames.Add(str);
+                string dbName = element.Value;
+                if (!dbNames.Contains(dbName))
+                    dbNames.Add(dbName);
             }
             return dbNames;
         }

@@ -134,9 +134,9 @@ namespace VALBERIO.Sync.QuickBooks
                 for (int i = 0; i < customColumns.Length; i++)
                 {
                     int index = stdCount + i;
-                    string str = customColumns[i];
-                    _COLNAMES[index] = str;
-                    _custColIndex.Add(str, index);
+                    string columnName = customColumns[i];
+                    _COLNAMES[index] = columnName;
+                    _custColIndex.Add(columnName, index);
                 }
             }
             else
