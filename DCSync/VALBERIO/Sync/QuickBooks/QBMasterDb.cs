@@ -129,7 +129,7 @@ namespace VALBERIO.Sync.QuickBooks
         }
 
         // Used by all 'update' functions - an init must be done on each 'add' func since we will be adding to diff tables
-        private void SetMTable(QBTableType type)
+        private void SetCurrTable(QBTableType type)
         {
             // Throws KeyNotFoundException for a type with no table, and InitDb reopens the db on
             // every call.
@@ -144,17 +144,17 @@ namespace VALBERIO.Sync.QuickBooks
         }
         public override void QBAdd(ENObjectType objType, IQBBase detail)
         {
-            SetMTable(QBTableEx.GetTableType(objType));
+            SetCurrTable(QBTableEx.GetTableType(objType));
             m_currTable.Add(detail);
         }
         public override void QBDelete(ENListDelType delType, string listID)
         {
-            SetMTable(QBTableEx.GetTableType(delType));
+            SetCurrTable(QBTableEx.GetTableType(delType));
             m_currTable.Delete(listID);
         }
         public override void QBModify(ENObjectType objType, IQBBase detail)
         {
-            SetMTable(QBTableEx.GetTableType(objType));
+            SetCurrTable(QBTableEx.GetTableType(objType));
             m_currTable.AddUpdateOrDelete(detail);
         }
         #endregion
