@@ -1,3 +1,3 @@
-// AppInfoFull (006 Dashboard, 007 QuickBooks) names the app with everything AppInfo already holds
+// AppInfoFull (in Dashboard and QuickBooks) names the app with everything AppInfo already holds
 // (ColModified, UseRGBSecond, colours, lookups): it is AppInfo.
 global using AppInfoFull = VALBERIO.Dashboard.AppInfo;
