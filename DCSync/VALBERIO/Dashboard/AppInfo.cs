@@ -561,8 +561,8 @@ namespace VALBERIO.Dashboard
             foreach(FieldInfo fi in thisFields)
             {
                 // Each field is copied against this source app, not the new one.
-                FieldInfo newFile = fi.DeepCopy(this);
-                newFields.Add(newFile);
+                FieldInfo newField = fi.DeepCopy(this);
+                newFields.Add(newField);
             }
             ret._fields_dontUse = newFields;
             return ret;
