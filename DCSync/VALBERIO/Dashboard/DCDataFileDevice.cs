@@ -32,14 +32,14 @@ namespace VALBERIO.Dashboard
                 if (string.IsNullOrEmpty(value))
                     return;
 
-                string[] end = value.Split('.');
+                string[] parts = value.Split('.');
                 // Only names with exactly three dot parts ending in "db" are accepted, read as
                 // friendly.app.db; for "Survey.Sales.db" the default friendly name is "Survey" and
                 // the app is "Sales". Other names are silently ignored.
-                if (end.Length == 3 && (end[2].ToLower() == "db"))
+                if (parts.Length == 3 && (parts[2].ToLower() == "db"))
                 {
-                    m_defaultFriendlyName = end[0];
-                    m_associatedApp = end[1];
+                    m_defaultFriendlyName = parts[0];
+                    m_associatedApp = parts[1];
                     m_fileName = value;
                 }
             }
@@ -50,11 +50,11 @@ namespace VALBERIO.Dashboard
             }
             set 
             {
-                string[] v = value.Split('.');
+                string[] parts = value.Split('.');
 
                 // A "*.ext" pattern swaps '*' for the default friendly name and leaves
                 // HasPredefinedFileName as it was.
-                if (v.Length == 2 && v[0] == "*")
+                if (parts.Length == 2 && parts[0] == "*")
                 {
                     m_friendlyName = value.Replace("*", m_defaultFriendlyName);
                     return;
