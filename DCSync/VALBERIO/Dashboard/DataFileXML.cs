@@ -73,10 +73,10 @@ namespace VALBERIO.Dashboard
                     return;
                 }
 
-            DataFile o = new DataFile();
-            o.Filename = dbFile;
-            o.Rows = rows;
-            _files.Add(o);
+            DataFile newFile = new DataFile();
+            newFile.Filename = dbFile;
+            newFile.Rows = rows;
+            _files.Add(newFile);
         }
 
         public void DeleteFile(string dbFile)
