@@ -243,9 +243,9 @@ namespace VALBERIO.Sync
             if (siz >= 3 && columns[0] == "" && columns[siz - 1] == "")
             {
                 siz -= 2;
-                string[] n = new string[siz];
-                Array.Copy(columns, 1, n, 0, siz);
-                return n;
+                string[] inner = new string[siz];
+                Array.Copy(columns, 1, inner, 0, siz);
+                return inner;
             }
             // A little validation here.
             if (columns[0].Trim() == "")
@@ -287,11 +287,11 @@ namespace VALBERIO.Sync
             // storage folder; throws if all 99 exist.
             for (int i = 1; i < 100; i++)
             {
-                string n = appName + "_" + i + ".db";
-                string fn = Path.Combine(Const.APP_STORAGE_DIR, n);
-                if (!File.Exists(fn))
+                string fileName = appName + "_" + i + ".db";
+                string filePath = Path.Combine(Const.APP_STORAGE_DIR, fileName);
+                if (!File.Exists(filePath))
                 {
-                    this.RealFileName = n;
+                    this.RealFileName = fileName;
                     return;
                 }
             }
