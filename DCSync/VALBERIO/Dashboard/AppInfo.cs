@@ -61,7 +61,7 @@ namespace VALBERIO.Dashboard
             {
                 // Illegal file characters are replaced before comparing, so the stored AppName can
                 // always be used as a file name.
-                if(DbSafe.GetIllegalFileChar(value) != char.MinValue)
+                if(DbSafe.GetIllegalFileChar(value) != IllegalFileChar.None)
                     value = DbSafe.GetSafeFileString(value);
 
                 if(_appName != value)
@@ -634,7 +634,7 @@ namespace VALBERIO.Dashboard
                 throw new ApplicationException("Unknown app missing friendly name value. Cannot load.");
             if(string.IsNullOrEmpty(_appName))
                 ThrowMissing("AppName");
-            if(DbSafe.GetIllegalFileChar(_appName) != char.MinValue)
+            if(DbSafe.GetIllegalFileChar(_appName) != IllegalFileChar.None)
                 ThrowMissing("AppName (invalid)");
             // AppOrder 0 becomes 255, which sorts the app last.
             if(_appOrder == 0)//0 is sometimes blank in Access. It's illegal.

@@ -46,7 +46,7 @@ namespace VALBERIO.Database2
             {
                 if (str.Contains(c)) { return c; }
             }
-            return '\0';
+            return IllegalFileChar.None;
         }
         public static string GetSafeString(string str)
         {
