@@ -187,7 +187,7 @@ namespace VALBERIO.Xml
         /// <returns></returns>
         public static List<XmlNode> GetAllXmlNodes(String fileAndPath, String nodeSequence)
         {
-            // Capacity 10 is a mode flag read by __GetXmlNodes__: any capacity other than 1 or 5
+            // Capacity 10 is a mode flag read by CollectXmlNodes: any capacity other than 1 or 5
             // descends every matching branch.
             List<XmlNode> nodes = new List<XmlNode>(10);
             XmlDocument doc = new XmlDocument();
@@ -196,7 +196,7 @@ namespace VALBERIO.Xml
 
             // The search starts at the document's children, so the first path segment must be the
             // root element name.
-            __GetXmlNodes__(doc.ChildNodes, nodes, nodeSequence.Split('/'));
+            CollectXmlNodes(doc.ChildNodes, nodes, nodeSequence.Split('/'));
             return nodes;
         }
         public static List<XmlNode> GetXmlNodes(String fileAndPath, String nodeSequence)
@@ -208,7 +208,7 @@ namespace VALBERIO.Xml
             doc.XmlResolver = null;
             doc.Load(fileAndPath);
 
-            __GetXmlNodes__(doc.ChildNodes, nodes, nodeSequence.Split('/'));
+            CollectXmlNodes(doc.ChildNodes, nodes, nodeSequence.Split('/'));
             return nodes;
         }
         /// <summary>
@@ -232,7 +232,7 @@ namespace VALBERIO.Xml
             doc.Load(fileAndPath);
 
 
-            __GetXmlNodes__(doc.ChildNodes, nodes, nodeSequence);
+            CollectXmlNodes(doc.ChildNodes, nodes, nodeSequence);
             return nodes.Count > 0 ? nodes[0] : null;
 
         }
@@ -244,10 +244,10 @@ namespace VALBERIO.Xml
         {
             List<XmlNode> nodes = new List<XmlNode>(1);
 
-            __GetXmlNodes__(nodeList, nodes, nodeSequence);
+            CollectXmlNodes(nodeList, nodes, nodeSequence);
             return nodes.Count > 0 ? nodes[0] : null;
         }
-        private static void __GetXmlNodes__(XmlNodeList nodeList, List<XmlNode> targetNodes, String[] nodeArr)
+        private static void CollectXmlNodes(XmlNodeList nodeList, List<XmlNode> targetNodes, String[] nodeArr)
         {
             // A segment may be "name,condition". Text after the first comma becomes that level's
             // XmlCondition, and anything after a second comma is dropped.
@@ -263,10 +263,10 @@ namespace VALBERIO.Xml
                     conditions[i] = new XmlCondition(parts[1]);
                 }
             }
-            __GetXmlNodes__(nodeList, justNodes, conditions, targetNodes, 0, targetNodes.Capacity);
+            CollectXmlNodes(nodeList, justNodes, conditions, targetNodes, 0, targetNodes.Capacity);
 
         }
-        private static void __GetXmlNodes__(XmlNodeList nodeList, String[] nodeSequence, XmlCondition[] conditions, List<XmlNode> targetNodes, int index, int mode)
+        private static void CollectXmlNodes(XmlNodeList nodeList, String[] nodeSequence, XmlCondition[] conditions, List<XmlNode> targetNodes, int index, int mode)
         {
             // Paths deeper than 20 segments throw, e.g. a 21-segment path fails at index 20.
             if (index > 19) { throw new Exception("Limit is 20 tags deep"); }
@@ -306,7 +306,7 @@ namespace VALBERIO.Xml
                         len = listOfChidNodes.Count;
                         for (int i = 0; i < len; i++)
                         {
-                            __GetXmlNodes__(listOfChidNodes[i].ChildNodes, nodeSequence, conditions, targetNodes, index + 1, mode);
+                            CollectXmlNodes(listOfChidNodes[i].ChildNodes, nodeSequence, conditions, targetNodes, index + 1, mode);
                         }
                     }
                 }
