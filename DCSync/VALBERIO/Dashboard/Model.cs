@@ -623,7 +623,7 @@ namespace VALBERIO.Dashboard
                     ThrowFieldMessage("cannot be captured.");
                 }
             }
-            else if (CntrlType == default(ControlType))
+            else if (CntrlType == ControlType.None)
             {
                 if (string.IsNullOrEmpty(CaptureName) || CaptureOrder == 0) {
                     ThrowFieldMessage("is required to have a capture column name.");
