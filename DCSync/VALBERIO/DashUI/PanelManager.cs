@@ -73,7 +73,7 @@ namespace VALBERIO.DashUI
 					// An interval of 1 asks for ticks as fast as the message loop allows; each
 					// tick moves the pages 50 pixels.
 					_timer.Interval = 1;
-					_timer.Tick += pageTo_MouseMove;
+					_timer.Tick += timer_Tick;
 				}
 				CntlHelp.Add(parent, pageTo);
 				return pageTo;
@@ -122,7 +122,7 @@ namespace VALBERIO.DashUI
 		/// Timer tick: moves the outgoing and incoming pages together until the incoming page lands
 		/// at Y 20.
 		/// </summary>
-		private void pageTo_MouseMove(object sender, EventArgs e)
+		private void timer_Tick(object sender, EventArgs e)
 		{
 			if (_directionYN > 0)
 			{
