@@ -78,8 +78,7 @@ namespace VALBERIO.DashUI
 				CntlHelp.Add(parent, pageTo);
 				return pageTo;
 			}
-			IPanelEx pageFrom = _panelPages[_panelPages.Count - 1];
-			return pageFrom;
+			return _panelPages[_panelPages.Count - 1];
 		}
 
 
