@@ -534,15 +534,15 @@ namespace VALBERIO.DashUI
 
         #region mirror interface
         
-        object IDataGridEx.this[int col, int row]
+        object IDataGridEx.this[int row, int column]
         {
             get
             {
-                return base[col, row];
+                return base[row, column];
             }
             set
             {                
-                base[col, row] = value;
+                base[row, column] = value;
             }
         }
 
@@ -630,14 +630,14 @@ namespace VALBERIO.DashUI
             }
         }
 
-        void IDataGridEx.Select(int i)
+        void IDataGridEx.Select(int row)
         {
-            base.Select(i);
+            base.Select(row);
         }
 
-        void IDataGridEx.UnSelect(int i)
+        void IDataGridEx.UnSelect(int row)
         {
-            base.UnSelect(i);
+            base.UnSelect(row);
         }
         
 #endregion
