@@ -160,9 +160,9 @@ namespace VALBERIO.DashUI
             vScrollBarExN.MouseUp += new MouseEventHandler(vScrollBarExN_MouseUp);
 
 
-            Control c2 = parent as Control;
-            c2.Controls.Add(scrollBarEx);
-            c2.Controls.Add(vScrollBarExN);
+            Control parentControl = parent as Control;
+            parentControl.Controls.Add(scrollBarEx);
+            parentControl.Controls.Add(vScrollBarExN);
 
 
             // The arrow controls stay hidden until DataGridFocus shows them.
