@@ -794,13 +794,13 @@ namespace VALBERIO.DashUI
         public HiddenFieldBase()
         {
         }
-        private object m_value;
+        private object m_tag;
         
         [System.ComponentModel.DefaultValue(null)]
         public object Tag
         {
-          get { return m_value; }
-          set { m_value = value; }
+          get { return m_tag; }
+          set { m_tag = value; }
         }
 
         protected string m_text = string.Empty;
