@@ -13,9 +13,9 @@ namespace VALBERIO.DashUI
     {
         private IContainer components;
         private LabelEx titleLabel;
-        private VALBERIOButton valberio1;
-        private VALBERIOButton valberio2;
-        private VALBERIOButton valberio3;
+        private VALBERIOButton valberioButton1;
+        private VALBERIOButton valberioButton2;
+        private VALBERIOButton valberioButton3;
 
         public VALBERIOApp()
         {
@@ -26,9 +26,9 @@ namespace VALBERIO.DashUI
         }
 
         public Label TitleLabel { get { return titleLabel; } }
-        public VALBERIOButton VALBERIOButton1 { get { return valberio1; } }
-        public VALBERIOButton VALBERIOButton2 { get { return valberio2; } }
-        public VALBERIOButton VALBERIOButton3 { get { return valberio3; } }
+        public VALBERIOButton VALBERIOButton1 { get { return valberioButton1; } }
+        public VALBERIOButton VALBERIOButton2 { get { return valberioButton2; } }
+        public VALBERIOButton VALBERIOButton3 { get { return valberioButton3; } }
 
         protected virtual void VALBERIOApp_MouseMove(object sender, MouseEventArgs e)
         {
@@ -43,9 +43,9 @@ namespace VALBERIO.DashUI
         /// </summary>
         public void SetVALBERIOBtnNames(string n1, string n2, string n3)
         {
-            valberio1.Text = n1;
-            valberio2.Text = n2;
-            valberio3.Text = n3;
+            valberioButton1.Text = n1;
+            valberioButton2.Text = n2;
+            valberioButton3.Text = n3;
         }
 
         protected override void Dispose(bool disposing) { if (disposing && (this.components != null)) this.components.Dispose(); base.Dispose(disposing); }
@@ -53,9 +53,9 @@ namespace VALBERIO.DashUI
         private void InitializeComponent()
         {
             this.titleLabel = new VALBERIO.DashUI.LabelEx();
-            this.valberio1 = new VALBERIO.DashUI.VALBERIOButton();
-            this.valberio2 = new VALBERIO.DashUI.VALBERIOButton();
-            this.valberio3 = new VALBERIO.DashUI.VALBERIOButton();
+            this.valberioButton1 = new VALBERIO.DashUI.VALBERIOButton();
+            this.valberioButton2 = new VALBERIO.DashUI.VALBERIOButton();
+            this.valberioButton3 = new VALBERIO.DashUI.VALBERIOButton();
             this.SuspendLayout();
             // 
             // titleLabel
@@ -69,52 +69,52 @@ namespace VALBERIO.DashUI
             this.titleLabel.Text = "label1";
             this.titleLabel.TextAlign = ContentAlignment.TopCenter;
             // 
-            // valberio3
+            // valberioButton3
             // 
-            this.valberio3.AutoRefreshCount = true;
-            this.valberio3.BackColor = Color.Black;
-            this.valberio3.CountTitle = "REFRESH";
-            this.valberio3.ForeColor = Color.White;
-            this.valberio3.Location = new Point(160, 259);
-            this.valberio3.Name = "valberioButton3";
-            this.valberio3.Size = new Size(80, 46);
-            this.valberio3.TabIndex = 33;
-            this.valberio3.TabStop = false;
-            this.valberio3.Tag = 3;
+            this.valberioButton3.AutoRefreshCount = true;
+            this.valberioButton3.BackColor = Color.Black;
+            this.valberioButton3.CountTitle = "REFRESH";
+            this.valberioButton3.ForeColor = Color.White;
+            this.valberioButton3.Location = new Point(160, 259);
+            this.valberioButton3.Name = "valberioButton3";
+            this.valberioButton3.Size = new Size(80, 46);
+            this.valberioButton3.TabIndex = 33;
+            this.valberioButton3.TabStop = false;
+            this.valberioButton3.Tag = 3;
             // 
-            // valberio2
+            // valberioButton2
             // 
-            this.valberio2.AutoRefreshCount = true;
-            this.valberio2.BackColor = Color.Black;
-            this.valberio2.CountTitle = "REFRESH";
-            this.valberio2.ForeColor = Color.White;
-            this.valberio2.Location = new Point(80, 259);
-            this.valberio2.Name = "valberioButton2";
-            this.valberio2.Size = new Size(80, 46);
-            this.valberio2.TabIndex = 32;
-            this.valberio2.TabStop = false;
-            this.valberio2.Tag = 2;
+            this.valberioButton2.AutoRefreshCount = true;
+            this.valberioButton2.BackColor = Color.Black;
+            this.valberioButton2.CountTitle = "REFRESH";
+            this.valberioButton2.ForeColor = Color.White;
+            this.valberioButton2.Location = new Point(80, 259);
+            this.valberioButton2.Name = "valberioButton2";
+            this.valberioButton2.Size = new Size(80, 46);
+            this.valberioButton2.TabIndex = 32;
+            this.valberioButton2.TabStop = false;
+            this.valberioButton2.Tag = 2;
             // 
-            // valberio1
+            // valberioButton1
             // 
-            this.valberio1.AutoRefreshCount = true;
-            this.valberio1.BackColor = Color.Black;
-            this.valberio1.CountTitle = "REFRESH";
-            this.valberio1.ForeColor = Color.White;
-            this.valberio1.Location = new Point(0, 259);
-            this.valberio1.Name = "valberioButton1";
-            this.valberio1.Size = new Size(80, 46);
-            this.valberio1.TabIndex = 31;
-            this.valberio1.TabStop = false;
-            this.valberio1.Tag = 1;
+            this.valberioButton1.AutoRefreshCount = true;
+            this.valberioButton1.BackColor = Color.Black;
+            this.valberioButton1.CountTitle = "REFRESH";
+            this.valberioButton1.ForeColor = Color.White;
+            this.valberioButton1.Location = new Point(0, 259);
+            this.valberioButton1.Name = "valberioButton1";
+            this.valberioButton1.Size = new Size(80, 46);
+            this.valberioButton1.TabIndex = 31;
+            this.valberioButton1.TabStop = false;
+            this.valberioButton1.Tag = 1;
             // 
             // VALBERIOApp
             // 
             this.AutoScaleMode = AutoScaleMode.None;
             this.BackColor = Color.WhiteSmoke;
-            this.Controls.Add(this.valberio3);
-            this.Controls.Add(this.valberio2);
-            this.Controls.Add(this.valberio1);
+            this.Controls.Add(this.valberioButton3);
+            this.Controls.Add(this.valberioButton2);
+            this.Controls.Add(this.valberioButton1);
             this.Controls.Add(this.titleLabel);
             this.Name = "VALBERIOApp";
             this.Size = new Size(240, 305);
