@@ -48,7 +48,7 @@ namespace VALBERIO.Sync
         {
             try
             {
-                return showMsgBox2(owner, message, caption, buttons, icon, btn);
+                return showMsgBoxOnOwnerThread(owner, message, caption, buttons, icon, btn);
             }
             catch
             {
@@ -63,7 +63,7 @@ namespace VALBERIO.Sync
 
                 try // retry to show msg box anyway at normal location
                 {
-                    return showMsgBox2(owner, message, caption, buttons, icon, btn);
+                    return showMsgBoxOnOwnerThread(owner, message, caption, buttons, icon, btn);
                 }
                 catch
                 {
@@ -76,7 +76,7 @@ namespace VALBERIO.Sync
             return MessageBox.Show(message, caption, buttons, icon, btn); // ultimately show at normal location
         }
 
-        private static DialogResult showMsgBox2(Control owner, string message, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton btn)
+        private static DialogResult showMsgBoxOnOwnerThread(Control owner, string message, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton btn)
         {
             if (owner != null)
             {
