@@ -98,9 +98,7 @@ namespace VALBERIO.Sync
 
         private static Control getMessageBoxInstance()
         {
-            Control owner = null;
-
-            owner = MainInstance;
+            Control owner = MainInstance;
             // A disposed main instance gives no owner, so the box is shown unowned.
             if (owner != null && !owner.IsDisposed)
             {
