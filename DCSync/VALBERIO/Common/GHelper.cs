@@ -23,9 +23,9 @@ namespace VALBERIO.Common
             object[] oa = b as object[];
             Control c = oa[0] as Control;
             Action a = oa[1] as Action;
-            int i = (int)oa[2];
-            if (i > 0)
-                Thread.Sleep(i);
+            int delay = (int)oa[2];
+            if (delay > 0)
+                Thread.Sleep(delay);
             // The control may be disposed during the sleep; the action then never runs.
             if (c != null && !c.IsDisposed)
                 c.BeginInvoke(a);
