@@ -150,19 +150,19 @@ namespace VALBERIO.DashUI
                 rField.Size = new System.Drawing.Size(216, 162); //Use 5+
 
             var radButtons = new List<IRadioButtonPlus>();
-            RadioButtonPlus rField1;
+            RadioButtonPlus radioButton;
             int offsetTop = 0;
             var f = CEDraw.GetFont(14f, FontStyle.Regular);
             for (int i = 0; i < maxLength; i++ )
             {
-                rField1 = new RadioButtonPlus();
-                rField1.Font = f;
-                rField1.Location = new System.Drawing.Point(0, offsetTop);
+                radioButton = new RadioButtonPlus();
+                radioButton.Font = f;
+                radioButton.Location = new System.Drawing.Point(0, offsetTop);
                 // Each button is made 3 px taller than its default height. offsetTop then advances
                 // by that new height, so the buttons stack without overlap.
-                rField1.Size = new System.Drawing.Size(216, rField1.Height + 3);
-                offsetTop += rField1.Height;
-                radButtons.Add(rField1);
+                radioButton.Size = new System.Drawing.Size(216, radioButton.Height + 3);
+                offsetTop += radioButton.Height;
+                radButtons.Add(radioButton);
             }
             rField.SetRadioButtons(radButtons);
 
