@@ -112,9 +112,9 @@ namespace VALBERIO.DashUI
         #endregion
 
         #region Interface Methods
-        IAsyncResult IControl.BeginInvoke(Delegate b)
+        IAsyncResult IControl.BeginInvoke(Delegate method)
         {
-            return this.BeginInvoke(b);
+            return this.BeginInvoke(method);
         }
 
         void IControl.BringToFront()

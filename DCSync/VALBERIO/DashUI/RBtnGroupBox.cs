@@ -144,7 +144,7 @@ namespace VALBERIO.DashUI
 		event MouseEventHandler VALBERIO.Common.IControl.MouseMove { add { MouseMove += value; } remove { MouseMove -= value; } }
 		event MouseEventHandler VALBERIO.Common.IControl.MouseUp { add { MouseUp += value; } remove { MouseUp -= value; } }
 
-		IAsyncResult VALBERIO.Common.IControl.BeginInvoke(Delegate b) { return BeginInvoke(b); }
+		IAsyncResult VALBERIO.Common.IControl.BeginInvoke(Delegate method) { return BeginInvoke(method); }
 		void VALBERIO.Common.IControl.BringToFront() { BringToFront(); }
 		bool VALBERIO.Common.IControl.Focus() { return Focus(); }
 		void VALBERIO.Common.IControl.Hide() { Hide(); }

@@ -289,7 +289,7 @@ namespace VALBERIO.DashUI
         event EventHandler VALBERIO.Common.IControl.LostFocus { add { this.LostFocus += value; } remove { this.LostFocus -= value; } }
         event MouseEventHandler VALBERIO.Common.IControl.MouseMove { add { this.MouseMove += value; } remove { this.MouseMove -= value; } }
         event MouseEventHandler VALBERIO.Common.IControl.MouseUp { add { this.MouseUp += value; } remove { this.MouseUp -= value; } }
-        IAsyncResult VALBERIO.Common.IControl.BeginInvoke(Delegate b) { return this.BeginInvoke(b); }
+        IAsyncResult VALBERIO.Common.IControl.BeginInvoke(Delegate method) { return this.BeginInvoke(method); }
         void VALBERIO.Common.IControl.BringToFront() { this.BringToFront(); }
         bool VALBERIO.Common.IControl.Focus() { return this.Focus(); }
         void VALBERIO.Common.IControl.Hide() { this.Hide(); }
