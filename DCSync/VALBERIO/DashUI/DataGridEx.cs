@@ -160,9 +160,9 @@ namespace VALBERIO.DashUI
             vScrollBarExN.MouseUp += new MouseEventHandler(vScrollBarExN_MouseUp);
 
 
-            Control c2 = parent as Control;
-            c2.Controls.Add(scrollBarEx);
-            c2.Controls.Add(vScrollBarExN);
+            Control parentControl = parent as Control;
+            parentControl.Controls.Add(scrollBarEx);
+            parentControl.Controls.Add(vScrollBarExN);
 
 
             // The arrow controls stay hidden until DataGridFocus shows them.
@@ -534,15 +534,15 @@ namespace VALBERIO.DashUI
 
         #region mirror interface
         
-        object IDataGridEx.this[int col, int row]
+        object IDataGridEx.this[int row, int column]
         {
             get
             {
-                return base[col, row];
+                return base[row, column];
             }
             set
             {                
-                base[col, row] = value;
+                base[row, column] = value;
             }
         }
 
@@ -630,14 +630,14 @@ namespace VALBERIO.DashUI
             }
         }
 
-        void IDataGridEx.Select(int i)
+        void IDataGridEx.Select(int row)
         {
-            base.Select(i);
+            base.Select(row);
         }
 
-        void IDataGridEx.UnSelect(int i)
+        void IDataGridEx.UnSelect(int row)
         {
-            base.UnSelect(i);
+            base.UnSelect(row);
         }
         
 #endregion
@@ -743,9 +743,9 @@ namespace VALBERIO.DashUI
         #endregion
 
         #region Interface Methods
-        IAsyncResult IControl.BeginInvoke(Delegate b)
+        IAsyncResult IControl.BeginInvoke(Delegate method)
         {
-            return this.BeginInvoke(b);
+            return this.BeginInvoke(method);
         }
 
         void IControl.BringToFront()
@@ -794,13 +794,13 @@ namespace VALBERIO.DashUI
         public HiddenFieldBase()
         {
         }
-        private object m_value;
+        private object m_tag;
         
         [System.ComponentModel.DefaultValue(null)]
         public object Tag
         {
-          get { return m_value; }
-          set { m_value = value; }
+          get { return m_tag; }
+          set { m_tag = value; }
         }
 
         protected string m_text = string.Empty;
