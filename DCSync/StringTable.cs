@@ -48,31 +48,31 @@ internal static partial class StringTable
 
         private void FillBuffer(int count)
         {
-            int num = 0;
-            int num2;
+            int offset = 0;
+            int read;
             if (count != 1)
             {
                 do
                 {
                     // Read may return fewer bytes than asked, so the loop keeps filling from the
                     // current offset until count is reached.
-                    num2 = stream.Read(buffer, num, count - num);
-                    if (num2 == 0)
+                    read = stream.Read(buffer, offset, count - offset);
+                    if (read == 0)
                     {
                         ThrowEndOfStream();
                     }
-                    num += num2;
+                    offset += read;
                 }
-                while (num < count);
+                while (offset < count);
             }
             else
             {
-                num2 = stream.ReadByte();
-                if (num2 == -1)
+                read = stream.ReadByte();
+                if (read == -1)
                 {
                     ThrowEndOfStream();
                 }
-                buffer[0] = (byte)num2;
+                buffer[0] = (byte)read;
             }
         }
 
@@ -94,28 +94,28 @@ internal static partial class StringTable
             {
                 throw new ArgumentOutOfRangeException();
             }
-            byte[] array = new byte[size];
+            byte[] result = new byte[size];
             int offset = 0;
             // Unlike FillBuffer, a short stream is not an error: the result is trimmed to the
             // bytes actually read.
             do
             {
-                int num = stream.Read(array, offset, size);
-                if (num == 0)
+                int read = stream.Read(result, offset, size);
+                if (read == 0)
                 {
                     break;
                 }
-                offset += num;
-                size -= num;
+                offset += read;
+                size -= read;
             }
             while (size > 0);
-            if (offset != array.Length)
+            if (offset != result.Length)
             {
-                byte[] array2 = new byte[offset];
-                Buffer.BlockCopy(array, 0, array2, 0, offset);
-                array = array2;
+                byte[] trimmed = new byte[offset];
+                Buffer.BlockCopy(result, 0, trimmed, 0, offset);
+                result = trimmed;
             }
-            return array;
+            return result;
         }
     }
 
@@ -147,116 +147,116 @@ internal static partial class StringTable
         {
             // Starts at twice the capacity so the table stays at most half full; 18 becomes 36,
             // rounded up to 64. If doubling overflows, it falls back to 16.
-            int num = 16;
+            int size = 16;
             capacity <<= 1;
-            while (num < capacity && num > 0)
+            while (size < capacity && size > 0)
             {
-                num <<= 1;
+                size <<= 1;
             }
-            if (num < 0)
+            if (size < 0)
             {
-                num = 16;
+                size = 16;
             }
-            buckets = new IntStringMap.Bucket[num];
+            buckets = new IntStringMap.Bucket[size];
         }
 
         private void Grow()
         {
-            IntStringMap.Bucket[]     array  = buckets;
-            int num  = array.Length;
-            int num2 = num * 2;
+            IntStringMap.Bucket[]     oldBuckets  = buckets;
+            int oldLength  = oldBuckets.Length;
+            int newLength = oldLength * 2;
             // Once doubling would overflow, the table stops growing and stays as it is.
-            if (num2 <= 0)
+            if (newLength <= 0)
             {
                 return;
             }
-            IntStringMap.Bucket[] array2 = new IntStringMap.Bucket[num2];
-            int     num3  = 0;
-            for (int i = 0; i < num; i++)
+            IntStringMap.Bucket[] newBuckets = new IntStringMap.Bucket[newLength];
+            int     newCount  = 0;
+            for (int i = 0; i < oldLength; i++)
             {
-                string text = array[i].Value;
-                if (text != null)
+                string value = oldBuckets[i].Value;
+                if (value != null)
                 {
-                    int hash = array[i].Hash;
-                    int num4 = hash & (num2 - 1);
+                    int hash = oldBuckets[i].Hash;
+                    int index = hash & (newLength - 1);
                     // Linear probing that wraps to slot 0; entries are reinserted since their
                     // start slot depends on the new length.
-                    while (array2[num4].Value != null)
+                    while (newBuckets[index].Value != null)
                     {
-                        if (++num4 >= num2)
+                        if (++index >= newLength)
                         {
-                            num4 = 0;
+                            index = 0;
                         }
                     }
-                    array2[num4].Value = text;
-                    array2[num4].Hash = hash;
-                    num3++;
+                    newBuckets[index].Value = value;
+                    newBuckets[index].Hash = hash;
+                    newCount++;
                 }
             }
-            buckets = array2;
-            count = num3;
+            buckets = newBuckets;
+            count = newCount;
         }
 
         public string Find(int code)
         {
-            IntStringMap.Bucket[] array = buckets;
-            int num     = array.Length;
-            int num2    = code & (num - 1);
-            string text = null;
+            IntStringMap.Bucket[] table = buckets;
+            int length     = table.Length;
+            int index    = code & (length - 1);
+            string value = null;
             while (true)
             {
                 // A bucket matches on its code alone, so an empty slot whose stored code is 0 also
                 // ends the search, returning null for Find(0).
-                if (array[num2].Hash == code)
+                if (table[index].Hash == code)
                 {
-                    text = array[num2].Value;
+                    value = table[index].Value;
                     break;
                 }
                 // An empty slot ends the probe; lookups rely on there always being one, which the
                 // half-full rule keeps true.
-                if (array[num2].Value == null)
+                if (table[index].Value == null)
                 {
                     break;
                 }
-                if (++num2 >= num)
+                if (++index >= length)
                 {
-                    num2 = 0;
+                    index = 0;
                 }
             }
-            return text;
+            return value;
         }
 
         public void Add(int code, string value)
         {
-            IntStringMap.Bucket[]     array    = buckets;
-            int    num     = array.Length;
-            int     num2    = num >> 1;
-            int     num3    = code & (num - 1);
+            IntStringMap.Bucket[]     table    = buckets;
+            int    length     = table.Length;
+            int     limit    = length >> 1;
+            int     index    = code & (length - 1);
             while (true)
             {
-                int hash = array[num3].Hash;
-                bool flag = array[num3].Value == null;
+                int hash = table[index].Hash;
+                bool isEmpty = table[index].Value == null;
                 // An existing code has its value replaced without changing count; only a new slot
                 // counts and can trigger growth.
-                if (hash == code || flag)
+                if (hash == code || isEmpty)
                 {
-                    array[num3].Value = value;
-                    if (flag)
+                    table[index].Value = value;
+                    if (isEmpty)
                     {
-                        array[num3].Hash = code;
+                        table[index].Hash = code;
                         count++;
                         // Growth happens once more than half the slots are used, e.g. the 9th
                         // entry in a 16-slot table.
-                        if (count > num2)
+                        if (count > limit)
                         {
                             Grow();
                         }
                     }
                     break;
                 }
-                if (++num3 >= num)
+                if (++index >= length)
                 {
-                    num3 = 0;
+                    index = 0;
                 }
             }
         }
