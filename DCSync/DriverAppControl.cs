@@ -8,18 +8,18 @@ public sealed class DriverAppControl : AppControlAbs
 
     public override bool OnStart()
     {
-        l().Init();
+        CompareApp().Init();
         AppInfo info = base.Logic.AppInfo;
         // Capture needs some save target (a path, a file name or a locked file) and more than two
         // fields; otherwise data is not captured.
-        l().CaptureData = (!string.IsNullOrEmpty(info.SavePath) || !string.IsNullOrEmpty(info.DataFileName) || info.LockDataFile) && info.Fields7.Count > 2;
+        CompareApp().CaptureData = (!string.IsNullOrEmpty(info.SavePath) || !string.IsNullOrEmpty(info.DataFileName) || info.LockDataFile) && info.Fields7.Count > 2;
         // Scan feedback is wired and the scanner started only after Start succeeds; on failure
         // OnStart returns false without starting it.
-        if (base.Logic.Start(l(), false, true))
+        if (base.Logic.Start(CompareApp(), false, true))
         {
-            l().GoodScanAction = Scanner.GoodScanAction;
-            l().BadScanAction = Scanner.BadScanAction;
-            Scanner.Start(l);
+            CompareApp().GoodScanAction = Scanner.GoodScanAction;
+            CompareApp().BadScanAction = Scanner.BadScanAction;
+            Scanner.Start(CompareApp);
             return true;
         }
         return false;
@@ -33,17 +33,17 @@ public sealed class DriverAppControl : AppControlAbs
         {
             if (!base.Logic.FocusOnNextField())
             {
-                l().Verify2();
+                CompareApp().Verify2();
             }
         }
         else if (input != 27)
         {
-            l().ResetAffirmation();
+            CompareApp().ResetAffirmation();
         }
     }
 
 
-    Compare.Compare l()
+    Compare.Compare CompareApp()
     {
         return (Compare.Compare)App;
     }
