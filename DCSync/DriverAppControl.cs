@@ -36,7 +36,7 @@ public sealed class DriverAppControl : AppControlAbs
                 CompareApp().Verify2();
             }
         }
-        else if (input != 27)
+        else if (input != (char)Key.Escape)
         {
             CompareApp().ResetAffirmation();
         }
