@@ -26,8 +26,8 @@ namespace VALBERIO.Database2
 
         public static bool HasIllegalChar(string str)
         {
-            foreach (char i in ILLEGAL_CHARS)
-                if (str.Contains(i))
+            foreach (char c in ILLEGAL_CHARS)
+                if (str.Contains(c))
                     return true;
             return false;
         }
@@ -36,19 +36,19 @@ namespace VALBERIO.Database2
         {
             // The first illegal character found in the list order is returned. Zero means none was
             // found, and a null string throws.
-            foreach (char i in ILLEGAL_CHARS)
-                if (str.Contains(i))
-                    return i;
-            foreach (char i in FILE_ONLY_ILL_CHARS)
-                if (str.Contains(i))
-                    return i;
+            foreach (char c in ILLEGAL_CHARS)
+                if (str.Contains(c))
+                    return c;
+            foreach (char c in FILE_ONLY_ILL_CHARS)
+                if (str.Contains(c))
+                    return c;
             return (char)0;
         }
 
         public static string GetSafeString(string str)
         {
-            foreach (char i in ILLEGAL_CHARS)
-                str = Replace(str, i.ToString(), "_");
+            foreach (char c in ILLEGAL_CHARS)
+                str = Replace(str, c.ToString(), "_");
             return str;
         }
         public static string RemoveIllegalChar(string str)
