@@ -139,7 +139,7 @@ namespace VALBERIO.Xml
         }
 
         /// <summary>
-        /// The three loaders share getDoc but differ by list capacity. getDoc reads 1 as first
+        /// The three loaders share FindNodes but differ by list capacity. FindNodes reads 1 as first
         /// match only, 5 as stop after the first branch that yields results, and anything else as
         /// collect every match.
         /// </summary>
@@ -150,19 +150,19 @@ namespace VALBERIO.Xml
             doc.XmlResolver = null;
             doc.Load(fileAndPath);
             XmlNodeList childNodes = doc.ChildNodes;
-            getDoc(childNodes, nodes, nodeSequence.Split('/'));
+            FindNodes(childNodes, nodes, nodeSequence.Split('/'));
             return nodes;
         }
 
         public static List<XmlNode> GetXmlNodes(string fileAndPath, string nodeSequence)
         {
-            // Capacity 5 makes getDoc skip later branches once nodes is non-empty.
+            // Capacity 5 makes FindNodes skip later branches once nodes is non-empty.
             List<XmlNode> nodes = new List<XmlNode>(5);
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(fileAndPath);
             XmlNodeList childNodes = doc.ChildNodes;
-            getDoc(childNodes, nodes, nodeSequence.Split('/'));
+            FindNodes(childNodes, nodes, nodeSequence.Split('/'));
             return nodes;
         }
 
@@ -173,12 +173,12 @@ namespace VALBERIO.Xml
 
         internal static XmlNode LoadNodeByPath(string fileAndPath, string[] paths)
         {
-            // Capacity 1 selects single-match mode in getDoc.
+            // Capacity 1 selects single-match mode in FindNodes.
             List<XmlNode> nodes = new List<XmlNode>(1);
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(fileAndPath);
-            getDoc(doc.ChildNodes, nodes, paths);
+            FindNodes(doc.ChildNodes, nodes, paths);
             return nodes.Count > 0 ? nodes[0] : null;
         }
 
@@ -190,7 +190,7 @@ namespace VALBERIO.Xml
         internal static XmlNode FindFirstNode(XmlNodeList childNodes, string[] paths)
         {
             List<XmlNode> nodes = new List<XmlNode>(1);
-            getDoc(childNodes, nodes, paths);
+            FindNodes(childNodes, nodes, paths);
             return nodes.Count > 0 ? nodes[0] : null;
         }
 
@@ -200,7 +200,7 @@ namespace VALBERIO.Xml
         /// "root/item,id=3/val" gives names root, item, val and a token only for item. Text after a
         /// second comma is ignored.
         /// </summary>
-        private static void getDoc(XmlNodeList childNodes, List<XmlNode> nodes, string[] paths)
+        private static void FindNodes(XmlNodeList childNodes, List<XmlNode> nodes, string[] paths)
         {
             //allPaths[]の順番と同じlistになる
             string[] names = new string[paths.Length];//Docnameリスト
@@ -211,11 +211,11 @@ namespace VALBERIO.Xml
                 names[i] = ss[0];
                 if (ss.Length > 1) { elems[i] = new NameValueToken(ss[1]); }
             }
-            getDoc(childNodes, names, elems, nodes, 0, nodes.Capacity);
+            FindNodes(childNodes, names, elems, nodes, 0, nodes.Capacity);
         }
 
         //pathで指定されたdocを捜す
-        private static void getDoc(XmlNodeList childNodes, string[] paths, NameValueToken[] elems, List<XmlNode> nodelist, int depth, int mode)
+        private static void FindNodes(XmlNodeList childNodes, string[] paths, NameValueToken[] elems, List<XmlNode> nodelist, int depth, int mode)
         {
             // Recursion is limited to 20 levels, so a longer path throws.
             if (depth > 19)
@@ -254,7 +254,7 @@ namespace VALBERIO.Xml
                         count = ret.Count;
                         for (int i = 0; i < count; i++)
                         {
-                            getDoc(ret[i].ChildNodes, paths, elems, nodelist, depth + 1, mode);
+                            FindNodes(ret[i].ChildNodes, paths, elems, nodelist, depth + 1, mode);
                         }
                     }
                 }
