@@ -204,18 +204,18 @@ namespace VALBERIO.Xml
         {
             //allPaths[]の順番と同じlistになる
             string[] names = new string[paths.Length];//Docnameリスト
-            NameValueToken[] elems = new NameValueToken[paths.Length];//attribute-valueのペア,xml文書の順番ではない
+            NameValueToken[] tokens = new NameValueToken[paths.Length];//attribute-valueのペア,xml文書の順番ではない
             for (var i = 0; i < paths.Length; i++)//ノード指定リストから検索
             {
-                var ss = paths[i].Split(',');
-                names[i] = ss[0];
-                if (ss.Length > 1) { elems[i] = new NameValueToken(ss[1]); }
+                var parts = paths[i].Split(',');
+                names[i] = parts[0];
+                if (parts.Length > 1) { tokens[i] = new NameValueToken(parts[1]); }
             }
-            FindNodes(childNodes, names, elems, nodes, 0, nodes.Capacity);
+            FindNodes(childNodes, names, tokens, nodes, 0, nodes.Capacity);
         }
 
         //pathで指定されたdocを捜す
-        private static void FindNodes(XmlNodeList childNodes, string[] paths, NameValueToken[] elems, List<XmlNode> nodelist, int depth, int mode)
+        private static void FindNodes(XmlNodeList childNodes, string[] names, NameValueToken[] tokens, List<XmlNode> nodelist, int depth, int mode)
         {
             // Recursion is limited to 20 levels, so a longer path throws.
             if (depth > 19)
@@ -223,14 +223,14 @@ namespace VALBERIO.Xml
                 throw new Exception("too deep");
             }
             int count = childNodes.Count;
-            string name = paths[depth];
-            NameValueToken elem = elems[depth];
+            string name = names[depth];
+            NameValueToken token = tokens[depth];
             // When a step has no token, its name matches are used directly. Otherwise, siblings
             // whose name differs are passed to the token's isExist, and this level's matches count
             // only if one of them returns true.
-            bool find = elem == null;//属性がnullだったら、とりあえず該当Nodeはあるようなもの(find==true)
-            List<XmlNode> ret = new List<XmlNode>();
-            if (depth + 1 < paths.Length)//最後の階層じゃなかったら
+            bool found = token == null;//属性がnullだったら、とりあえず該当Nodeはあるようなもの(found==true)
+            List<XmlNode> matches = new List<XmlNode>();
+            if (depth + 1 < names.Length)//最後の階層じゃなかったら
             {
                 // In the first-match and first-branch modes, descending stops once any result
                 // exists. Later siblings are not searched.
@@ -239,22 +239,22 @@ namespace VALBERIO.Xml
                     for (int i = 0; i < count; i++)
                     {
                         var child = childNodes[i];
-                        if (child.Name == name)//名前が目的文書(paths)の名前と一致したら
+                        if (child.Name == name)//名前が目的文書(names)の名前と一致したら
                         {
-                            ret.Add(child);
+                            matches.Add(child);
                         }
-                        else if (!find)
+                        else if (!found)
                         {
-                            find = elem.isExist(child);
+                            found = token.isExist(child);
                         }
                     }
 
-                    if (find)
+                    if (found)
                     {
-                        count = ret.Count;
+                        count = matches.Count;
                         for (int i = 0; i < count; i++)
                         {
-                            FindNodes(ret[i].ChildNodes, paths, elems, nodelist, depth + 1, mode);
+                            FindNodes(matches[i].ChildNodes, names, tokens, nodelist, depth + 1, mode);
                         }
                     }
                 }
@@ -268,30 +268,30 @@ namespace VALBERIO.Xml
                     var node = childNodes[i];
                     if (node.Name == name)//名前発見
                     {
-                        // ret is flushed into nodelist only after the loop, so during the loop
+                        // matches is flushed into nodelist only after the loop, so during the loop
                         // this condition holds whenever nodelist started empty.
                         if (size != 1 || nodelist.Count == 0)//singleじゃないか、未発見
                         {
-                            ret.Add(node);
+                            matches.Add(node);
                         }
                     }
-                    else if (!find)
+                    else if (!found)
                     {
-                        find = elem.isExist(node);
+                        found = token.isExist(node);
                     }
 
                     // A single-match search that already has a result stops scanning once the
                     // token condition is met.
                     if (size == 1 && nodelist.Count > 0)
                     {
-                        if (find)
+                        if (found)
                         {
                             break;
                         }
                     }
                 }
                 
-                if (find) { nodelist.AddRange(ret); }
+                if (found) { nodelist.AddRange(matches); }
             }
         }
         #endregion
