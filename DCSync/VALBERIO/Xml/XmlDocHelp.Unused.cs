@@ -149,8 +149,7 @@ namespace VALBERIO.Xml
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(fileAndPath);
-            XmlNodeList childNodes = doc.ChildNodes;
-            FindNodes(childNodes, nodes, nodeSequence.Split('/'));
+            FindNodes(doc.ChildNodes, nodes, nodeSequence.Split('/'));
             return nodes;
         }
 
@@ -161,8 +160,7 @@ namespace VALBERIO.Xml
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(fileAndPath);
-            XmlNodeList childNodes = doc.ChildNodes;
-            FindNodes(childNodes, nodes, nodeSequence.Split('/'));
+            FindNodes(doc.ChildNodes, nodes, nodeSequence.Split('/'));
             return nodes;
         }
 
