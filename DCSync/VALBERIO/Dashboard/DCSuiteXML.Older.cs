@@ -169,12 +169,12 @@ namespace VALBERIO.Dashboard
                     return;
                 }
 
-            var o = new DataFile(); 
-            o.Filename = dbFile; 
-            o.Rows = rows;
+            var entry = new DataFile(); 
+            entry.Filename = dbFile; 
+            entry.Rows = rows;
             // The backing field is safe to use directly because the Files getter in the loop above
             // has already created the list.
-            _files.Add(o); 
+            _files.Add(entry); 
         }
 
         public void DeleteFile(string dbFile)
