@@ -139,7 +139,7 @@ namespace VALBERIO.Xml
         }
 
         /// <summary>
-        /// The three loaders share getDoc but differ by list capacity. getDoc reads 1 as first
+        /// The three loaders share FindNodes but differ by list capacity. FindNodes reads 1 as first
         /// match only, 5 as stop after the first branch that yields results, and anything else as
         /// collect every match.
         /// </summary>
@@ -149,20 +149,18 @@ namespace VALBERIO.Xml
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(fileAndPath);
-            XmlNodeList childNodes = doc.ChildNodes;
-            getDoc(childNodes, nodes, nodeSequence.Split('/'));
+            FindNodes(doc.ChildNodes, nodes, nodeSequence.Split('/'));
             return nodes;
         }
 
         public static List<XmlNode> GetXmlNodes(string fileAndPath, string nodeSequence)
         {
-            // Capacity 5 makes getDoc skip later branches once nodes is non-empty.
+            // Capacity 5 makes FindNodes skip later branches once nodes is non-empty.
             List<XmlNode> nodes = new List<XmlNode>(5);
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(fileAndPath);
-            XmlNodeList childNodes = doc.ChildNodes;
-            getDoc(childNodes, nodes, nodeSequence.Split('/'));
+            FindNodes(doc.ChildNodes, nodes, nodeSequence.Split('/'));
             return nodes;
         }
 
@@ -173,12 +171,12 @@ namespace VALBERIO.Xml
 
         internal static XmlNode LoadNodeByPath(string fileAndPath, string[] paths)
         {
-            // Capacity 1 selects single-match mode in getDoc.
+            // Capacity 1 selects single-match mode in FindNodes.
             List<XmlNode> nodes = new List<XmlNode>(1);
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(fileAndPath);
-            getDoc(doc.ChildNodes, nodes, paths);
+            FindNodes(doc.ChildNodes, nodes, paths);
             return nodes.Count > 0 ? nodes[0] : null;
         }
 
@@ -190,7 +188,7 @@ namespace VALBERIO.Xml
         internal static XmlNode FindFirstNode(XmlNodeList childNodes, string[] paths)
         {
             List<XmlNode> nodes = new List<XmlNode>(1);
-            getDoc(childNodes, nodes, paths);
+            FindNodes(childNodes, nodes, paths);
             return nodes.Count > 0 ? nodes[0] : null;
         }
 
@@ -200,22 +198,22 @@ namespace VALBERIO.Xml
         /// "root/item,id=3/val" gives names root, item, val and a token only for item. Text after a
         /// second comma is ignored.
         /// </summary>
-        private static void getDoc(XmlNodeList childNodes, List<XmlNode> nodes, string[] paths)
+        private static void FindNodes(XmlNodeList childNodes, List<XmlNode> nodes, string[] paths)
         {
             //allPaths[]の順番と同じlistになる
             string[] names = new string[paths.Length];//Docnameリスト
-            NameValueToken[] elems = new NameValueToken[paths.Length];//attribute-valueのペア,xml文書の順番ではない
+            NameValueToken[] tokens = new NameValueToken[paths.Length];//attribute-valueのペア,xml文書の順番ではない
             for (var i = 0; i < paths.Length; i++)//ノード指定リストから検索
             {
-                var ss = paths[i].Split(',');
-                names[i] = ss[0];
-                if (ss.Length > 1) { elems[i] = new NameValueToken(ss[1]); }
+                var parts = paths[i].Split(',');
+                names[i] = parts[0];
+                if (parts.Length > 1) { tokens[i] = new NameValueToken(parts[1]); }
             }
-            getDoc(childNodes, names, elems, nodes, 0, nodes.Capacity);
+            FindNodes(childNodes, names, tokens, nodes, 0, nodes.Capacity);
         }
 
         //pathで指定されたdocを捜す
-        private static void getDoc(XmlNodeList childNodes, string[] paths, NameValueToken[] elems, List<XmlNode> nodelist, int depth, int mode)
+        private static void FindNodes(XmlNodeList childNodes, string[] names, NameValueToken[] tokens, List<XmlNode> nodelist, int depth, int mode)
         {
             // Recursion is limited to 20 levels, so a longer path throws.
             if (depth > 19)
@@ -223,14 +221,14 @@ namespace VALBERIO.Xml
                 throw new Exception("too deep");
             }
             int count = childNodes.Count;
-            string name = paths[depth];
-            NameValueToken elem = elems[depth];
+            string name = names[depth];
+            NameValueToken token = tokens[depth];
             // When a step has no token, its name matches are used directly. Otherwise, siblings
             // whose name differs are passed to the token's isExist, and this level's matches count
             // only if one of them returns true.
-            bool find = elem == null;//属性がnullだったら、とりあえず該当Nodeはあるようなもの(find==true)
-            List<XmlNode> ret = new List<XmlNode>();
-            if (depth + 1 < paths.Length)//最後の階層じゃなかったら
+            bool found = token == null;//属性がnullだったら、とりあえず該当Nodeはあるようなもの(found==true)
+            List<XmlNode> matches = new List<XmlNode>();
+            if (depth + 1 < names.Length)//最後の階層じゃなかったら
             {
                 // In the first-match and first-branch modes, descending stops once any result
                 // exists. Later siblings are not searched.
@@ -239,22 +237,22 @@ namespace VALBERIO.Xml
                     for (int i = 0; i < count; i++)
                     {
                         var child = childNodes[i];
-                        if (child.Name == name)//名前が目的文書(paths)の名前と一致したら
+                        if (child.Name == name)//名前が目的文書(names)の名前と一致したら
                         {
-                            ret.Add(child);
+                            matches.Add(child);
                         }
-                        else if (!find)
+                        else if (!found)
                         {
-                            find = elem.isExist(child);
+                            found = token.isExist(child);
                         }
                     }
 
-                    if (find)
+                    if (found)
                     {
-                        count = ret.Count;
+                        count = matches.Count;
                         for (int i = 0; i < count; i++)
                         {
-                            getDoc(ret[i].ChildNodes, paths, elems, nodelist, depth + 1, mode);
+                            FindNodes(matches[i].ChildNodes, names, tokens, nodelist, depth + 1, mode);
                         }
                     }
                 }
@@ -268,30 +266,30 @@ namespace VALBERIO.Xml
                     var node = childNodes[i];
                     if (node.Name == name)//名前発見
                     {
-                        // ret is flushed into nodelist only after the loop, so during the loop
+                        // matches is flushed into nodelist only after the loop, so during the loop
                         // this condition holds whenever nodelist started empty.
                         if (size != 1 || nodelist.Count == 0)//singleじゃないか、未発見
                         {
-                            ret.Add(node);
+                            matches.Add(node);
                         }
                     }
-                    else if (!find)
+                    else if (!found)
                     {
-                        find = elem.isExist(node);
+                        found = token.isExist(node);
                     }
 
                     // A single-match search that already has a result stops scanning once the
                     // token condition is met.
                     if (size == 1 && nodelist.Count > 0)
                     {
-                        if (find)
+                        if (found)
                         {
                             break;
                         }
                     }
                 }
                 
-                if (find) { nodelist.AddRange(ret); }
+                if (found) { nodelist.AddRange(matches); }
             }
         }
         #endregion
