@@ -140,7 +140,7 @@ namespace VALBERIO.Sync.DCRapiOps
                                     {
                                         try
                                         {
-                                            if (Fife.Delete(file.FullPathAndFileName))
+                                            if (Rapi.Delete(file.FullPathAndFileName))
                                             {
                                                 file.SetFriendlyName(true);
                                                 file.SetMessageAppend(Load.CommonRapi.FileLocked);
@@ -239,8 +239,8 @@ namespace VALBERIO.Sync.DCRapiOps
                 || !ApplyPatchOnDevice(api, currentExeFileName, remoteEmbPath + tempExeFileName))
             {
                 // cleanup spot
-                Fife.Delete(remoteEmbPath + tempExeFileName);
-                Fife.Delete(remoteEmbPath + updateIniFileName);
+                Rapi.Delete(remoteEmbPath + tempExeFileName);
+                Rapi.Delete(remoteEmbPath + updateIniFileName);
                 SetWorkFolderProtection(false);
                 return ReportPatchFailure();
             }
@@ -248,7 +248,7 @@ namespace VALBERIO.Sync.DCRapiOps
             // device has applied the patch, and above when the patch failed.
             SetWorkFolderProtection(false);
 
-            Fife.Delete(remoteEmbPath + updateIniFileName);
+            Rapi.Delete(remoteEmbPath + updateIniFileName);
             // On success, InstallPatchErrorMsg holds the "updated to" text set in
             // ApplyPatchOnDevice, not an error.
             TaskReport.Done(State.InstallPatchErrorMsg);
@@ -280,7 +280,7 @@ namespace VALBERIO.Sync.DCRapiOps
                 }
                 // A stale temp exe must be removed before the copy. If it cannot be deleted, the
                 // upload aborts.
-                if (Fife.Exists(remoteExePath) && !Fife.Delete(remoteExePath))
+                if (Rapi.Exists(remoteExePath) && !Rapi.Delete(remoteExePath))
                 {
                     State.InstallPatchErrorMsg = Load.RapiOps.CannotEvict1 + currentExeFileName + Load.RapiOps.CannotEvict2;
                     return false;
@@ -315,7 +315,7 @@ namespace VALBERIO.Sync.DCRapiOps
                     State.InstallPatchErrorMsg = Load.RapiOps.MissinglDldIni;
                     return false;
                 }
-                if (Fife.Exists(remoteIniPath) && !Fife.Delete(remoteIniPath))
+                if (Rapi.Exists(remoteIniPath) && !Rapi.Delete(remoteIniPath))
                 {
                     State.InstallPatchErrorMsg = Load.RapiOps.CannotEvict1 + currentExeFileName + Load.RapiOps.CannotEvict2;
                     return false;
@@ -333,7 +333,7 @@ namespace VALBERIO.Sync.DCRapiOps
                 // The device is notified between the ini copy and the rename onto the temp exe
                 // path. The order of these calls is kept as is.
                 api.NotifyDevice(1);
-                if (!Fife.RenameFile(remoteIniPath, remoteExePath))
+                if (!Rapi.RenameFile(remoteIniPath, remoteExePath))
                 {
                     State.InstallPatchErrorMsg = Load.RapiOps.RenameInsFileFail;
                     return false;
@@ -359,7 +359,7 @@ namespace VALBERIO.Sync.DCRapiOps
                 int maxSpinUpToSeconds = 20;
                 // Polls at most 20 times, one second apart, so it waits about 20 s before giving
                 // up.
-                while (Fife.Exists(remoteExePath) && update++ < maxSpinUpToSeconds)
+                while (Rapi.Exists(remoteExePath) && update++ < maxSpinUpToSeconds)
                 {
                     Thread.Sleep(1000);
                 }
@@ -372,7 +372,7 @@ namespace VALBERIO.Sync.DCRapiOps
             }
             try
             {
-                if (Fife.Exists(remoteExePath))
+                if (Rapi.Exists(remoteExePath))
                 {
                     // Thrown only to reach the catch below, which records the launch failure.
                     throw new ApplicationException();
@@ -437,7 +437,7 @@ namespace VALBERIO.Sync.DCRapiOps
 
             try
             {
-                if (Fife.RapiRegCreateKey(HKEY_LOCAL_MACHINE, Const.DCSUITE_REG_KEY, 0, 1u, out rapiHkey) == 0)
+                if (Rapi.RapiRegCreateKey(HKEY_LOCAL_MACHINE, Const.DCSUITE_REG_KEY, 0, 1u, out rapiHkey) == 0)
                 {
                     // The buffer holds the UTF-16 bytes plus a two-byte terminator. For example,
                     // "ab" is 4 bytes, so the buffer is 6.
@@ -446,14 +446,14 @@ namespace VALBERIO.Sync.DCRapiOps
                     for (int i = 0; i < baValue.Length; i++)
                         pBytes[i] = baValue[i];
                     pBytes[pBytes.Length - 1] = Convert.ToByte('\0');
-                    result = Fife.RapiRegSetValueEx(rapiHkey, subKey, 0, REG_SZ, pBytes, pBytes.Length) == 0;
+                    result = Rapi.RapiRegSetValueEx(rapiHkey, subKey, 0, REG_SZ, pBytes, pBytes.Length) == 0;
                 }
             }
             catch
             {
             }
             // Runs even when key creation failed, in which case rapiHkey is still 0.
-            Fife.RapiRegCloseKey(rapiHkey);
+            Rapi.RapiRegCloseKey(rapiHkey);
             return result;
         }
         #endregion
@@ -526,7 +526,7 @@ namespace VALBERIO.Sync.DCRapiOps
             String deviceFileFullPath = Path.Combine(Const.REMOTE_APP_DIR, fileName);
             // Existence is checked first, so a missing file is reported by name instead of as a
             // copy error.
-            if (!Fife.Exists(deviceFileFullPath))
+            if (!Rapi.Exists(deviceFileFullPath))
             {
                 throw new DCException(Load.RapiOps.FetchFilePrefix + fileName + Load.RapiOps.FetchError1);
             }
@@ -870,7 +870,7 @@ namespace VALBERIO.Sync.DCRapiOps
             {
                 // The first file that cannot be deleted aborts the operation. Files already
                 // deleted stay deleted.
-                if (!Fife.Delete(fileName))
+                if (!Rapi.Delete(fileName))
                 {
                     throw new ApplicationException(Load.RapiOps.OldResouceWillNotBeDeleted);
                 }

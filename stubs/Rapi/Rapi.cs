@@ -8,7 +8,7 @@ using System.Text;
 
 namespace VALBERIO.Sync
 {
-    public static class Fife
+    public static class Rapi
     {
         static readonly Dictionary<uint, string> keys = new Dictionary<uint, string>();
         static uint lastKey;
