@@ -450,13 +450,13 @@ namespace VALBERIO.Suite
                 }
                 openFileDialog.CheckFileExists = true;
                 openFileDialog.InitialDirectory = DC.DCRegistry.ReadString("Suite Folder");
-                string str;
+                string path;
                 if (openFileDialog.ShowDialog() == DialogResult.OK)
                 {
-                    str = openFileDialog.FileName;
+                    path = openFileDialog.FileName;
                     try
                     {
-                        str = Path.GetFullPath(str);
+                        path = Path.GetFullPath(path);
                     }
                     catch
                     {
@@ -464,9 +464,9 @@ namespace VALBERIO.Suite
                 }
                 else
                 {
-                    str = string.Empty;
+                    path = string.Empty;
                 }
-                return str;
+                return path;
             }
             finally
             {
@@ -507,17 +507,17 @@ namespace VALBERIO.Suite
                 }
                 saveFileDialog.ValidateNames = true;
                 saveFileDialog.InitialDirectory = DC.DCRegistry.ReadString("Suite Folder");
-                string str = string.Empty;
+                string path = string.Empty;
                 if (saveFileDialog.ShowDialog() == DialogResult.OK)
                 {
-                    str = saveFileDialog.FileName;
-                    if (Path.GetExtension(str).ToLowerInvariant() != ".act")
+                    path = saveFileDialog.FileName;
+                    if (Path.GetExtension(path).ToLowerInvariant() != ".act")
                     {
                         VALBERIOMsgBox.Show("Invalid storage file extension. File must be an 'ACT' File.", "Sync Suite", MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
-                        str = string.Empty;
+                        path = string.Empty;
                     }
                 }
-                return str;
+                return path;
             }
             finally
             {
@@ -974,10 +974,10 @@ namespace VALBERIO.Suite
             {
                 return;
             }
-            List<AppInfo> list = suiteFile.Apps;
+            List<AppInfo> apps = suiteFile.Apps;
             foreach (CntrlAppButton bi in lookItems)
             {
-                AppInfo info = (from ai in list where ai.AppName == bi.AppInfo.AppName select ai).FirstOrDefault<AppInfo>();
+                AppInfo info = (from ai in apps where ai.AppName == bi.AppInfo.AppName select ai).FirstOrDefault<AppInfo>();
                 if (info != null)
                 {
                     info.AppOrder = bi.AppInfo.AppOrder;
@@ -1167,15 +1167,15 @@ namespace VALBERIO.Suite
                 return false;
             }
             ai.AppOrder = (byte)(apps.Count + 1);
-            int name = 2;
+            int suffix = 2;
             string oldFriendlyName = ai.FriendlyName;
             // Friendly names are made unique by a number suffix starting at 2. With "Sales" and
             // "Sales 2" present, the copy becomes "Sales 3". Each try starts from the original
             // name, so suffixes never pile up.
             while ((from temp in apps where temp.FriendlyName == ai.FriendlyName select temp).Count<AppInfo>() > 0)
             {
-                ai.FriendlyName = oldFriendlyName + " " + name;
-                name++;
+                ai.FriendlyName = oldFriendlyName + " " + suffix;
+                suffix++;
             }
             writeAppIndicator = ai.AppOrder;
             apps.Add(ai);
