@@ -15,17 +15,17 @@ internal sealed class DashboardController : IAppActionHandler
     /// Every member is empty, so this handler accepts all notifications, key events and start/stop
     /// calls without reacting to any.
     /// </summary>
-    public void Notify(bool e)
+    public void Notify(bool visible)
     {
     }
 
-    public bool Notify(IApp e, AppMainInfo g, string name, bool enable)
+    public bool Notify(IApp app, AppMainInfo info, string name, bool enable)
     {
         // Always false, whatever app, info, name or enable flag is passed.
         return false;
     }
 
-    public void Notify(IApp e)
+    public void Notify(IApp suite)
     {
     }
 
@@ -33,7 +33,7 @@ internal sealed class DashboardController : IAppActionHandler
     {
     }
 
-    public void Notify(AppButtonInfo e)
+    public void Notify(AppButtonInfo info)
     {
     }
 

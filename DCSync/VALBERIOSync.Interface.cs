@@ -19,7 +19,7 @@ internal interface IAppActionHandler
     bool Notify(IApp app, AppMainInfo appmain, string ip, bool setStatusNow);
     void Notify(IApp suite);
     void Notify();
-    void Notify(AppButtonInfo e1);
+    void Notify(AppButtonInfo info);
     void OnStarted();
     void OnStopped();
     #endregion Loader notification events
