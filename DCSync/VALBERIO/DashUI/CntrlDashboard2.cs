@@ -86,15 +86,15 @@ namespace VALBERIO.DashUI
 			}
 		}
 
-        void RemoveLogo(string lPath)
+        void LoadLogo(string path)
         {
             // A missing file leaves any existing logo as it is.
-            if (!File.Exists(lPath))
+            if (!File.Exists(path))
                 return;
             Bitmap bm = null;
             try
             {
-                bm = new Bitmap(lPath);
+                bm = new Bitmap(path);
             	PictureBox logo = null;
                 // settingsBtn is also a PictureBox. Only the one named "zenmefenLogo" is reused,
                 // and any other match is reset to null.
@@ -269,10 +269,10 @@ namespace VALBERIO.DashUI
 		
 		public void SetupDashboardUI(List<IAppTile> btns, int maxAppsPerPage, string settingsImagePath, string logoImagePath, Color backColor)
 		{
-			// Set first, because RemoveLogo and BuildPages copy BackColor into the logo and pages.
+			// Set first, because LoadLogo and BuildPages copy BackColor into the logo and pages.
 			BackColor = backColor;
 			settingsBtn.BackColor = backColor;
-			RemoveLogo(logoImagePath);
+			LoadLogo(logoImagePath);
 			BuildPages(btns, maxAppsPerPage);
 			
 			// With no tiles, BuildPages returns before setting pages, so pages is not consulted.
