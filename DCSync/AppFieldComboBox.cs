@@ -55,7 +55,7 @@ internal sealed class AppFieldComboBox : ComboBox
                         // The field just added is last, at Items.Count - 1; with several
                         // expression defaults, the last one stays selected.
                         if (aNachCriteriaField.DefaultValType == DefaultValType.Expression)
-                            (this as ComboBox).SelectedIndex = (Items.Count - 1);
+                            SelectedIndex = (Items.Count - 1);
                     }
                 }
             }
@@ -65,8 +65,8 @@ internal sealed class AppFieldComboBox : ComboBox
     internal AppFieldInfo GetSelectedField()
     {
         // SelectedIndex is -1 when nothing is chosen or the items were cleared.
-        if ((this as ComboBox).SelectedIndex >= 0)
-            return _BindingSource[(this as ComboBox).SelectedIndex];
+        if (SelectedIndex >= 0)
+            return _BindingSource[SelectedIndex];
         return null;
     }
 }

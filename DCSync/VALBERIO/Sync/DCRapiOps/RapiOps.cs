@@ -113,13 +113,13 @@ namespace VALBERIO.Sync.DCRapiOps
                                         // across all files. They are disposed once, in the finally
                                         // below.
                                         r = DataFetcher.FetchTable(fetchDir,
-                                        (NetDCDataFile)file, ref qb, rawSyncData, startTime,
+                                        file, ref qb, rawSyncData, startTime,
                                         syncInfo.SerialNumber, ref serialNumberToSave);
                                     }
                                     else
                                     {
                                         r = DataFetcher.FetchTable(fetchDir, selectedTable,
-                                            (NetDCDataFile)file, ref table,
+                                            file, ref table,
                                             useExistingDB, rawSyncData, startTime,
                                             syncInfo.SerialNumber, ref tableLookupExistCount,
                                             ref serialNumberToSave);
