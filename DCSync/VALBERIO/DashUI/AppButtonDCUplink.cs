@@ -44,7 +44,7 @@ namespace VALBERIO.DashUI
 			PaintArrows(g, 2);
 		}
 		
-		private void PaintArrows(Graphics e, int phase)
+		private void PaintArrows(Graphics g, int phase)
 		{
 			Color c;
 			if (Licensed)
@@ -63,13 +63,13 @@ namespace VALBERIO.DashUI
 				    arrowLongEnd = gap - cornerSize, arrowY = arrowX - cornerSize, rectWidth = arrowLongEnd - offset;
 				
 				Rectangle thickRect = new Rectangle(offset, offsety, arrowLongEnd - offset, thickness);
-				e.FillRectangle(brush, thickRect);
+				g.FillRectangle(brush, thickRect);
 				
 				Point[] p = new Point[3];
 				p[0] = new Point(gap, arrowX);
 				p[1] = new Point(arrowLongEnd, arrowX);
 				p[2] = new Point(arrowLongEnd, arrowY);
-				e.FillPolygon(brush, p);
+				g.FillPolygon(brush, p);
 				
 				// The second arrow mirrors the first at the bottom and points left. rectWidth was
 				// taken before offset and arrowLongEnd change here, so both bars have the same
@@ -87,12 +87,12 @@ namespace VALBERIO.DashUI
 					brush.Color = Color.Red;
 				
 				thickRect = new Rectangle(offset, offsety, rectWidth, thickness);
-				e.FillRectangle(brush, thickRect);
+				g.FillRectangle(brush, thickRect);
 				
 				p[0] = new Point(arrowLongEnd, arrowY);
 				p[1] = new Point(gap, arrowY);
 				p[2] = new Point(gap, arrowX);
-				e.FillPolygon(brush, p);
+				g.FillPolygon(brush, p);
 			}
 			finally
 			{

@@ -112,7 +112,7 @@ namespace VALBERIO.DashUI
 				PaintLines(g, 2, Size);
 		}
 		
-		void PaintLines(Graphics e, int phase, Size s)
+		void PaintLines(Graphics g, int phase, Size s)
 		{
 			int gap = 2, lineLength = 6, lineWidth = 6;
 			// Widens the stripes until the columns and gaps fill the width exactly. For width 72,
@@ -141,7 +141,7 @@ namespace VALBERIO.DashUI
 					x = gap;
 					for (int j = 0; j < numColumns; j++)
 					{
-						e.FillRectangle(brush, x, y, lineWidth, lineLength);
+						g.FillRectangle(brush, x, y, lineWidth, lineLength);
 						x += gap + lineWidth;
 					}
 					y -= gap + lineLength;
@@ -197,7 +197,7 @@ namespace VALBERIO.DashUI
 			return list;
 		}
 		
-		void PaintName(Graphics e, List<string> words, Font font, Color fontColor)
+		void PaintName(Graphics g, List<string> words, Font font, Color fontColor)
 		{
 			float x = Width / 2;
 			float y = Height / 2;
@@ -218,22 +218,22 @@ namespace VALBERIO.DashUI
 					switch (words.Count)
 					{
 						case 1:
-							e.DrawString(words[0], font, brush, x, y, format);
+							g.DrawString(words[0], font, brush, x, y, format);
 							break;
 						case 2:
-							e.DrawString(words[0], font, brush, x, y - z, format);
-							e.DrawString(words[1], font, brush, x, y + z, format);
+							g.DrawString(words[0], font, brush, x, y - z, format);
+							g.DrawString(words[1], font, brush, x, y + z, format);
 							break;
 						case 3:
-							e.DrawString(words[0], font, brush, x, y - z * 2f, format);
-							e.DrawString(words[1], font, brush, x, y, format);
-							e.DrawString(words[2], font, brush, x, y + z * 2f, format);
+							g.DrawString(words[0], font, brush, x, y - z * 2f, format);
+							g.DrawString(words[1], font, brush, x, y, format);
+							g.DrawString(words[2], font, brush, x, y + z * 2f, format);
 							break;
 						case 4:
-							e.DrawString(words[0], font, brush, x, y - z * 3f, format);
-							e.DrawString(words[1], font, brush, x, y - z, format);
-							e.DrawString(words[2], font, brush, x, y + z, format);
-							e.DrawString(words[3], font, brush, x, y + z * 3f, format);
+							g.DrawString(words[0], font, brush, x, y - z * 3f, format);
+							g.DrawString(words[1], font, brush, x, y - z, format);
+							g.DrawString(words[2], font, brush, x, y + z, format);
+							g.DrawString(words[3], font, brush, x, y + z * 3f, format);
 							break;
 					}
 				}
