@@ -17,7 +17,7 @@ namespace VALBERIO.Dashboard
         /// needs data has its first option checked. The focus index is then recorded and the
         /// matching hide-tab page shown, taken from the Tag of the field's parent.
         /// </summary>
-        private void A_formEvent(object sender, EventArgs e)
+        private void Field_GotFocus(object sender, EventArgs e)
         {
             if (sender is IFocusField || sender is IRadioButtonPlus)
             {
@@ -365,7 +365,7 @@ namespace VALBERIO.Dashboard
             {
                 //focuselse add to list for access when saving
                 focusFields.Add((IFocusField)label);
-                label.GotFocus += A_formEvent;
+                label.GotFocus += Field_GotFocus;
             }
             else
             {
@@ -385,7 +385,7 @@ namespace VALBERIO.Dashboard
             {
                 //focuselse add to list for access when saving
                 focusFields.Add((IFocusField)label);
-                label.GotFocus += A_formEvent;
+                label.GotFocus += Field_GotFocus;
             }
             else
             {
@@ -424,9 +424,9 @@ namespace VALBERIO.Dashboard
                 {
                     box.RBtns[i].Checked = true;
                 }
-                box.RBtns[i].GotFocus += A_formEvent;
+                box.RBtns[i].GotFocus += Field_GotFocus;
             }
-            box.GotFocus += A_formEvent;
+            box.GotFocus += Field_GotFocus;
             return true;
         }
         private void HiddenFieldsSetup()
@@ -494,9 +494,9 @@ namespace VALBERIO.Dashboard
         private bool Set_TextBox_Properties(ITextBoxPlus tbx, FieldInfo fldInfo, IControl control, List<IPictureBoxPlus> lockPbxs)
         {
             control.TabStop = true;
-            tbx.GotFocus += A_formEvent; 
-            tbx.KeyPressAct = A_allowedChars;
-            tbx.LostFocus += A_focusLost;
+            tbx.GotFocus += Field_GotFocus; 
+            tbx.KeyPressAct = CheckAllowedChars;
+            tbx.LostFocus += TextBox_LostFocus;
             // Fields that take no input are disabled. MaxLength 0 leaves the text box's own limit
             // in place.
             if (fldInfo.AllowedInput == AllowedInputType.None)
@@ -539,7 +539,7 @@ namespace VALBERIO.Dashboard
             return true;
         }
 
-        private void A_focusLost(object sender, EventArgs e)
+        private void TextBox_LostFocus(object sender, EventArgs e)
         {
             var tbx = sender as ITextBoxPlus;
             var fieldInfo = tbx.Tag as FieldInfo;
@@ -593,7 +593,7 @@ namespace VALBERIO.Dashboard
         /// KeyPress hook: true means the key was handled here and must be dropped. A field without
         /// keyboard input swallows every key, and Enter and Escape always pass through.
         /// </summary>
-        private bool A_allowedChars(ITextBoxPlus tbx, char c)
+        private bool CheckAllowedChars(ITextBoxPlus tbx, char c)
         {
             var fieldInfo = tbx.Tag as FieldInfo;
             if ((fieldInfo.AllowedInput & AllowedInputType.Keyboard) != AllowedInputType.Keyboard)

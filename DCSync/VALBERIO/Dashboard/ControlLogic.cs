@@ -22,7 +22,7 @@ namespace VALBERIO.Dashboard
         private List<IFocusField> focusFields = new List<IFocusField>();
         private List<ICaptureField> hiddenFields = new List<ICaptureField>();
         /// <summary>
-        /// Index into focusFields of the last field that raised A_formEvent; -1 until Start finds
+        /// Index into focusFields of the last field that raised Field_GotFocus; -1 until Start finds
         /// at least one focus field, and reset to -1 on dispose.
         /// </summary>
         private int focusIndex = -1;
@@ -219,11 +219,11 @@ namespace VALBERIO.Dashboard
         {
             int index = ResetFieldsNoFocus(true);
             if (focusFields.Count == 0) return;
-            // Focus() raises no GotFocus on a field that already has it, so A_formEvent is called
+            // Focus() raises no GotFocus on a field that already has it, so Field_GotFocus is called
             // directly to keep focusIndex and the hide-tab page in step.
             if (focusFields[index].Focused)
             {
-                A_formEvent(focusFields[index], null);
+                Field_GotFocus(focusFields[index], null);
             }
             else
             {
@@ -236,7 +236,7 @@ namespace VALBERIO.Dashboard
             if (focusFields.Count == 0) return;
             if (focusFields[index].Focused)
             {
-                A_formEvent(focusFields[index], null);
+                Field_GotFocus(focusFields[index], null);
             }
             else
             {
