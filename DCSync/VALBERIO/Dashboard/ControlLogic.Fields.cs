@@ -180,13 +180,13 @@ namespace VALBERIO.Dashboard
             // Set_RBtnGroupBox_Properties turn them back on for input fields.
             control.TabStop = false;
             //IButton == VALBERIOButton 
-            if (control is IAMLButton valberio)
+            if (control is IAMLButton button)
             {
                 // A button without a Tag is not an action button and is left out, since SetButtons
                 // sorts by converting the Tag.
-                if (valberio.Tag == null) return;
-                btns.Add(valberio);
-                valberio.SetBtnColors(appInfo.RGBMain, CEDraw.GetFontColor(appInfo.RGBMain), appInfo.RGBSelect);
+                if (button.Tag == null) return;
+                btns.Add(button);
+                button.SetBtnColors(appInfo.RGBMain, CEDraw.GetFontColor(appInfo.RGBMain), appInfo.RGBSelect);
                 return;
             }
             else if (control is IDataGridEx grid)
@@ -305,8 +305,8 @@ namespace VALBERIO.Dashboard
             {
                 // Tags are 1-based positions in Fields7, so Tag 1 maps to Fields7[0]; a Tag of 0
                 // or larger than the list throws.
-                int robUtag = Convert.ToInt32(control.Tag) - 1;
-                var fInfo = appInfo.Fields7[robUtag];
+                int fieldIndex = Convert.ToInt32(control.Tag) - 1;
+                var fInfo = appInfo.Fields7[fieldIndex];
                 //ILabelEx == Caption 
                 if (control is ILabelEx cap)
                 {

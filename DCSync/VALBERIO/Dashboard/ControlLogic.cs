@@ -440,10 +440,10 @@ namespace VALBERIO.Dashboard
                 return false;
             }
             next.Focus();
-            ITextBoxPlus tbx2 = next as ITextBoxPlus;
-            if (tbx2 != null)
+            ITextBoxPlus nextTbx = next as ITextBoxPlus;
+            if (nextTbx != null)
             {
-                tbx2.SelectAll();
+                nextTbx.SelectAll();
             }
             return true;
         }
