@@ -41,12 +41,12 @@ namespace VALBERIO.Dashboard
         {
             switch (k)
             {
-                // 38 and 40 are the up and down arrow key codes; other keys are ignored.
-                case 38://up
+                // Only the up and down arrow keys act; other keys are ignored.
+                case (int)Key.Up://up
                     Logic.UpPressed();
                     break;
 
-                case 40://down
+                case (int)Key.Down://down
                     Logic.DownPressed();
                     break;
             }

@@ -601,7 +601,7 @@ namespace VALBERIO.Dashboard
                 return true;
             }
             char keyPressed = c;
-            if (keyPressed == (char)13 || keyPressed == (char)27)
+            if (keyPressed == (char)Key.Enter || keyPressed == (char)Key.Escape)
             {
                 return false;
             }
@@ -610,7 +610,7 @@ namespace VALBERIO.Dashboard
                 LockedChars(fieldInfo.AllowedChars_Str, keyPressed, tbx);
                 return true;
             }
-            else if(keyPressed == (char)8)
+            else if(keyPressed == (char)Key.Back)
             {
                 return false;
             }
@@ -655,7 +655,7 @@ namespace VALBERIO.Dashboard
             }
             int start = tbx.SelectionStart;
             int index;
-            if (key == (char)8)
+            if (key == (char)Key.Back)
             {
                 if (start > 0)
                 {

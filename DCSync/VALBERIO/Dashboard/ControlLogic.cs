@@ -285,7 +285,7 @@ namespace VALBERIO.Dashboard
         {
             // Enter. It returns true only in Standard mode, where the caller then moves on or
             // saves; Edit cycles focus and wraps from the last field to the first.
-            if (key == (char)13)
+            if (key == (char)Key.Enter)
             {
                 if (mode == AppMode.Standard)
                 {
@@ -315,7 +315,7 @@ namespace VALBERIO.Dashboard
                     throw new Exception("ControlLogic.KeyPressed() does not apply to AppMode.None.");
                 }
             }
-            else if(key == (char)27 || (key == (char)8 &&  mode == AppMode.View))
+            else if(key == (char)Key.Escape || (key == (char)Key.Back &&  mode == AppMode.View))
             {
                 VALBERIOBtn2Down();
                 Thread.Sleep(10);
