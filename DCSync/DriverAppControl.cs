@@ -67,7 +67,7 @@ public sealed class DriverAppControl : AppControlAbs
     {
     }
 
-    public override void OnKeyUpPreview(int lparam)
+    public override void OnKeyUpPreview(int keyCode)
     {
     }
 

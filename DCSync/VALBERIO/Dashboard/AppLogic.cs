@@ -37,9 +37,9 @@ namespace VALBERIO.Dashboard
             return false;
         }
 
-        public override void OnKeyUpPreview(int k)
+        public override void OnKeyUpPreview(int keyCode)
         {
-            switch (k)
+            switch (keyCode)
             {
                 // Only the up and down arrow keys act; other keys are ignored.
                 case (int)Key.Up://up

@@ -74,7 +74,7 @@ namespace VALBERIO.Dashboard
         //应用开始
         public abstract bool OnStart();
 
-        public abstract void OnKeyUpPreview(int k);
+        public abstract void OnKeyUpPreview(int keyCode);
 
         public abstract void OnKeyPressPreview(char c);
 

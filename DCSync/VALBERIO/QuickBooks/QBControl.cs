@@ -53,7 +53,7 @@ namespace VALBERIO.QuickBooks
         /// </summary>
         public override void OnModifyFieldInfo() { }
         public override void OnKeyPressPreview(char c) { }
-        public override void OnKeyUpPreview(int k) { }
+        public override void OnKeyUpPreview(int keyCode) { }
         public override void OnMouseMove() { }
 
         #endregion
