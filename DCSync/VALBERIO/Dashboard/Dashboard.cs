@@ -72,7 +72,7 @@ namespace VALBERIO.Dashboard
 				using (Control desktopReference = new Control())
 				using (System.Drawing.Graphics g = desktopReference.CreateGraphics())
 				{
-					dpi = ((float)g.DpiX) / 96.0f;
+					dpi = g.DpiX / 96.0f;
 				}
 			}
 			try

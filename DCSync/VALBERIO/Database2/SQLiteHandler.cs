@@ -236,7 +236,7 @@ namespace VALBERIO.Database2
 
             // The parameter name must match the placeholder written in the caller's sql text.
             cmd.Parameters.Add(matchParameterName, System.Data.DbType.String);
-            cmd.CommandText = @sql;
+            cmd.CommandText = sql;
         }
 
         // generated select query
