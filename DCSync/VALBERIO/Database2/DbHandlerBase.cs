@@ -68,7 +68,7 @@ namespace VALBERIO.Database2
             // The table name is quoted as an identifier, so embedded double quotes are doubled
             // rather than ending the name.
             sql.Append(DbSafe.GetSafeIdentifier(tableName));
-            sql.Append(SQLiteConstants.SELECT2);
+            sql.Append(SQLiteConstants.ORDER_BY);
             sql.Append(SQLiteConstants.DEFAULT_PRIMARY_KEY);
 
             bool result = false;

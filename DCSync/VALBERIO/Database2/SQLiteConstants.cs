@@ -14,14 +14,14 @@ namespace VALBERIO.Database2
 
         // select
         public const string SELECT = "SELECT * FROM ";
-        public const string SELECT2 = " ORDER BY ";
+        public const string ORDER_BY = " ORDER BY ";
         public const string SELECT_COLUMNS = "SELECT ";
-        public const string SELECT3 = " FROM ";
-        public const string SELECT5 = " = ?";
+        public const string FROM = " FROM ";
+        public const string EQUALS_PARAM = " = ?";
         public const string SELECT_EOF = " LIMIT 0";
         public const string SELECT_NAME = "SELECT name FROM sqlite_master WHERE type = 'table' AND name = ";
         public const string SELECT_ROW_COUNT = "SELECT COUNT(*) FROM (SELECT 1 FROM ";
-        public const string SELECT_ROW_COUNT2 = " LIMIT 1)";
+        public const string SELECT_ROW_COUNT_END = " LIMIT 1)";
         public const string WHERE = " WHERE ";
 
         // insert and update
@@ -31,7 +31,7 @@ namespace VALBERIO.Database2
         public const string UPDATE = "UPDATE ";
         public const string SET = " SET ";
         public const string MATCH_PARAM = SYM_AT + "0";
-        public const string WHERE2 = " = " + MATCH_PARAM;
+        public const string EQUALS_MATCH_PARAM = " = " + MATCH_PARAM;
 
         // create table
         public const string CREATE_TABLE = "CREATE TABLE ";
@@ -46,15 +46,15 @@ namespace VALBERIO.Database2
 
         // indexes
         public const string CREATE_INDEX = "CREATE INDEX ";
-        public const string CREATE_INDEX2 = " ON ";
-        public const string CREATE_INDEX3 = ")";
+        public const string ON = " ON ";
+        public const string R_PAREN = ")";
         public const string ASCENDING_KEY = " ASC";
         public const string DROP_INDEX = "DROP INDEX ";
         public const string DROP_ALL_INDEXES = "PRAGMA writable_schema = 1; DELETE FROM sqlite_master WHERE type = 'index' AND name";
         public const string NOT_LIKE_AUTOINDEX = " NOT LIKE 'sqlite_autoindex%'";
-        public const string DROP_INDEX2 = ";";
-        public const string DROP_INDEX3 = " PRAGMA writable_schema = 0;";
-        public const string DROP_INDEX4 = " VACUUM;";
+        public const string SEMICOLON = ";";
+        public const string WRITABLE_SCHEMA_OFF = " PRAGMA writable_schema = 0;";
+        public const string VACUUM = " VACUUM;";
 
         // messages
         public const string DBOBJECT_ALREADY_EXISTS = "The database object '";
@@ -62,7 +62,7 @@ namespace VALBERIO.Database2
         public const string INDEX_ALREADY_EXISTS = "The index '";
         public const string INDEX_ALREADY_MAPPED = "' already exists: it is already mapped.";
         public const string INCOMPATIBLE_DBOBJECT = "The type '";
-        public const string INCOMPATIBLE_DBOBJECT2 = "' has no SQLite type affinity.";
+        public const string NO_TYPE_AFFINITY = "' has no SQLite type affinity.";
         public const string NO_COLUMNS_SPECIFIED = "No columns were specified.";
     }
 }

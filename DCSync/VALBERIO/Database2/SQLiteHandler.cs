@@ -182,7 +182,7 @@ namespace VALBERIO.Database2
             StringBuilder sb = new StringBuilder(SQLiteConstants.SELECT_ROW_COUNT);
             // Compares the scalar's text to the constant for one, so it relies on the count query
             // returning at most one.
-            return (ExecuteScalar(sb.Append(DbSafe.GetSafeIdentifier(tableName)).Append(SQLiteConstants.SELECT_ROW_COUNT2).ToString()).ToString() == SQLiteConstants.ONE);
+            return (ExecuteScalar(sb.Append(DbSafe.GetSafeIdentifier(tableName)).Append(SQLiteConstants.SELECT_ROW_COUNT_END).ToString()).ToString() == SQLiteConstants.ONE);
         }
 
         // field select query
@@ -274,11 +274,11 @@ namespace VALBERIO.Database2
                 // With no columns given, only the match column is selected.
                 sb.Append(DbSafe.GetSafeIdentifier(matchColumn));
             }
-            StringBuilder sbCmd = new StringBuilder(SQLiteConstants.SELECT3);
-            sbCmd.Append(DbSafe.GetSafeIdentifier(tableName)).Append(SQLiteConstants.WHERE).Append(DbSafe.GetSafeIdentifier(matchColumn)).Append(SQLiteConstants.SELECT5);
+            StringBuilder sbCmd = new StringBuilder(SQLiteConstants.FROM);
+            sbCmd.Append(DbSafe.GetSafeIdentifier(tableName)).Append(SQLiteConstants.WHERE).Append(DbSafe.GetSafeIdentifier(matchColumn)).Append(SQLiteConstants.EQUALS_PARAM);
 
             // The single parameter is bound to the placeholder written in the WHERE clause by the
-            // SELECT5 constant.
+            // EQUALS_PARAM constant.
             cmd.Parameters.Add(SQLiteConstants.SYM_AT, System.Data.DbType.String);
             if (appendColumn)
             {
@@ -302,7 +302,7 @@ namespace VALBERIO.Database2
         public void CreateIndex(string tableName, string indexName, string[] colNames)
         {
             StringBuilder sb = new StringBuilder(SQLiteConstants.CREATE_INDEX);
-            sb.Append(DbSafe.GetSafeIdentifier(indexName)).Append(SQLiteConstants.CREATE_INDEX2).Append(DbSafe.GetSafeIdentifier(tableName)).Append(SQLiteConstants.L_PAREN);
+            sb.Append(DbSafe.GetSafeIdentifier(indexName)).Append(SQLiteConstants.ON).Append(DbSafe.GetSafeIdentifier(tableName)).Append(SQLiteConstants.L_PAREN);
             for (int i = 0; i < colNames.Length; ++i)
             {
                 if (i != 0)
@@ -313,7 +313,7 @@ namespace VALBERIO.Database2
                 // the same text.
                 sb.Append(DbSafe.GetSafeIdentifier(colNames[i])).Append(SQLiteConstants.ASCENDING_KEY);
             }
-            sb.Append(SQLiteConstants.CREATE_INDEX3);
+            sb.Append(SQLiteConstants.R_PAREN);
 
             ExecuteNonQuery(sb.ToString());
         }
@@ -323,9 +323,9 @@ namespace VALBERIO.Database2
             StringBuilder sb = new StringBuilder(SQLiteConstants.DROP_ALL_INDEXES);
             // The name filter keeps SQLite's automatic indexes out of the drop list.
             sb.Append(SQLiteConstants.NOT_LIKE_AUTOINDEX);
-            sb.Append(SQLiteConstants.DROP_INDEX2);
-            sb.Append(SQLiteConstants.DROP_INDEX3);
-            sb.Append(SQLiteConstants.DROP_INDEX4);
+            sb.Append(SQLiteConstants.SEMICOLON);
+            sb.Append(SQLiteConstants.WRITABLE_SCHEMA_OFF);
+            sb.Append(SQLiteConstants.VACUUM);
             int result = 0;
             return TryExecuteNonQuery(sb.ToString(), ref result);
         }
@@ -439,7 +439,7 @@ namespace VALBERIO.Database2
                 updateCmd.Parameters.Add(paramName, DbType.String);
             }
             // matchColumn is not validated; an empty name still yields a quoted empty identifier.
-            cmd.Append(SQLiteConstants.WHERE).Append(DbSafe.GetSafeIdentifier(matchColumn)).Append(SQLiteConstants.WHERE2);
+            cmd.Append(SQLiteConstants.WHERE).Append(DbSafe.GetSafeIdentifier(matchColumn)).Append(SQLiteConstants.EQUALS_MATCH_PARAM);
 
             updateCmd.CommandText = cmd.ToString();
         }

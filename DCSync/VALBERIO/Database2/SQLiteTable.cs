@@ -86,13 +86,13 @@ namespace VALBERIO.Database2
                 throw new DatabaseException(SQLiteConstants.NO_COLUMNS_SPECIFIED);
             }
             StringBuilder sb = new StringBuilder(SQLiteConstants.CREATE_INDEX);
-            sb.Append(DbSafe.GetSafeIdentifier(indexName)).Append(SQLiteConstants.CREATE_INDEX2).Append(DbSafe.GetSafeIdentifier(tableName)).Append(SQLiteConstants.L_PAREN).Append(DbSafe.GetSafeIdentifier(colNames[0])).Append(SQLiteConstants.ASCENDING_KEY);
+            sb.Append(DbSafe.GetSafeIdentifier(indexName)).Append(SQLiteConstants.ON).Append(DbSafe.GetSafeIdentifier(tableName)).Append(SQLiteConstants.L_PAREN).Append(DbSafe.GetSafeIdentifier(colNames[0])).Append(SQLiteConstants.ASCENDING_KEY);
             // The first column is written before the loop so the rest can be joined with commas.
             for (int i = 1; i < colNames.Length; ++i)
             {
                 sb.Append(',').Append(DbSafe.GetSafeIdentifier(colNames[i])).Append(SQLiteConstants.ASCENDING_KEY);
             }
-            if (db.ExecuteNonQuery(sb.Append(SQLiteConstants.CREATE_INDEX3).ToString()) == -1)
+            if (db.ExecuteNonQuery(sb.Append(SQLiteConstants.R_PAREN).ToString()) == -1)
             {
                 throw new DatabaseException(SQLiteConstants.INDEX_ALREADY_EXISTS + indexName + SQLiteConstants.INDEX_ALREADY_MAPPED);
             }
@@ -136,7 +136,7 @@ namespace VALBERIO.Database2
                 default:
                     // Any other DbType, such as Boolean or Decimal, throws and names the
                     // unsupported type.
-                    throw new DatabaseException(SQLiteConstants.INCOMPATIBLE_DBOBJECT + Enum.GetName(typeof(DbType), type) + SQLiteConstants.INCOMPATIBLE_DBOBJECT2);
+                    throw new DatabaseException(SQLiteConstants.INCOMPATIBLE_DBOBJECT + Enum.GetName(typeof(DbType), type) + SQLiteConstants.NO_TYPE_AFFINITY);
             }
         }
     }
