@@ -1,7 +1,7 @@
 namespace VALBERIO.Dashboard.Button
 {
     /// <summary>
-    /// Tags of an app node that AppButtonInfo reads: the element names of 008 AppInfo.
+    /// Tags of an app node that AppButtonInfo reads: the element names of AppInfo.
     /// </summary>
     public static class App
     {
