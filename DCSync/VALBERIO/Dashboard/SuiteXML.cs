@@ -72,7 +72,7 @@ namespace VALBERIO.Dashboard
 
             AppButtonInfo appInfo;
             string errorStr = string.Empty;
-            bool tsuccess = false;
+            bool formFileFound = false;
             bool suiteInfoFound = false;
             foreach (XmlNode node in doc.ChildNodes)
             {
@@ -109,30 +109,29 @@ namespace VALBERIO.Dashboard
                             }
                         }
                     }
-                    tsuccess = true;
+                    formFileFound = true;
                 }
             }
             // The document must contain the form file element, or the load fails.
-            if (!tsuccess)
+            if (!formFileFound)
                 return "Missing <" + Dashboard.GetAcronym() + ">\\<" + FORM_FILE_TAG + ">";
             if (!suiteInfoFound && suiteInfo != null)
                 suiteInfo = null;
 
             // Names that appear more than once are collected here so that every copy can be
             // removed below.
-            var tGroup = from c in btnInfoList
+            var duplicateNames = from c in btnInfoList
                          group c.AppName by c.AppName into g
                          where g.Count() > 1
                          select g.Key;
    
             // All buttons sharing a duplicated name are dropped, not just the extras. For example,
             // with names A, B, A, only B is kept.
-            foreach (var tAppName in tGroup)
+            foreach (var duplicateName in duplicateNames)
             {
-                string dgg = tAppName;
-                int t = btnInfoList.FindIndex(a => a.AppName == dgg);
-                if (t > -1)
-                    btnInfoList.RemoveAll( a => a.AppName == dgg);
+                int index = btnInfoList.FindIndex(a => a.AppName == duplicateName);
+                if (index > -1)
+                    btnInfoList.RemoveAll( a => a.AppName == duplicateName);
                     
             }
 
