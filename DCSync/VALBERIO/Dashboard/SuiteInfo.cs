@@ -60,11 +60,11 @@ namespace VALBERIO.Dashboard
         /// </summary>
         public bool FlagsAreSet(SuiteFlags val)
         {
-             string t = GetInfo(SuiteXML.DC_FLAGS);
+             string flagsText = GetInfo(SuiteXML.DC_FLAGS);
              try
              {
-                 byte b = byte.Parse(t);
-                 if ((b & (byte)val) == (byte)val)
+                 byte flags = byte.Parse(flagsText);
+                 if ((flags & (byte)val) == (byte)val)
                      return true;
              }
              catch { }
@@ -78,16 +78,16 @@ namespace VALBERIO.Dashboard
         /// </summary>
         public bool SetFlags(SuiteFlags val, bool set)
         {
-            string t = GetInfo(SuiteXML.DC_FLAGS);
-            byte val2 = 0;
-            if(byte.TryParse(t, out val2) || set)
+            string flagsText = GetInfo(SuiteXML.DC_FLAGS);
+            byte flags = 0;
+            if(byte.TryParse(flagsText, out flags) || set)
             {
                 if (set)
-                    val2 |= (byte)val;
+                    flags |= (byte)val;
                 else
-                    val2 = (byte)((int)val2 & ~(byte)val);
+                    flags = (byte)(flags & ~(byte)val);
                 
-                return SetInfo(SuiteXML.DC_FLAGS, val2.ToString());
+                return SetInfo(SuiteXML.DC_FLAGS, flags.ToString());
             }
             return false;
         }

@@ -35,24 +35,24 @@ namespace VALBERIO.Dashboard
         {
             if (info == null)
                 return string.Empty;
-            string t;
-            t = (info.TryGetValue(name, out t)) ? t : string.Empty;
+            string value;
+            value = (info.TryGetValue(name, out value)) ? value : string.Empty;
 
             if(name == SERVER_IP)
             {
-                if(!HelperMethods.FormatIPAddress(ref t))
+                if(!HelperMethods.FormatIPAddress(ref value))
                 {
-                    t = string.Empty;
+                    value = string.Empty;
                 }
             }
             else if (name == SERVER_PORT)
             {
-                if (!HelperMethods.FormatPort(ref t))
+                if (!HelperMethods.FormatPort(ref value))
                 {
-                    t = string.Empty;
+                    value = string.Empty;
                 }
             }
-            return t;
+            return value;
         }
     }
 }
