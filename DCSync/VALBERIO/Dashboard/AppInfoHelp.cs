@@ -130,7 +130,7 @@ namespace VALBERIO.Dashboard
                 }
                 if (string.IsNullOrEmpty(app.AppName))
                 {
-                    msg = validate(app, XmlTag.AppName);
+                    msg = MissingNodeMessage(app, XmlTag.AppName);
                     return;
                 }
                 // A missing or unparsed app type becomes UserMade.
@@ -140,7 +140,7 @@ namespace VALBERIO.Dashboard
             {
                 if (string.IsNullOrEmpty(app.Driver))
                 {
-                    msg = validate(app, XmlTag.Driver);
+                    msg = MissingNodeMessage(app, XmlTag.Driver);
                     return;
                 }
                 // Apps that are not Standard stop here unless they are a Custom_DLL without a
@@ -156,13 +156,13 @@ namespace VALBERIO.Dashboard
             foreach(var field in fields)
             {
                 AppFieldInfo info = new AppFieldInfo(app);
-                if (!string.IsNullOrEmpty(msg = validate(app, info, field)))
+                if (!string.IsNullOrEmpty(msg = LoadField(app, info, field)))
                     return;
                 app.Fields.Add(info);
             }
             // Lookups are loaded before ValidateApp so that validateLFs checks them. That
             // validation also sorts the fields.
-            validate(app, lookups);
+            LoadLookupFiles(app, lookups);
             msg = ValidateApp(app);
         }
         static string validate(AppMainInfo app)
@@ -179,7 +179,7 @@ namespace VALBERIO.Dashboard
                 return "App \"" + app.FriendlyName + "\" does not have a driver specified. This data app has not been added.";
             return string.Empty;
         }
-        static string validate(AppMainInfo app, string missingNode)
+        static string MissingNodeMessage(AppMainInfo app, string missingNode)
         {
             return "App \"" + app.FriendlyName + "\" cannot be created because it is missing the <" + missingNode + "> node.";
         }
@@ -187,55 +187,55 @@ namespace VALBERIO.Dashboard
         /// Every tag from CaptureName through LockType is required. Flags and the AppInfoFull
         /// extras are optional. A child tag that appears twice makes Dictionary.Add throw.
         /// </summary>
-        static string validate(AppMainInfo app, AppFieldInfo field, XmlNode fieldNode)
+        static string LoadField(AppMainInfo app, AppFieldInfo field, XmlNode fieldNode)
         {
-            string[] vals = SuiteXML.GetTagNames();
+            string[] tagNames = SuiteXML.GetTagNames();
             Dictionary<string, string> dict = new Dictionary<string, string>();
             foreach (XmlNode node in fieldNode.ChildNodes)
-                if (vals.Contains(node.Name))
+                if (tagNames.Contains(node.Name))
                     dict.Add(node.Name, node.InnerText);
             string val;
-            if (!dict.TryGetValue(XmlTag.CaptureName, out val)) return validateField(app, XmlTag.CaptureName);
+            if (!dict.TryGetValue(XmlTag.CaptureName, out val)) return MissingFieldNodeMessage(app, XmlTag.CaptureName);
             field.CaptureName = val;
-            if (!dict.TryGetValue(XmlTag.CaptureOrder, out val)) return validateField(app, XmlTag.CaptureOrder);
+            if (!dict.TryGetValue(XmlTag.CaptureOrder, out val)) return MissingFieldNodeMessage(app, XmlTag.CaptureOrder);
             field.CaptureOrder = AppMainInfo.StrToByteElseZero(val);
-            if (!dict.TryGetValue(XmlTag.DefaultValType, out val)) return validateField(app, XmlTag.DefaultValType);
+            if (!dict.TryGetValue(XmlTag.DefaultValType, out val)) return MissingFieldNodeMessage(app, XmlTag.DefaultValType);
             field.DefaultValType = (DefaultValType)AppMainInfo.StrToByteElseZero(val);
-            if (!dict.TryGetValue(XmlTag.CntrlType, out val)) return validateField(app, XmlTag.CntrlType);
+            if (!dict.TryGetValue(XmlTag.CntrlType, out val)) return MissingFieldNodeMessage(app, XmlTag.CntrlType);
             field.CntrlType = (ControlType)AppMainInfo.StrToByteElseZero(val);
-            if (!dict.TryGetValue(XmlTag.DisplayName, out val)) return validateField(app, XmlTag.DisplayName);
+            if (!dict.TryGetValue(XmlTag.DisplayName, out val)) return MissingFieldNodeMessage(app, XmlTag.DisplayName);
             field.DisplayName = val;
-            if (!dict.TryGetValue(XmlTag.DisplayOrder, out val)) return validateField(app, XmlTag.DisplayOrder);
-            byte t = AppMainInfo.StrToByteElseZero(val);
+            if (!dict.TryGetValue(XmlTag.DisplayOrder, out val)) return MissingFieldNodeMessage(app, XmlTag.DisplayOrder);
+            byte displayOrder = AppMainInfo.StrToByteElseZero(val);
             // A display order that is missing or unparsed becomes 99, so after sorting the field
             // falls after those with explicit orders below 99.
-            if (t == 0) t = 99;
-            field.DisplayOrder = t;
-            if (!dict.TryGetValue(XmlTag.DefaultValue, out val)) return validateField(app, XmlTag.DefaultValue);
+            if (displayOrder == 0) displayOrder = 99;
+            field.DisplayOrder = displayOrder;
+            if (!dict.TryGetValue(XmlTag.DefaultValue, out val)) return MissingFieldNodeMessage(app, XmlTag.DefaultValue);
             field.DefaultValue = val;
-            if (!dict.TryGetValue(XmlTag.MaxLength, out val)) return validateField(app, XmlTag.MaxLength);
+            if (!dict.TryGetValue(XmlTag.MaxLength, out val)) return MissingFieldNodeMessage(app, XmlTag.MaxLength);
             field.MaxLength = AppMainInfo.StrToByteElseZero(val);
-            if (!dict.TryGetValue(XmlTag.MinLength, out val)) return validateField(app, XmlTag.MinLength);
+            if (!dict.TryGetValue(XmlTag.MinLength, out val)) return MissingFieldNodeMessage(app, XmlTag.MinLength);
             field.MinLength = AppMainInfo.StrToByteElseZero(val);
-            if (!dict.TryGetValue(XmlTag.AllowedInput, out val)) return validateField(app, XmlTag.AllowedInput);
+            if (!dict.TryGetValue(XmlTag.AllowedInput, out val)) return MissingFieldNodeMessage(app, XmlTag.AllowedInput);
             field.AllowedInput = (AllowedInputType)AppMainInfo.StrToByteElseZero(val);
-            if (!dict.TryGetValue(XmlTag.AllowedChars, out val)) return validateField(app, XmlTag.AllowedChars);
+            if (!dict.TryGetValue(XmlTag.AllowedChars, out val)) return MissingFieldNodeMessage(app, XmlTag.AllowedChars);
             field.AllowedChars = (AllowedCharType)AppMainInfo.StrToByteElseZero(val);
-            if (!dict.TryGetValue(XmlTag.CharCase, out val)) return validateField(app, XmlTag.CharCase);
+            if (!dict.TryGetValue(XmlTag.CharCase, out val)) return MissingFieldNodeMessage(app, XmlTag.CharCase);
             field.CharCase = (CharCaseType)AppMainInfo.StrToByteElseZero(val);
-            if (!dict.TryGetValue(XmlTag.LockType, out val)) return validateField(app, XmlTag.LockType);
+            if (!dict.TryGetValue(XmlTag.LockType, out val)) return MissingFieldNodeMessage(app, XmlTag.LockType);
             field.LockType = (LockType)AppMainInfo.StrToByteElseZero(val);
             byte b;
             if (dict.TryGetValue(XmlTag.Flags, out val) && TryByteParse(out b, val))
                 field.Flags = (FieldFlags)b;
-            if (app is AppInfoFull) validate(field, dict);
+            if (app is AppInfoFull) LoadFieldExtras(field, dict);
             return string.Empty;
         }
-        static string validateField(AppMainInfo app, string missingNode)
+        static string MissingFieldNodeMessage(AppMainInfo app, string missingNode)
         {
             return "App \"" + app.FriendlyName + "\" cannot create a field because it is missing the <" + missingNode + "> node.";
         }
-        static void validate(AppMainInfo app, List<XmlNode> lookups)
+        static void LoadLookupFiles(AppMainInfo app, List<XmlNode> lookups)
         {
             if (lookups == null || lookups.Count == 0) 
                 return;
@@ -291,7 +291,7 @@ namespace VALBERIO.Dashboard
                 return "Only one lookup match field may be set to each app, others will be created as new lookup field types.";
             return string.Empty;
         }
-        static void validate(AppFieldInfo field, Dictionary<string, string> dict)
+        static void LoadFieldExtras(AppFieldInfo field, Dictionary<string, string> dict)
         {
             string val;
             if (!dict.TryGetValue(XmlTag.DataPrefix, out val)) val = string.Empty;
