@@ -108,11 +108,11 @@ namespace VALBERIO.Dashboard.Network
 		{
 			// Only the direct children of the document and of SERVER_TASK are searched.
 			if (doc != null)
-				foreach (XmlNode child1 in doc.ChildNodes)
-					if (child1.Name == ServerTaskXml.SERVER_TASK)
-						foreach (XmlNode child2 in child1.ChildNodes)
-							if (child2.Name == ServerTaskXml.HEADER)
-								return child2;
+				foreach (XmlNode taskNode in doc.ChildNodes)
+					if (taskNode.Name == ServerTaskXml.SERVER_TASK)
+						foreach (XmlNode headerNode in taskNode.ChildNodes)
+							if (headerNode.Name == ServerTaskXml.HEADER)
+								return headerNode;
 			return null;
 		}
 
