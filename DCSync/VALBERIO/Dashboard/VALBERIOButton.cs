@@ -179,7 +179,7 @@ namespace VALBERIO.Dashboard
                 SolidBrush _solidBrush = new SolidBrush(Color.Black);
                 try
                 {
-                using (var _font1 = DPI.GetFontNoRef(10, FontStyle.Bold))
+                using (var font = DPI.GetFontNoRef(10, FontStyle.Bold))
                 {
                     _sf.Alignment = StringAlignment.Center;
                     // A null current also goes this way, since null is not equal to String.Empty.
@@ -189,23 +189,23 @@ namespace VALBERIO.Dashboard
                         // border visible.
                         _g.FillRectangle(_solidBrush, 2, 2, Width - 4, Height - 4);
                         _solidBrush.Color = Color.White;
-                        _g.DrawString(CountTitle, _font1, _solidBrush, (float)(this.Width / 2), 3, _sf);
-                        _g.DrawString(current, _font1, _solidBrush, (float)(this.Width / 2), 17, _sf);
-                        _g.DrawString(total, _font1, _solidBrush, (float)(this.Width / 2), 31, _sf);
+                        _g.DrawString(CountTitle, font, _solidBrush, this.Width / 2, 3, _sf);
+                        _g.DrawString(current, font, _solidBrush, this.Width / 2, 17, _sf);
+                        _g.DrawString(total, font, _solidBrush, this.Width / 2, 31, _sf);
                         // The line under the total is drawn as two halves from the centre, each
                         // half the measured text width.
-                        current_w = (int)_g.MeasureString(total, _font1).Width;
+                        current_w = (int)_g.MeasureString(total, font).Width;
                         _g.FillRectangle(_solidBrush, this.Width / 2, 32, current_w / 2, 1);
                         _g.FillRectangle(_solidBrush, this.Width / 2 - current_w / 2, 32, current_w / 2, 1);
                     }
                     else
                     {
-                        using (var _font2 = DPI.GetFontNoRef( 12, FontStyle.Bold))
+                        using (var largeFont = DPI.GetFontNoRef( 12, FontStyle.Bold))
                         {
                             _g.FillRectangle(_solidBrush, 2, 2, Width - 4, Height - 4);
                             _solidBrush.Color = Color.White;
-                            _g.DrawString(CountTitle, _font1, _solidBrush, (float)(this.Width / 2), 3, _sf);
-                            _g.DrawString(total, _font2, _solidBrush, (float)(this.Width / 2), 22, _sf);
+                            _g.DrawString(CountTitle, font, _solidBrush, this.Width / 2, 3, _sf);
+                            _g.DrawString(total, largeFont, _solidBrush, this.Width / 2, 22, _sf);
                         }
                     }
                 }
