@@ -484,12 +484,12 @@ namespace VALBERIO.Dashboard
                 color = FormatColorToSuite(AppMainInfo.DefaultRGBMain);
             }
 
-            // Built-in apps use their own element name and app type 2. GetAllAppElements still
-            // includes them.
+            // Built-in apps use their own element name and app type Custom_DLL. GetAllAppElements
+            // still includes them.
             XElement appNode = new XElement(AppMainInfo.AppBuiltInElementName,
                 new XElement(Config.App_AppName, appName),
                 new XElement(Config.App_FriendlyName, appName.Replace('_', ' ')),
-                new XElement(Config.App_AppType, (byte)2),
+                new XElement(Config.App_AppType, (byte)AppType.Custom_DLL),
                 new XElement(Config.App_Driver, driver),
                 new XElement(Config.App_RGBMainColor, color),
                 new XElement(Config.App_RGBSecondColor, color),
