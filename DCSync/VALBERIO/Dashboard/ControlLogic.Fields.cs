@@ -364,12 +364,12 @@ namespace VALBERIO.Dashboard
             if (fieldInfo.FlagsAreSet(FieldFlags.FocusFieldFlag))
             {
                 //focuselse add to list for access when saving
-                focusFields.Add((IFocusField)label);
+                focusFields.Add(label);
                 label.GotFocus += Field_GotFocus;
             }
             else
             {
-                hiddenFields.Add((ICaptureField)label);
+                hiddenFields.Add(label);
             }
             if (fieldInfo.DefaultValType == DefaultValType.Hardcoded_Default || fieldInfo.DefaultValType == DefaultValType.Hidden)
             {
@@ -384,12 +384,12 @@ namespace VALBERIO.Dashboard
             if (fieldInfo.FlagsAreSet(FieldFlags.FocusFieldFlag))
             {
                 //focuselse add to list for access when saving
-                focusFields.Add((IFocusField)label);
+                focusFields.Add(label);
                 label.GotFocus += Field_GotFocus;
             }
             else
             {
-                hiddenFields.Add((ICaptureField)label);
+                hiddenFields.Add(label);
             }
             if (fieldInfo.DefaultValType == DefaultValType.Hardcoded_Default || fieldInfo.DefaultValType == DefaultValType.Hidden)
             {
@@ -401,7 +401,7 @@ namespace VALBERIO.Dashboard
         private bool Set_RBtnGroupBox_Properties(IRBtnGroupBox box, FieldInfo fieldProps, IControl control)
         {
             control.TabStop = true;
-            focusFields.Add((IFocusField)box);
+            focusFields.Add(box);
             // DefaultValue holds pairs in the form "text|value|text|value…". Button i uses entries
             // 2i and 2i+1, so two buttons need at least four entries.
             string[] delimited = fieldProps.DefaultValue.Split('|');
