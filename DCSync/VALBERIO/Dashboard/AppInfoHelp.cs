@@ -100,7 +100,7 @@ namespace VALBERIO.Dashboard
                 switch (dataInfo.Name)
                 {
                     case XmlTag.AppName: if (btnInfo == null) app.AppName = dataInfo.InnerText.Trim(); break;
-                    case XmlTag.FriendlyName: if (btnInfo == null) app.FriendlyName2 = dataInfo.InnerText.Trim(); break;
+                    case XmlTag.FriendlyName: if (btnInfo == null) app.FriendlyNameOnly = dataInfo.InnerText.Trim(); break;
                     case XmlTag.AppType: if (btnInfo == null) app.AppType = (AppType)AppMainInfo.StrToByteElseZero(dataInfo.InnerText.Trim()); break;
                     case XmlTag.AppOrder: if (btnInfo == null) app.AppOrder = AppMainInfo.StrToByteElseZero(dataInfo.InnerText.Trim()); break;
                     case XmlTag.RGBMain: if (btnInfo == null) app.RGBMain = AppMainInfo.ParseRgbOrDefault(dataInfo.InnerText.Trim(), Color.Empty); break;

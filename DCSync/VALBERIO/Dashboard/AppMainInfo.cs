@@ -47,11 +47,11 @@ namespace VALBERIO.Dashboard
 		}
 
 		/// <summary>
-		/// Read and write go through separate properties; FriendlyName2 sets the name without
+		/// Read and write go through separate properties; FriendlyNameOnly sets the name without
 		/// touching appName or raising Modified.
 		/// </summary>
 		public string FriendlyName { get { return friendlyName; } }
-		public string FriendlyName2	{ set { friendlyName = value; } }
+		public string FriendlyNameOnly	{ set { friendlyName = value; } }
 
 		public string Driver
 		{
