@@ -30,12 +30,12 @@ namespace VALBERIO.Database2
 
         protected string GetCreateTableSQL(string tableName, string[] columnNames)
         {
-            StringBuilder CreateCmd = new StringBuilder(
+            StringBuilder createCmd = new StringBuilder(
 @"CREATE TABLE ");
-            CreateCmd.Append(DbSafe.GetSafeIdentifier(tableName));
+            createCmd.Append(DbSafe.GetSafeIdentifier(tableName));
             // Every table gets an integer primary key and a one-byte blob column ahead of the
             // caller's columns.
-            CreateCmd.Append(
+            createCmd.Append(
 @" (
 	id	integer PRIMARY KEY,
 	rng	blob(
@@ -44,13 +44,13 @@ namespace VALBERIO.Database2
             //column values
             for (short i = 0; i < columnNames.Length; i++)
             {
-                CreateCmd.Append(',');
-                CreateCmd.Append(DbSafe.GetSafeIdentifier(columnNames[i]));
+                createCmd.Append(',');
+                createCmd.Append(DbSafe.GetSafeIdentifier(columnNames[i]));
                 // All caller columns are stored as TEXT. Names are escaped as identifiers.
-                CreateCmd.Append("\tTEXT");
+                createCmd.Append("\tTEXT");
             }
-            CreateCmd.Append(')');
-            return CreateCmd.ToString();
+            createCmd.Append(')');
+            return createCmd.ToString();
         }
 
         public static System.Data.DataTable GetDataTable(string dataSource, string tableName)
