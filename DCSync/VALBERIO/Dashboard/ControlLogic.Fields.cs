@@ -210,12 +210,12 @@ namespace VALBERIO.Dashboard
                 cap.Visible = true;
                 captionLbl = cap;
             }
-            if (control is IPanelEx hgb)
+            if (control is IPanelEx panel)
             {
                 // Lock images are collected and unlocked before the field pass, so each text box
                 // can claim its image by DisplayOrder.
                 if (appInfo.Fields7.Count == 0) return;
-                var ctrls = CntlHelp.GetIControls(hgb);
+                var ctrls = CntlHelp.GetIControls(panel);
                 List<IPictureBoxPlus> lockPbxs = new List<IPictureBoxPlus>();
                 foreach (var c in ctrls)
                 {
@@ -227,7 +227,7 @@ namespace VALBERIO.Dashboard
                 }
                 foreach (var c in ctrls)
                 {
-                    SetFieldCtrlProps(c, hgb, lockPbxs);
+                    SetFieldCtrlProps(c, panel, lockPbxs);
                 }
             }
         }
@@ -291,7 +291,7 @@ namespace VALBERIO.Dashboard
         {
 
         }
-        private bool SetFieldCtrlProps(IControl control, IPanelEx hgp, List<IPictureBoxPlus> lockPbxs)
+        private bool SetFieldCtrlProps(IControl control, IPanelEx panel, List<IPictureBoxPlus> lockPbxs)
         {
             if (control is IPictureBoxPlus)
             {
@@ -333,7 +333,7 @@ namespace VALBERIO.Dashboard
                 control.Tag = fInfo;
                 if (control is ITextBoxPlus tbx)
                 {
-                    return Set_TextBox_Properties(tbx, fInfo, hgp, lockPbxs);
+                    return Set_TextBox_Properties(tbx, fInfo, panel, lockPbxs);
                 }
                 else if (control is ILabelPlus lp)
                 {
@@ -345,7 +345,7 @@ namespace VALBERIO.Dashboard
                 }
                 else if (control is IRBtnGroupBox rbg)
                 {
-                    return Set_RBtnGroupBox_Properties(rbg, fInfo, hgp);
+                    return Set_RBtnGroupBox_Properties(rbg, fInfo, panel);
                 }
             }
             return false;
