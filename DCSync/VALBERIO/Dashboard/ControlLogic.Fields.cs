@@ -37,11 +37,11 @@ namespace VALBERIO.Dashboard
                     }
                 }
                 focusIndex = ff.FocusIndex;
-                if (htl != null)
+                if (hideTabLogic != null)
                 {
                     // Assumes the parent's Tag holds an int page index; anything else would throw
                     // here.
-                    htl.SetHideTabPage((int)CntlHelp.GetParent(ff).Tag);
+                    hideTabLogic.SetHideTabPage((int)CntlHelp.GetParent(ff).Tag);
                 }
             }
         }
@@ -139,13 +139,13 @@ namespace VALBERIO.Dashboard
         }
         public int PageCount
         {
-            get { return htl == null ? 0 : htl.TabPageCount; }
+            get { return hideTabLogic == null ? 0 : hideTabLogic.TabPageCount; }
         }
         public void MoveToPage(int pageIndex)
         {
-            if (htl != null)
+            if (hideTabLogic != null)
             {
-                htl.SetHideTabPage(pageIndex);
+                hideTabLogic.SetHideTabPage(pageIndex);
             }
         }
         public void Scanned(string barcode)

@@ -30,7 +30,7 @@ namespace VALBERIO.Dashboard
         private AppInfo appInfo;
         public AppLogic App;
         private ILabelEx captionLbl;
-        private HideTabLogic htl;
+        private HideTabLogic hideTabLogic;
         private ICaptureField imgPath;
         private ICaptureField formTitle;
         private string titleOrig;
@@ -129,10 +129,10 @@ namespace VALBERIO.Dashboard
             }
             if (generateFields)
             {
-                if (htl == null)
+                if (hideTabLogic == null)
                 {
-                    htl = new HideTabLogic(this);
-                    htl.SetHideTabLogic(app, appInfo);
+                    hideTabLogic = new HideTabLogic(this);
+                    hideTabLogic.SetHideTabLogic(app, appInfo);
                 }
                 else
                 {
