@@ -254,7 +254,7 @@ namespace DCSync.Tests
                 Assert.False(Delay.Yes);                  // the slide blocks input only while it runs
 
                 // Enabling the pages again shows page 0 and counts from it.
-                var htl = typeof(ControlLogic).GetField("htl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(run.Logic);
+                var htl = typeof(ControlLogic).GetField("hideTabLogic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(run.Logic);
                 var pages = (PanelManager)htl.GetType().GetField("pages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(htl);
                 pages.EnablePages(false);
                 pages.EnablePages(true);
