@@ -17,12 +17,12 @@ namespace VALBERIO.Dashboard
         {
             // Fields are ranked by their current CaptureOrder, so the relative order survives
             // while gaps are closed. Example: orders 3, 7, 9 on named fields become 1, 2, 3.
-            List<AppFieldInfo> tmpFldList = (from f in appInfo.Fields orderby f.CaptureOrder select f).ToList();
+            List<AppFieldInfo> sortedFields = (from f in appInfo.Fields orderby f.CaptureOrder select f).ToList();
             // A byte counter wraps past 255, so more than 255 named fields would repeat low order
             // numbers.
             byte capOrder = 1;
 
-            foreach (AppFieldInfo fi in tmpFldList)
+            foreach (AppFieldInfo fi in sortedFields)
             {
                 // A field with an empty CaptureName is not captured and gets order 0. Only named
                 // fields use numbers from 1 upward.
