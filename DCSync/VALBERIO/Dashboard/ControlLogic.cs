@@ -22,7 +22,7 @@ namespace VALBERIO.Dashboard
         private List<IFocusField> focusFields = new List<IFocusField>();
         private List<ICaptureField> hiddenFields = new List<ICaptureField>();
         /// <summary>
-        /// Index into focusFields of the last field that raised A_formEvent; -1 until Start finds
+        /// Index into focusFields of the last field that raised Field_GotFocus; -1 until Start finds
         /// at least one focus field, and reset to -1 on dispose.
         /// </summary>
         private int focusIndex = -1;
@@ -30,7 +30,7 @@ namespace VALBERIO.Dashboard
         private AppInfo appInfo;
         public AppLogic App;
         private ILabelEx captionLbl;
-        private HideTabLogic htl;
+        private HideTabLogic hideTabLogic;
         private ICaptureField imgPath;
         private ICaptureField formTitle;
         private string titleOrig;
@@ -129,10 +129,10 @@ namespace VALBERIO.Dashboard
             }
             if (generateFields)
             {
-                if (htl == null)
+                if (hideTabLogic == null)
                 {
-                    htl = new HideTabLogic(this);
-                    htl.SetHideTabLogic(app, appInfo);
+                    hideTabLogic = new HideTabLogic(this);
+                    hideTabLogic.SetHideTabLogic(app, appInfo);
                 }
                 else
                 {
@@ -219,11 +219,11 @@ namespace VALBERIO.Dashboard
         {
             int index = ResetFieldsNoFocus(true);
             if (focusFields.Count == 0) return;
-            // Focus() raises no GotFocus on a field that already has it, so A_formEvent is called
+            // Focus() raises no GotFocus on a field that already has it, so Field_GotFocus is called
             // directly to keep focusIndex and the hide-tab page in step.
             if (focusFields[index].Focused)
             {
-                A_formEvent(focusFields[index], null);
+                Field_GotFocus(focusFields[index], null);
             }
             else
             {
@@ -236,7 +236,7 @@ namespace VALBERIO.Dashboard
             if (focusFields.Count == 0) return;
             if (focusFields[index].Focused)
             {
-                A_formEvent(focusFields[index], null);
+                Field_GotFocus(focusFields[index], null);
             }
             else
             {
@@ -285,7 +285,7 @@ namespace VALBERIO.Dashboard
         {
             // Enter. It returns true only in Standard mode, where the caller then moves on or
             // saves; Edit cycles focus and wraps from the last field to the first.
-            if (key == (char)13)
+            if (key == (char)Key.Enter)
             {
                 if (mode == AppMode.Standard)
                 {
@@ -315,7 +315,7 @@ namespace VALBERIO.Dashboard
                     throw new Exception("ControlLogic.KeyPressed() does not apply to AppMode.None.");
                 }
             }
-            else if(key == (char)27 || (key == (char)8 &&  mode == AppMode.View))
+            else if(key == (char)Key.Escape || (key == (char)Key.Back &&  mode == AppMode.View))
             {
                 VALBERIOBtn2Down();
                 Thread.Sleep(10);
@@ -440,10 +440,10 @@ namespace VALBERIO.Dashboard
                 return false;
             }
             next.Focus();
-            ITextBoxPlus tbx2 = next as ITextBoxPlus;
-            if (tbx2 != null)
+            ITextBoxPlus nextTbx = next as ITextBoxPlus;
+            if (nextTbx != null)
             {
-                tbx2.SelectAll();
+                nextTbx.SelectAll();
             }
             return true;
         }

@@ -17,12 +17,12 @@ namespace VALBERIO.Dashboard
         {
             // Fields are ranked by their current CaptureOrder, so the relative order survives
             // while gaps are closed. Example: orders 3, 7, 9 on named fields become 1, 2, 3.
-            List<AppFieldInfo> tmpFldList = (from f in appInfo.Fields orderby f.CaptureOrder select f).ToList();
+            List<AppFieldInfo> sortedFields = (from f in appInfo.Fields orderby f.CaptureOrder select f).ToList();
             // A byte counter wraps past 255, so more than 255 named fields would repeat low order
             // numbers.
             byte capOrder = 1;
 
-            foreach (AppFieldInfo fi in tmpFldList)
+            foreach (AppFieldInfo fi in sortedFields)
             {
                 // A field with an empty CaptureName is not captured and gets order 0. Only named
                 // fields use numbers from 1 upward.
@@ -484,12 +484,12 @@ namespace VALBERIO.Dashboard
                 color = FormatColorToSuite(AppMainInfo.DefaultRGBMain);
             }
 
-            // Built-in apps use their own element name and app type 2. GetAllAppElements still
-            // includes them.
+            // Built-in apps use their own element name and app type Custom_DLL. GetAllAppElements
+            // still includes them.
             XElement appNode = new XElement(AppMainInfo.AppBuiltInElementName,
                 new XElement(Config.App_AppName, appName),
                 new XElement(Config.App_FriendlyName, appName.Replace('_', ' ')),
-                new XElement(Config.App_AppType, (byte)2),
+                new XElement(Config.App_AppType, (byte)AppType.Custom_DLL),
                 new XElement(Config.App_Driver, driver),
                 new XElement(Config.App_RGBMainColor, color),
                 new XElement(Config.App_RGBSecondColor, color),

@@ -17,7 +17,7 @@ namespace VALBERIO.Dashboard
         /// needs data has its first option checked. The focus index is then recorded and the
         /// matching hide-tab page shown, taken from the Tag of the field's parent.
         /// </summary>
-        private void A_formEvent(object sender, EventArgs e)
+        private void Field_GotFocus(object sender, EventArgs e)
         {
             if (sender is IFocusField || sender is IRadioButtonPlus)
             {
@@ -37,11 +37,11 @@ namespace VALBERIO.Dashboard
                     }
                 }
                 focusIndex = ff.FocusIndex;
-                if (htl != null)
+                if (hideTabLogic != null)
                 {
                     // Assumes the parent's Tag holds an int page index; anything else would throw
                     // here.
-                    htl.SetHideTabPage((int)CntlHelp.GetParent(ff).Tag);
+                    hideTabLogic.SetHideTabPage((int)CntlHelp.GetParent(ff).Tag);
                 }
             }
         }
@@ -139,13 +139,13 @@ namespace VALBERIO.Dashboard
         }
         public int PageCount
         {
-            get { return htl == null ? 0 : htl.TabPageCount; }
+            get { return hideTabLogic == null ? 0 : hideTabLogic.TabPageCount; }
         }
         public void MoveToPage(int pageIndex)
         {
-            if (htl != null)
+            if (hideTabLogic != null)
             {
-                htl.SetHideTabPage(pageIndex);
+                hideTabLogic.SetHideTabPage(pageIndex);
             }
         }
         public void Scanned(string barcode)
@@ -180,13 +180,13 @@ namespace VALBERIO.Dashboard
             // Set_RBtnGroupBox_Properties turn them back on for input fields.
             control.TabStop = false;
             //IButton == VALBERIOButton 
-            if (control is IAMLButton valberio)
+            if (control is IAMLButton button)
             {
                 // A button without a Tag is not an action button and is left out, since SetButtons
                 // sorts by converting the Tag.
-                if (valberio.Tag == null) return;
-                btns.Add(valberio);
-                valberio.SetBtnColors(appInfo.RGBMain, CEDraw.GetFontColor(appInfo.RGBMain), appInfo.RGBSelect);
+                if (button.Tag == null) return;
+                btns.Add(button);
+                button.SetBtnColors(appInfo.RGBMain, CEDraw.GetFontColor(appInfo.RGBMain), appInfo.RGBSelect);
                 return;
             }
             else if (control is IDataGridEx grid)
@@ -210,12 +210,12 @@ namespace VALBERIO.Dashboard
                 cap.Visible = true;
                 captionLbl = cap;
             }
-            if (control is IPanelEx hgb)
+            if (control is IPanelEx panel)
             {
                 // Lock images are collected and unlocked before the field pass, so each text box
                 // can claim its image by DisplayOrder.
                 if (appInfo.Fields7.Count == 0) return;
-                var ctrls = CntlHelp.GetIControls(hgb);
+                var ctrls = CntlHelp.GetIControls(panel);
                 List<IPictureBoxPlus> lockPbxs = new List<IPictureBoxPlus>();
                 foreach (var c in ctrls)
                 {
@@ -227,7 +227,7 @@ namespace VALBERIO.Dashboard
                 }
                 foreach (var c in ctrls)
                 {
-                    SetFieldCtrlProps(c, hgb, lockPbxs);
+                    SetFieldCtrlProps(c, panel, lockPbxs);
                 }
             }
         }
@@ -291,7 +291,7 @@ namespace VALBERIO.Dashboard
         {
 
         }
-        private bool SetFieldCtrlProps(IControl control, IPanelEx hgp, List<IPictureBoxPlus> lockPbxs)
+        private bool SetFieldCtrlProps(IControl control, IPanelEx panel, List<IPictureBoxPlus> lockPbxs)
         {
             if (control is IPictureBoxPlus)
             {
@@ -305,8 +305,8 @@ namespace VALBERIO.Dashboard
             {
                 // Tags are 1-based positions in Fields7, so Tag 1 maps to Fields7[0]; a Tag of 0
                 // or larger than the list throws.
-                int robUtag = Convert.ToInt32(control.Tag) - 1;
-                var fInfo = appInfo.Fields7[robUtag];
+                int fieldIndex = Convert.ToInt32(control.Tag) - 1;
+                var fInfo = appInfo.Fields7[fieldIndex];
                 //ILabelEx == Caption 
                 if (control is ILabelEx cap)
                 {
@@ -333,7 +333,7 @@ namespace VALBERIO.Dashboard
                 control.Tag = fInfo;
                 if (control is ITextBoxPlus tbx)
                 {
-                    return Set_TextBox_Properties(tbx, fInfo, hgp, lockPbxs);
+                    return Set_TextBox_Properties(tbx, fInfo, panel, lockPbxs);
                 }
                 else if (control is ILabelPlus lp)
                 {
@@ -345,7 +345,7 @@ namespace VALBERIO.Dashboard
                 }
                 else if (control is IRBtnGroupBox rbg)
                 {
-                    return Set_RBtnGroupBox_Properties(rbg, fInfo, hgp);
+                    return Set_RBtnGroupBox_Properties(rbg, fInfo, panel);
                 }
             }
             return false;
@@ -364,12 +364,12 @@ namespace VALBERIO.Dashboard
             if (fieldInfo.FlagsAreSet(FieldFlags.FocusFieldFlag))
             {
                 //focuselse add to list for access when saving
-                focusFields.Add((IFocusField)label);
-                label.GotFocus += A_formEvent;
+                focusFields.Add(label);
+                label.GotFocus += Field_GotFocus;
             }
             else
             {
-                hiddenFields.Add((ICaptureField)label);
+                hiddenFields.Add(label);
             }
             if (fieldInfo.DefaultValType == DefaultValType.Hardcoded_Default || fieldInfo.DefaultValType == DefaultValType.Hidden)
             {
@@ -384,12 +384,12 @@ namespace VALBERIO.Dashboard
             if (fieldInfo.FlagsAreSet(FieldFlags.FocusFieldFlag))
             {
                 //focuselse add to list for access when saving
-                focusFields.Add((IFocusField)label);
-                label.GotFocus += A_formEvent;
+                focusFields.Add(label);
+                label.GotFocus += Field_GotFocus;
             }
             else
             {
-                hiddenFields.Add((ICaptureField)label);
+                hiddenFields.Add(label);
             }
             if (fieldInfo.DefaultValType == DefaultValType.Hardcoded_Default || fieldInfo.DefaultValType == DefaultValType.Hidden)
             {
@@ -401,7 +401,7 @@ namespace VALBERIO.Dashboard
         private bool Set_RBtnGroupBox_Properties(IRBtnGroupBox box, FieldInfo fieldProps, IControl control)
         {
             control.TabStop = true;
-            focusFields.Add((IFocusField)box);
+            focusFields.Add(box);
             // DefaultValue holds pairs in the form "text|value|text|value…". Button i uses entries
             // 2i and 2i+1, so two buttons need at least four entries.
             string[] delimited = fieldProps.DefaultValue.Split('|');
@@ -424,9 +424,9 @@ namespace VALBERIO.Dashboard
                 {
                     box.RBtns[i].Checked = true;
                 }
-                box.RBtns[i].GotFocus += A_formEvent;
+                box.RBtns[i].GotFocus += Field_GotFocus;
             }
-            box.GotFocus += A_formEvent;
+            box.GotFocus += Field_GotFocus;
             return true;
         }
         private void HiddenFieldsSetup()
@@ -494,9 +494,9 @@ namespace VALBERIO.Dashboard
         private bool Set_TextBox_Properties(ITextBoxPlus tbx, FieldInfo fldInfo, IControl control, List<IPictureBoxPlus> lockPbxs)
         {
             control.TabStop = true;
-            tbx.GotFocus += A_formEvent; 
-            tbx.KeyPressAct = A_allowedChars;
-            tbx.LostFocus += A_focusLost;
+            tbx.GotFocus += Field_GotFocus; 
+            tbx.KeyPressAct = CheckAllowedChars;
+            tbx.LostFocus += TextBox_LostFocus;
             // Fields that take no input are disabled. MaxLength 0 leaves the text box's own limit
             // in place.
             if (fldInfo.AllowedInput == AllowedInputType.None)
@@ -539,7 +539,7 @@ namespace VALBERIO.Dashboard
             return true;
         }
 
-        private void A_focusLost(object sender, EventArgs e)
+        private void TextBox_LostFocus(object sender, EventArgs e)
         {
             var tbx = sender as ITextBoxPlus;
             var fieldInfo = tbx.Tag as FieldInfo;
@@ -593,7 +593,7 @@ namespace VALBERIO.Dashboard
         /// KeyPress hook: true means the key was handled here and must be dropped. A field without
         /// keyboard input swallows every key, and Enter and Escape always pass through.
         /// </summary>
-        private bool A_allowedChars(ITextBoxPlus tbx, char c)
+        private bool CheckAllowedChars(ITextBoxPlus tbx, char c)
         {
             var fieldInfo = tbx.Tag as FieldInfo;
             if ((fieldInfo.AllowedInput & AllowedInputType.Keyboard) != AllowedInputType.Keyboard)
@@ -601,7 +601,7 @@ namespace VALBERIO.Dashboard
                 return true;
             }
             char keyPressed = c;
-            if (keyPressed == (char)13 || keyPressed == (char)27)
+            if (keyPressed == (char)Key.Enter || keyPressed == (char)Key.Escape)
             {
                 return false;
             }
@@ -610,7 +610,7 @@ namespace VALBERIO.Dashboard
                 LockedChars(fieldInfo.AllowedChars_Str, keyPressed, tbx);
                 return true;
             }
-            else if(keyPressed == (char)8)
+            else if(keyPressed == (char)Key.Back)
             {
                 return false;
             }
@@ -655,7 +655,7 @@ namespace VALBERIO.Dashboard
             }
             int start = tbx.SelectionStart;
             int index;
-            if (key == (char)8)
+            if (key == (char)Key.Back)
             {
                 if (start > 0)
                 {
