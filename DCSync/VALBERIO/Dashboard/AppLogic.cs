@@ -42,11 +42,11 @@ namespace VALBERIO.Dashboard
             switch (keyCode)
             {
                 // Only the up and down arrow keys act; other keys are ignored.
-                case (int)Key.Up://up
+                case (int)Key.Up:
                     Logic.UpPressed();
                     break;
 
-                case (int)Key.Down://down
+                case (int)Key.Down:
                     Logic.DownPressed();
                     break;
             }
